@@ -1,0 +1,8 @@
+/// <summary>
+/// Only two sizes exist; anything not fullscreen is treated as small.
+/// </summary>
+public enum AdType
+{
+	fullscreen,
+	small
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Outcome of a level; only two results exist.
+/// </summary>
+public enum GameResult
+{
+	Finished,
+	Failed
+}

@@ -1,0 +1,85 @@
+// Stand-in for Unity's coroutines and yield instructions. See README.md.
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction
+    {
+    }
+
+    /// <summary>A running routine; yielding it waits until it has finished.</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly string name;
+        readonly IEnumerator routine;
+        internal bool done;
+        internal int startFrame;
+        object waitingFor;
+        float resumeAt;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        {
+            this.owner = owner;
+            this.routine = routine;
+            this.name = name;
+        }
+
+        internal void Stop() { done = true; }
+
+        internal bool Ready(bool endOfFrame)
+        {
+            if (waitingFor is WaitForEndOfFrame)
+                return endOfFrame;
+            if (endOfFrame)
+                return false;
+            if (waitingFor is WaitForSeconds)
+                return Time.time >= resumeAt;
+            if (waitingFor is Coroutine)
+                return ((Coroutine)waitingFor).done;
+            if (waitingFor is WWW)
+                return ((WWW)waitingFor).isDone;
+            return true;
+        }
+
+        internal void Step()
+        {
+            startFrame = Host.FrameCount;
+            if (done)
+                return;
+            bool more;
+            try
+            {
+                more = routine.MoveNext();
+            }
+            catch
+            {
+                done = true;
+                throw;
+            }
+            if (!more)
+            {
+                done = true;
+                return;
+            }
+            waitingFor = routine.Current;
+            if (waitingFor is WaitForSeconds)
+                resumeAt = Time.time + ((WaitForSeconds)waitingFor).seconds;
+        }
+    }
+}

@@ -1,0 +1,336 @@
+// The engine stand-in's own host (not a Unity API): it holds the scene's objects and runs
+// frames as Unity's player loop does, calling messages by name, resuming coroutines,
+// destroying objects at the end of the frame and moving the physics of collider bounds.
+// The example and the tests drive it: frames, input, GUI presses and the screen size.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly List<Component> pendingStart = new List<Component>();
+        static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
+        static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<Invocation> invocations = new List<Invocation>();
+        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly HashSet<string> contacts = new HashSet<string>();
+
+        /// <summary>Number of frames run since the last Reset.</summary>
+        public static int FrameCount { get; private set; }
+
+        /// <summary>The texts of the GUI controls drawn in the last frame.</summary>
+        public static List<string> DrawnControls { get; private set; } = new List<string>();
+
+        internal static string pressedControl;
+
+        class Invocation
+        {
+            public MonoBehaviour target;
+            public string method;
+            public float due;
+            public float repeat;
+        }
+
+        /// <summary>Destroys every object and clears time, input and the GUI, as a fresh scene.</summary>
+        public static void Reset()
+        {
+            foreach (GameObject go in objects.ToArray())
+                DestroyNow(go);
+            objects.Clear();
+            pendingStart.Clear();
+            pendingDestroy.Clear();
+            coroutines.Clear();
+            invocations.Clear();
+            contacts.Clear();
+            FrameCount = 0;
+            Time.Reset();
+            Input.Reset();
+            pressedControl = null;
+            DrawnControls = new List<string>();
+        }
+
+        /// <summary>Runs one frame of the given unscaled length in seconds.</summary>
+        public static void Frame(float seconds = 1f / 60f)
+        {
+            Time.Advance(seconds);
+            FrameCount++;
+            StartPending();
+            ForEachBehaviour("FixedUpdate");
+            Physics.Step();
+            ForEachBehaviour("Update");
+            RunInvocations();
+            ResumeCoroutines(false);
+            ForEachBehaviour("LateUpdate");
+            DrawGUI();
+            ResumeCoroutines(true);
+            DestroyPending();
+            Input.EndFrame();
+        }
+
+        public static void Frames(int count, float seconds = 1f / 60f)
+        {
+            for (int i = 0; i < count; i++)
+                Frame(seconds);
+        }
+
+        /// <summary>Runs frames until the condition holds or the frame limit is reached.</summary>
+        public static bool RunUntil(Func<bool> condition, int maxFrames = 10000, float seconds = 1f / 60f)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition())
+                    return true;
+                Frame(seconds);
+            }
+            return condition();
+        }
+
+        /// <summary>The next frame's OnGUI returns true for the first control drawn with this text.</summary>
+        public static void Press(string controlText) { pressedControl = controlText; }
+
+        public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
+
+        // ---- Objects ----
+
+        internal static void Register(GameObject go) { objects.Add(go); }
+
+        internal static IEnumerable<Object> FindObjects(Type type)
+        {
+            if (type == typeof(GameObject) || type == typeof(Object))
+                return objects.Where(g => !g.destroyed && g.activeInHierarchy).Cast<Object>().ToList();
+            return objects.Where(g => !g.destroyed && g.activeInHierarchy)
+                .SelectMany(g => g.components)
+                .Where(c => type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour) || ((Behaviour)c).enabled))
+                .Cast<Object>().ToList();
+        }
+
+        internal static void Added(Component c)
+        {
+            if (!(c is MonoBehaviour))
+                return;
+            pendingStart.Add(c);
+            if (c.gameObject.activeInHierarchy)
+                Wake((MonoBehaviour)c);
+        }
+
+        /// <summary>Awake once, when the object is first active, then OnEnable.</summary>
+        static void Wake(MonoBehaviour c)
+        {
+            if (!c.awoken)
+            {
+                c.awoken = true;
+                Call(c, "Awake", null);
+            }
+            if (!c.destroyed && c.enabled)
+                Call(c, "OnEnable", null);
+        }
+
+        internal static void ActiveChanged(GameObject go, bool nowActive)
+        {
+            foreach (MonoBehaviour c in go.GetComponentsInChildren(typeof(MonoBehaviour), true))
+            {
+                if (c.gameObject.activeInHierarchy != nowActive)
+                    continue;
+                if (nowActive)
+                    Wake(c);
+                else if (c.enabled)
+                {
+                    Call(c, "OnDisable", null);
+                    StopCoroutines(c, null);
+                }
+            }
+        }
+
+        internal static void ScheduleDestroy(Object obj, float delay)
+        {
+            pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (obj.destroyed)
+                return;
+            GameObject go = obj as GameObject;
+            if (go != null)
+            {
+                Transform transform = go.transform;
+                foreach (Transform child in transform)
+                    DestroyNow(child.gameObject);
+                foreach (Component c in go.components.Skip(1).Reverse().ToArray())
+                    DestroyNow(c);
+                transform.Detach();
+                transform.destroyed = true;
+                objects.Remove(go);
+            }
+            else if (obj is Component)
+            {
+                Component c = (Component)obj;
+                if (c is MonoBehaviour)
+                {
+                    if (((Behaviour)c).enabled && c.gameObject.activeInHierarchy)
+                        Call(c, "OnDisable", null);
+                    Call(c, "OnDestroy", null);
+                    StopCoroutines((MonoBehaviour)c, null);
+                    CancelInvoke((MonoBehaviour)c, null);
+                }
+                c.gameObject.components.Remove(c);
+            }
+            obj.destroyed = true;
+        }
+
+        static void DestroyPending()
+        {
+            List<KeyValuePair<Object, float>> due = pendingDestroy.Where(p => p.Value <= Time.time).ToList();
+            foreach (KeyValuePair<Object, float> p in due)
+            {
+                pendingDestroy.Remove(p);
+                DestroyNow(p.Key);
+            }
+        }
+
+        // ---- Messages ----
+
+        internal static MethodInfo FindMethod(Type type, string name)
+        {
+            string key = type.FullName + ":" + name;
+            MethodInfo method;
+            if (!methods.TryGetValue(key, out method))
+            {
+                for (Type t = type; t != null && method == null; t = t.BaseType)
+                    method = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(m => m.Name == name && m.GetParameters().Length <= 1)
+                        .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+                methods[key] = method;
+            }
+            return method;
+        }
+
+        /// <summary>Calls the message on the component, on any access level; true when it has one.</summary>
+        internal static bool Call(Component target, string name, object value)
+        {
+            MethodInfo method = FindMethod(target.GetType(), name);
+            if (method == null)
+                return false;
+            object[] args = method.GetParameters().Length == 0 ? null : new[] { value };
+            object result;
+            try
+            {
+                result = method.Invoke(method.IsStatic ? null : target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+            if (result is IEnumerator && target is MonoBehaviour)
+                StartCoroutine((MonoBehaviour)target, (IEnumerator)result, name);
+            return true;
+        }
+
+        /// <summary>Sends a message such as OnApplicationPause to every active behaviour.</summary>
+        public static void Broadcast(string name, object value = null)
+        {
+            foreach (Component c in Behaviours())
+                Call(c, name, value);
+        }
+
+        static List<Component> Behaviours()
+        {
+            return objects.ToArray().Where(g => !g.destroyed && g.activeInHierarchy)
+                .SelectMany(g => g.components.ToArray())
+                .Where(c => c is MonoBehaviour && ((Behaviour)c).enabled && !c.destroyed).ToList();
+        }
+
+        static void ForEachBehaviour(string name)
+        {
+            foreach (Component c in Behaviours())
+                if (!c.destroyed && ((Behaviour)c).enabled && c.gameObject.activeInHierarchy && !pendingStart.Contains(c))
+                    Call(c, name, null);
+        }
+
+        static void StartPending()
+        {
+            foreach (Component c in pendingStart.ToArray())
+            {
+                if (c.destroyed) { pendingStart.Remove(c); continue; }
+                if (!c.gameObject.activeInHierarchy || !((Behaviour)c).enabled)
+                    continue;
+                pendingStart.Remove(c);
+                Call(c, "Start", null);
+            }
+        }
+
+        static void DrawGUI()
+        {
+            DrawnControls = new List<string>();
+            foreach (Component c in Behaviours())
+                if (!pendingStart.Contains(c))
+                    Call(c, "OnGUI", null);
+            pressedControl = null;
+        }
+
+        // ---- Coroutines and Invoke ----
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        {
+            Coroutine co = new Coroutine(owner, routine, name);
+            coroutines.Add(co);
+            co.Step();
+            return co;
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner, string name)
+        {
+            foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner && (name == null || c.name == name)).ToList())
+                co.Stop();
+        }
+
+        static void ResumeCoroutines(bool endOfFrame)
+        {
+            foreach (Coroutine co in coroutines.ToArray())
+            {
+                if (co.done || co.startFrame == FrameCount && !endOfFrame)
+                    continue;
+                if (co.owner.destroyed) { co.Stop(); continue; }
+                if (co.Ready(endOfFrame))
+                    co.Step();
+            }
+            coroutines.RemoveAll(c => c.done);
+        }
+
+        internal static void Invoke(MonoBehaviour target, string method, float delay, float repeat)
+        {
+            invocations.Add(new Invocation { target = target, method = method, due = Time.time + delay, repeat = repeat });
+        }
+
+        internal static void CancelInvoke(MonoBehaviour target, string method)
+        {
+            invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
+        }
+
+        internal static bool IsInvoking(MonoBehaviour target, string method)
+        {
+            return invocations.Any(i => i.target == (object)target && i.method == method);
+        }
+
+        static void RunInvocations()
+        {
+            foreach (Invocation i in invocations.ToArray())
+            {
+                if (i.due > Time.time || !invocations.Contains(i))
+                    continue;
+                if (i.repeat >= 0)
+                    i.due += Math.Max(i.repeat, 0.0001f);
+                else
+                    invocations.Remove(i);
+                if (!i.target.destroyed)
+                    Call(i.target, i.method, null);
+            }
+        }
+    }
+}

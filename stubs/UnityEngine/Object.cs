@@ -1,0 +1,405 @@
+// Stand-in for the Unity engine's object model (Object, GameObject, Component, Behaviour,
+// MonoBehaviour): plain, and only the members the game's files call. See README.md.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextId = 1;
+        readonly int instanceId = nextId++;
+        internal bool destroyed;
+        string objectName;
+
+        public virtual string name
+        {
+            get { return objectName; }
+            set { objectName = value; }
+        }
+
+        public int GetInstanceID() { return instanceId; }
+
+        public override string ToString() { return (name ?? "") + " (" + GetType().Name + ")"; }
+
+        public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
+
+        public override int GetHashCode() { return instanceId; }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = ReferenceEquals(a, null) || a.destroyed;
+            bool bNull = ReferenceEquals(b, null) || b.destroyed;
+            if (aNull || bNull)
+                return aNull && bNull;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+
+        public static implicit operator bool(Object o) { return o != null; }
+
+        /// <summary>Takes effect at the end of the frame, as in Unity.</summary>
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+
+        public static void Destroy(Object obj, float t)
+        {
+            if (obj != null)
+                Host.ScheduleDestroy(obj, t);
+        }
+
+        public static void DestroyImmediate(Object obj) { if (obj != null) Host.DestroyNow(obj); }
+
+        public static void DontDestroyOnLoad(Object target) { }
+
+        public static Object Instantiate(Object original) { return Instantiate(original, null); }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            Object copy = Instantiate(original);
+            Transform t = copy is GameObject ? ((GameObject)copy).transform : copy is Component ? ((Component)copy).transform : null;
+            if (t != null) { t.position = position; t.rotation = rotation; }
+            return copy;
+        }
+
+        static Object Instantiate(Object original, Transform parent)
+        {
+            if (original is Component)
+            {
+                Component c = (Component)original;
+                GameObject go = (GameObject)Instantiate(c.gameObject);
+                return go.GetComponent(c.GetType());
+            }
+            if (original is GameObject)
+                return ((GameObject)original).Clone(parent);
+            Object copy = (Object)original.MemberwiseClone();
+            copy.destroyed = false;
+            return copy;
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            return Host.FindObjects(type).FirstOrDefault();
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> found = Host.FindObjects(type).ToList();
+            Array array = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++)
+                array.SetValue(found[i], i);
+            return (Object[])array;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+
+        public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        bool isActive = true;
+
+        public int layer;
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            Host.Register(this);
+            AddComponent(typeof(Transform));
+            foreach (Type type in components)
+                AddComponent(type);
+        }
+
+        public Transform transform { get { return (Transform)components[0]; } }
+
+        public GameObject gameObject { get { return this; } }
+
+        public bool activeSelf { get { return isActive; } }
+
+        public bool activeInHierarchy
+        {
+            get { return isActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+        }
+
+        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+
+        public void SetActive(bool value)
+        {
+            if (isActive == value)
+                return;
+            bool was = activeInHierarchy;
+            isActive = value;
+            if (was != activeInHierarchy)
+                Host.ActiveChanged(this, !was);
+        }
+
+        public void SetActiveRecursively(bool state)
+        {
+            SetActive(state);
+            foreach (Transform child in transform)
+                child.gameObject.SetActiveRecursively(state);
+        }
+
+        public Component AddComponent(Type type)
+        {
+            Component component = (Component)Activator.CreateInstance(type, true);
+            component.owner = this;
+            components.Add(component);
+            Host.Added(component);
+            return component;
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component GetComponent(Type type)
+        {
+            return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+        }
+
+        public Component GetComponent(string type)
+        {
+            return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
+        }
+
+        public T GetComponent<T>() where T : class { return GetComponent(typeof(T)) as T; }
+
+        public Component[] GetComponents(Type type)
+        {
+            return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
+        }
+
+        public T[] GetComponents<T>() where T : class { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
+
+        public T GetComponentInChildren<T>() where T : class { return GetComponentsInChildren<T>().FirstOrDefault(); }
+
+        public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            List<Component> found = new List<Component>();
+            CollectInChildren(type, includeInactive, found);
+            return found.ToArray();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class
+        {
+            return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+        }
+
+        void CollectInChildren(Type type, bool includeInactive, List<Component> found)
+        {
+            if (!includeInactive && !activeInHierarchy)
+                return;
+            found.AddRange(GetComponents(type));
+            foreach (Transform child in transform)
+                child.gameObject.CollectInChildren(type, includeInactive, found);
+        }
+
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (Component c in components.ToArray())
+                if (c is MonoBehaviour && !c.destroyed)
+                    received |= Host.Call(c, methodName, value);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+            foreach (Transform child in transform)
+                child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+        }
+
+        public bool CompareTag(string tag) { return this.tag == tag; }
+
+        public static GameObject Find(string name)
+        {
+            return Host.FindObjects(typeof(GameObject)).Cast<GameObject>().FirstOrDefault(g => g.name == name);
+        }
+
+        public static GameObject FindWithTag(string tag)
+        {
+            return FindGameObjectsWithTag(tag).FirstOrDefault();
+        }
+
+        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return Host.FindObjects(typeof(GameObject)).Cast<GameObject>().Where(g => g.tag == tag).ToArray();
+        }
+
+        /// <summary>Deep copy of the object, its components' fields and its children.</summary>
+        internal GameObject Clone(Transform parent)
+        {
+            GameObject copy = new GameObject(name);
+            copy.layer = layer;
+            copy.tag = tag;
+            copy.isActive = isActive;
+            Transform t = copy.transform;
+            t.parent = parent;
+            t.localPosition = transform.localPosition;
+            t.localRotation = transform.localRotation;
+            t.localScale = transform.localScale;
+            foreach (Component c in components.Skip(1))
+            {
+                Component clone = (Component)Activator.CreateInstance(c.GetType(), true);
+                for (Type type = c.GetType(); type != typeof(Component); type = type.BaseType)
+                    foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        f.SetValue(clone, f.GetValue(c));
+                clone.owner = copy;
+                clone.destroyed = false;
+                if (clone is MonoBehaviour)
+                    ((MonoBehaviour)clone).awoken = false;
+                copy.components.Add(clone);
+                Host.Added(clone);
+            }
+            foreach (Transform child in transform)
+                child.gameObject.Clone(t);
+            return copy;
+        }
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+
+    public class Component : Object
+    {
+        internal GameObject owner;
+
+        public GameObject gameObject { get { return owner; } }
+
+        public Transform transform { get { return owner.transform; } }
+
+        public override string name { get { return owner.name; } set { owner.name = value; } }
+
+        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+
+        public Collider collider { get { return GetComponent<Collider>(); } }
+
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
+        public Camera camera { get { return GetComponent<Camera>(); } }
+
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+
+        public Component GetComponent(Type type) { return owner.GetComponent(type); }
+
+        public Component GetComponent(string type) { return owner.GetComponent(type); }
+
+        public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
+
+        public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
+
+        public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
+
+        public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
+
+        public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return owner.GetComponentsInChildren(type, includeInactive); }
+
+        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
+
+        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
+
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            owner.BroadcastMessage(methodName, value, options);
+        }
+
+        public bool CompareTag(string tag) { return owner.CompareTag(tag); }
+    }
+
+    public class Behaviour : Component
+    {
+        bool isEnabled = true;
+
+        /// <summary>Switching off calls OnDisable at once; switching on calls OnEnable.</summary>
+        public bool enabled
+        {
+            get { return isEnabled; }
+            set
+            {
+                if (isEnabled == value)
+                    return;
+                isEnabled = value;
+                if (owner != null && owner.activeInHierarchy && !destroyed)
+                    Host.Call(this, value ? "OnEnable" : "OnDisable", null);
+            }
+        }
+
+        public bool isActiveAndEnabled { get { return isEnabled && owner.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public bool useGUILayout = true;
+        internal bool awoken;
+
+        public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
+
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+
+        /// <summary>Starts an IEnumerator method found by name, private ones too.</summary>
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            MethodInfo method = Host.FindMethod(GetType(), methodName);
+            if (method == null)
+            {
+                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            object[] args = method.GetParameters().Length == 0 ? null : new[] { value };
+            return Host.StartCoroutine(this, (IEnumerator)method.Invoke(this, args), methodName);
+        }
+
+        public void StopCoroutine(string methodName) { Host.StopCoroutines(this, methodName); }
+
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
+
+        public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
+
+        public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time, -1f); }
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.Invoke(this, methodName, time, repeatRate); }
+
+        public void CancelInvoke() { Host.CancelInvoke(this, null); }
+
+        public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
+
+        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+    }
+}

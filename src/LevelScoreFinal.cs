@@ -22,7 +22,7 @@ public class DriftLevelScore : IScore {
 
     public void CalculatePoints() {
         if (!GameManager.Instance.IsInfiniteTime) {
-            if (GameManager.Instance.GameResult == GameResultType.SUCCESS) {
+            if (GameManager.Instance.GameResult == GameResult.Finished) {
                 finalScore = CalculateTimeScore();
                 StarCount = CalculateStarsCount();
             } else {
@@ -92,7 +92,7 @@ public class LevelScore : IScore {
     public void CalculatePoints() {
         // Infinite-time runs leave the previous score and stars untouched.
         if (!GameManager.Instance.IsInfiniteTime) {
-            if (GameManager.Instance.GameResult == GameResultType.SUCCESS) {
+            if (GameManager.Instance.GameResult == GameResult.Finished) {
                 finalScore = CalculateTimeScore();
                 StarCount = CalculateStarsCount();
             } else {

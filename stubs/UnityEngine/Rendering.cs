@@ -52,6 +52,8 @@ namespace UnityEngine
 
     public class Shader : Object
     {
+        public static int globalMaximumLOD = int.MaxValue;
+
         public static Shader Find(string name) { return new Shader { name = name }; }
     }
 

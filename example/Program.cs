@@ -1,0 +1,65 @@
+// The start. Unity would load the game scene and run its frame loop; no scene is among the sources, so this
+// program does that part: it creates the scene's root objects with the game's own components, runs frames on
+// the engine stand-in, and holds the throttle as a player would until the level ends.
+// Arguments: [level name, default level1] [throttle 0..1, default 1] [folder for saved data]
+using System;
+using System.Globalization;
+using System.IO;
+using Settings;
+using UnityEngine;
+
+public static class Scene
+{
+	/// <summary>
+	/// The root objects of the game scene, as the scene holds them.
+	/// </summary>
+	public static GameManager Create()
+	{
+		var menus = new GameObject("MenuManager", typeof(MenuManager));
+		new GameObject("Loading", typeof(MenuWindow)).transform.parent = menus.transform;
+		menus.GetComponent<MenuManager>().OpenMenu("Loading");
+		new GameObject("AudioManager", typeof(AudioManager));
+		new GameObject("EndGameAnimation", typeof(EndGameAnimation));
+		return new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
+	}
+}
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		GameSettings.Instance.levelSettings.LevelName = args.Length > 0 ? args[0] : "level1";
+		float throttle = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 1f;
+		if (args.Length > 2)
+			Application.persistentDataPath = Path.GetFullPath(args[2]);
+		Debug.ToConsole = false;
+
+		GameManager game = Scene.Create();
+		GameState state = game.GameState;
+		Console.WriteLine("Level " + GameSettings.Instance.levelSettings.LevelName + ", throttle " + throttle);
+		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen; frame++)
+		{
+			Host.Frame();
+			if (game.GameState != state)
+			{
+				state = game.GameState;
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  {1}", Time.time, state));
+				if (state == GameState.WaitingForPlayer)
+					Input.SetAxis("Vertical", throttle);
+			}
+		}
+		if (game.GameState != GameState.EndGameScreen)
+		{
+			Console.WriteLine("The level did not end.");
+			return 1;
+		}
+		Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Time {0:F2}s of {1:F2}s", game.ElapsedTime, game.BestTime));
+		Console.WriteLine("Score " + game.Score.finalScore + ", stars " + game.Score.StarCount
+			+ (game.Score.isHighscore ? ", a new best" : "") + (game.NextWasUnlocked ? ", next level unlocked" : ""));
+		string saved = FileUtils.DataPath + "Scores/" + GameSettings.Instance.levelSettings.GameMode + "_"
+			+ GameSettings.Instance.levelSettings.GameDifficulty + ".txt";
+		Console.WriteLine("Saved " + saved + ":");
+		Console.WriteLine(File.ReadAllText(saved));
+		return 0;
+	}
+}

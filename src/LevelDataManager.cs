@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Reads the level lists and level data from Resources/Levels and builds a level's elements and its vehicle.
+/// An element record names its component; the element gets a unit trigger box that its scale sizes.
+/// </summary>
+public class LevelDataManager {
+	private static LevelDataManager instance;
+	private const string levelsPath = "Levels/";
+	private Dictionary<GameMode, string[]> levelLists;
+	private GameObject levelRoot;
+	private GameObject vehicleRoot;
+
+	public static LevelDataManager Instance {
+		get { return instance ?? (instance = new LevelDataManager()); }
+	}
+
+	public LevelData LastLoadedLevelData { get; private set; }
+
+	/// <summary>
+	/// The mode's level names in order; an empty list for a mode without levels.
+	/// </summary>
+	public string[] GetLevelList(GameMode gameMode) {
+		if (levelLists == null) {
+			var listAsset = (TextAsset) Resources.Load(levelsPath + "LevelList");
+			levelLists = Serializer.Deserialize<Dictionary<GameMode, string[]>>(listAsset.text);
+		}
+		string[] levels;
+		return levelLists.TryGetValue(gameMode, out levels) ? levels : new string[0];
+	}
+
+	public void LoadLevel(string levelName, GameMode gameMode, GameDifficulty gameDifficulty, VehicleType vehicleType) {
+		var levelAsset = Resources.Load(levelsPath + gameMode + "/" + levelName) as TextAsset;
+		if (levelAsset == null) {
+			Debug.LogError("Level " + levelName + " of " + gameMode + " not found");
+			return;
+		}
+		LoadLevel(Serializer.Deserialize<LevelData>(levelAsset.text), gameDifficulty);
+	}
+
+	public void LoadLevel(LevelData levelData, GameDifficulty gameDifficulty) {
+		if (levelRoot != null) {
+			Object.DestroyImmediate(levelRoot);
+		}
+		if (vehicleRoot != null) {
+			Object.DestroyImmediate(vehicleRoot);
+		}
+		LastLoadedLevelData = levelData;
+		LevelElementManager.Instance.Elements.Clear();
+		levelRoot = new GameObject("Level");
+		foreach (ElementData record in levelData.elements) {
+			var elementObject = new GameObject(record.type);
+			elementObject.layer = LayerMask.NameToLayer("LevelElement");
+			elementObject.transform.parent = levelRoot.transform;
+			elementObject.AddComponent<BoxCollider>().isTrigger = true;
+			var element = (LevelElement) elementObject.AddComponent(Type.GetType(record.type, true));
+			element.Load(record);
+			LevelElementManager.Instance.Elements.Add(element);
+		}
+		ReloadVehicle();
+	}
+
+	public void DestroyVehicle() {
+		Object.Destroy(vehicleRoot);
+	}
+
+	/// <summary>
+	/// Places a new vehicle at the level's start, under a LevelElement root; null when no level is loaded.
+	/// </summary>
+	public Vehicle ReloadVehicle() {
+		if (LastLoadedLevelData == null) {
+			return null;
+		}
+		vehicleRoot = new GameObject("VehicleRoot");
+		vehicleRoot.AddComponent<LevelElement>().Load(new LevelElementSerializable { transformValue = LastLoadedLevelData.vehicle });
+		var body = new GameObject("Vehicle", typeof(MeshRenderer), typeof(BoxCollider));
+		body.layer = LayerMask.NameToLayer("Vehicle");
+		body.transform.parent = vehicleRoot.transform;
+		body.transform.localPosition = Vector3.zero;
+		body.transform.localRotation = Quaternion.identity;
+		body.transform.localScale = new Vector3(2f, 1.5f, 4.5f);
+		return body.AddComponent<Vehicle>();
+	}
+
+	[Serializable]
+	public class LevelData {
+		public LevelSettings settings = new LevelSettings();
+		public TransformValue vehicle = new TransformValue();
+		public List<ElementData> elements = new List<ElementData>();
+	}
+
+	[Serializable]
+	public class LevelSettings {
+		/// <summary>
+		/// The first is the time limit in seconds; a negative one makes the level untimed.
+		/// </summary>
+		public float[] timeThresholds = { -1f };
+	}
+
+	[Serializable]
+	public class ElementData : LevelElementSerializable {
+		public string type;
+	}
+}

@@ -1,0 +1,55 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// An object placed by level data: its default transform and its parameters come from the level record.
+/// </summary>
+public class LevelElement : MonoBehaviour {
+	protected Hashtable elementParameters;
+	private TransformValue defaultTransform;
+
+	protected virtual void Awake() {
+	}
+
+	protected virtual void OnDestroy() {
+	}
+
+	public virtual void ResetObjectState() {
+	}
+
+	protected virtual void ElementParametersLoaded() {
+	}
+
+	protected virtual void ElementParametersSaving() {
+	}
+
+	/// <summary>
+	/// Places the element and hands it its parameters, never null.
+	/// </summary>
+	public void Load(LevelElementSerializable record) {
+		defaultTransform = record.transformValue;
+		ResetTransformToDefault();
+		elementParameters = record.elementParameters ?? new Hashtable();
+		ElementParametersLoaded();
+	}
+
+	public void SetCollidersState(bool state) {
+		foreach (Collider elementCollider in GetComponentsInChildren<Collider>(true)) {
+			elementCollider.enabled = state;
+		}
+	}
+
+	public void ResetTransformToDefault() {
+		if (defaultTransform != null) {
+			transform.localPosition = defaultTransform.Position;
+			transform.localRotation = Quaternion.Euler(defaultTransform.Rotation);
+			transform.localScale = defaultTransform.Scale;
+		}
+	}
+}
+
+/// <summary>
+/// An element of the scenery rather than of the level.
+/// </summary>
+public class NestedLevelElement : LevelElement {
+}

@@ -1,0 +1,69 @@
+using UnityEngine;
+
+/// <summary>
+/// Opens and closes the menu windows under it by name. A menu opened on top keeps the current menu open.
+/// </summary>
+public class MenuManager : MonoBehaviour {
+	private static MenuManager instance;
+
+	public static MenuManager Instance {
+		get {
+			if (instance == null) {
+				instance = FindObjectOfType(typeof(MenuManager)) as MenuManager;
+			}
+			return instance;
+		}
+	}
+
+	public MenuWindow CurrentMenu { get; private set; }
+
+	public MenuWindow GetMenu(string menuName) {
+		foreach (MenuWindow menu in GetComponentsInChildren<MenuWindow>(true)) {
+			if (menu.name == menuName) {
+				return menu;
+			}
+		}
+		return null;
+	}
+
+	public void OpenMenu(string menuName, bool onTop = false, bool animated = true) {
+		MenuWindow menu = GetMenu(menuName);
+		if (menu == null) {
+			Debug.LogWarning("No menu " + menuName);
+			return;
+		}
+		if (!onTop && CurrentMenu != null && CurrentMenu != menu) {
+			CloseMenu(CurrentMenu.name, animated);
+		}
+		menu.SetState(MenuWindow.MenuState.Open);
+		CurrentMenu = menu;
+	}
+
+	public void CloseMenu(string menuName, bool animated = true) {
+		MenuWindow menu = GetMenu(menuName);
+		if (menu == null || menu.CurrentMenuState == MenuWindow.MenuState.Closed) {
+			return;
+		}
+		menu.SetState(MenuWindow.MenuState.Closed);
+		if (CurrentMenu == menu) {
+			CurrentMenu = null;
+		}
+	}
+}
+
+/// <summary>
+/// A menu screen; it is shown while open.
+/// </summary>
+public class MenuWindow : MonoBehaviour {
+	public enum MenuState {
+		Closed,
+		Open
+	}
+
+	public MenuState CurrentMenuState { get; private set; }
+
+	public void SetState(MenuState state) {
+		CurrentMenuState = state;
+		gameObject.SetActive(state == MenuState.Open);
+	}
+}

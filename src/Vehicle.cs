@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's vehicle. It moves its transform from PlayerInput each frame: throttle drives forward, brakes slow
-/// it down, and brakes pressed again from a standstill drive in reverse. Steering turns it in proportion to speed.
+/// it down, and brakes pressed again from a standstill drive in reverse; brakes set by code only stop it. Steering turns it in proportion to speed.
 /// </summary>
 public class Vehicle : MonoBehaviour {
 	public float maxSpeed = 10f;
@@ -55,7 +55,7 @@ public class Vehicle : MonoBehaviour {
 	void Update() {
 		float drive = engineRunning ? PlayerInput.Instance.Throttle - PlayerInput.Instance.Brakes : 0;
 		float dt = Time.deltaTime;
-		if (speed != 0 && drive != 0 && Math.Sign(drive) != Math.Sign(speed)) {
+		if (drive < 0 && PlayerInput.Instance.UseRemote || speed != 0 && drive != 0 && Math.Sign(drive) != Math.Sign(speed)) {
 			speed = Mathf.MoveTowards(speed, 0, brakeDeceleration * Mathf.Abs(drive) * dt);
 			heldAtStop = speed == 0;
 		} else if (drive == 0 || !heldAtStop) {

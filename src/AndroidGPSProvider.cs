@@ -172,7 +172,7 @@ public class AndroidGPSProvider : MonoBehaviour
          // still fires.
          string leaderboard = PluginManager.GetLocalParameter(leaderboardId);
          switch (timeScope) {
-             case LeaderboardTimeScope.all: 
+             case LeaderboardTimeScope.allTime: 
 		    PlayGameServices.showLeaderboard(leaderboard, GPGLeaderboardTimeScope.ALL_TIME); 
             break;
             case LeaderboardTimeScope.week: 

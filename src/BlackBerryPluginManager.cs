@@ -11,11 +11,9 @@ public class BlackBerryPluginManager : PlatformPluginManager
 {
     protected Dictionary<string, string[]> providerKey;
 
-    protected AndroidEtceteraProvider etcetera;
+    protected IOSEtceteraProvider etcetera;
     protected AndroidGPSProvider gameCenter;
     protected BlackBerryInappProvider storeKit;
-
-    protected Semafor backgroundSemafor;
 
     protected Ad actualAd;
     protected Ad actualMoreGames;
@@ -65,6 +63,7 @@ public class BlackBerryPluginManager : PlatformPluginManager
         // backgroundSemafor must exist before any provider raises FalseBackFromBackgroundEvent,
         // because BlockBackFromBackground calls it directly.
         backgroundSemafor = new Semafor();
+        InitPlist();
         base.Initialize();
     }
 
@@ -79,7 +78,7 @@ public class BlackBerryPluginManager : PlatformPluginManager
 
         // The position is fixed at bottom_center; bannerParameters is kept only for retries.
         if (IsShowingBannerPossible())
-            adsProviders["BBA"].ShowBanner(BannerPosition.bottom_center);
+            bannerShowed = adsProviders["BBA"].ShowBanner(BannerPosition.bottom_center);
 
         // Stored even when no banner was shown, so a later retry from OnBannerIsNotShown reuses
         // these parameters.
@@ -412,8 +411,12 @@ public class BlackBerryPluginManager : PlatformPluginManager
 
     protected override void InitUtilityProviders()
     {
-
-
+        etcetera = new GameObject("EtceteraProvider", typeof(IOSEtceteraProvider)).GetComponent<IOSEtceteraProvider>();
+        etcetera.Initialize(this.transform);
+        etcetera.PopupButtonClickEvent += OnPopupButtonClick;
+        etcetera.PromptWithOneFieldFinishedEvent += OnPromptWithOneFieldFinished;
+        etcetera.PromptWithTwoFieldFinishedEvent += OnPromptWithTwoFieldFinished;
+        etcetera.PromptCancelledEvent += OnPromptCancelled;
     }
 
     protected override void InitAdProviders()

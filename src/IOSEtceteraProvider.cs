@@ -102,10 +102,12 @@ public class IOSEtceteraProvider : MonoBehaviour
     
     public void ShowPopup(string title, string message, string[] buttons)
     {
+        NativeDialogs.ShowAlert(gameObject, title, message, buttons);
     }
     
     public void ShowPrompt(string title, string message, string[] placeHolders, bool autocomplete)
     {
+        NativeDialogs.ShowPrompt(gameObject, title, message, placeHolders);
     }
     
     /// <summary>

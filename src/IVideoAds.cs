@@ -1,0 +1,7 @@
+/// <summary>
+/// A provider of rewarded videos.
+/// </summary>
+public interface IVideoAds
+{
+	void ShowVideoForCoin();
+}

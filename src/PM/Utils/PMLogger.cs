@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// The log of the newer plugin-manager files; it shares Logger's DEBUG switch.
+/// </summary>
+public class PMLogger
+{
+	public static bool DEBUG { get { return Logger.DEBUG; } }
+
+	public static void Log(string message)
+	{
+		Debug.Log(message);
+	}
+
+	public static void Log(string message, Object context)
+	{
+		Debug.Log(message, context);
+	}
+}
+
+namespace PM.Utils
+{
+	/// <summary>
+	/// The same log, under the namespace that some files name.
+	/// </summary>
+	public class PMLogger : global::PMLogger
+	{
+	}
+}

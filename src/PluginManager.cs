@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The plugin manager's facade: the scene object that the platform manager and the providers
+/// hang under, and the static calls and events the game uses. StartPluginManager creates the
+/// platform manager; every call goes to it.
+/// </summary>
+public class PluginManager : MonoBehaviour
+{
+	public static event AdAction PluginManagerIsReadyEvent;
+	public static event AdActionString PurchaseInappSucesfullEvent;
+	public static event AdActionString PurchaseInappFailEvent;
+	public static event AdAction BackFromBackgroundEvent;
+	public static event AdActionString PopupButtonClickEvent;
+	public static event AdActionString PromptWithOneFieldFinishedEvent;
+	public static event AdActionDoubleString PromptWithTwoFieldFinishedEvent;
+	public static event AdAction PromptCancelledEvent;
+	public static event AdAction EnableAllTouchesEvent;
+	public static event AdAction DisableAllTouchesEvent;
+	public static event AdAction StartRecordingVideoEvent;
+	public static event AdAction StopRecordingVideoEvent;
+
+	/// <summary>
+	/// Compares equal to null once its object is destroyed, and is then created again.
+	/// </summary>
+	private static PlatformPluginManager platform;
+
+	public static void StartPluginManager()
+	{
+		if (platform != null) return;
+		PluginManager manager = (PluginManager)FindObjectOfType(typeof(PluginManager));
+		if (manager == null) manager = new GameObject("PluginManager", typeof(PluginManager)).GetComponent<PluginManager>();
+		platform = new GameObject("BlackBerryPluginManager", typeof(BlackBerryPluginManager)).GetComponent<BlackBerryPluginManager>();
+		platform.transform.parent = manager.transform;
+		platform.Initialize();
+	}
+
+	public static bool IsPluginManagerReady { get { return platform != null && platform.IsReady; } }
+
+	/// <summary>
+	/// Null when the local parameters have no such key.
+	/// </summary>
+	public static string GetLocalParameter(string key)
+	{
+		return platform != null ? platform.GetLocalParameter(key) : null;
+	}
+
+	public static string GetLocalParameterKey(string value)
+	{
+		return platform != null ? platform.GetLocalParameterKey(value) : null;
+	}
+
+	/// <summary>
+	/// Empty when the remote configuration has no such key.
+	/// </summary>
+	public static string GetRemoteParameter(string key)
+	{
+		return platform != null ? platform.GetRemoteParameter(key) : string.Empty;
+	}
+
+	/// <summary>
+	/// The remote value, else the local one, else empty.
+	/// </summary>
+	public static string GetParameter(string key)
+	{
+		string value = GetRemoteParameter(key);
+		return value != string.Empty ? value : GetLocalParameter(key) ?? string.Empty;
+	}
+
+	public static void RefreshConfig()
+	{
+		RefreshConfig(null);
+	}
+
+	public static void RefreshConfig(string url)
+	{
+		if (platform != null) platform.RefreshConfig(url);
+	}
+
+	public static void ShowAdIfPossible()
+	{
+		if (platform != null) platform.ShowAdWithVariant(string.Empty);
+	}
+
+	public static void ShowAdWithVariant(AdVariant variant)
+	{
+		if (platform != null) platform.ShowAdWithVariant(variant.ToString().ToUpper());
+	}
+
+	public static void ShowBanner()
+	{
+		if (platform != null) platform.ShowBanner(new BannerParameters());
+	}
+
+	public static void HideBanner()
+	{
+		if (platform != null) platform.HideBanner();
+	}
+
+	public static void ShowMoreGames()
+	{
+		if (platform != null) platform.ShowMoreGames();
+	}
+
+	public static void ShowVideoForCoin(string variant)
+	{
+		if (platform != null) platform.ShowVideoForCoin(variant);
+	}
+
+	public static void ShowValvitixPrompt()
+	{
+		if (platform != null) platform.ShowValvitixPrompt();
+	}
+
+	public static void ShowPopup(string title, string message, string[] buttons)
+	{
+		if (platform != null) platform.ShowPopup(title, message, buttons);
+	}
+
+	public static void ReportScore(int score, string leaderboardId)
+	{
+		if (platform != null) platform.ReportScore(score, leaderboardId);
+	}
+
+	/// <summary>
+	/// This platform has no analytics provider: the event goes to the log.
+	/// </summary>
+	public static void LogEvent(string eventName, Dictionary<string, string> parameters)
+	{
+		string text = "LogEvent " + eventName;
+		if (parameters != null)
+			foreach (KeyValuePair<string, string> parameter in parameters) text += " " + parameter.Key + "=" + parameter.Value;
+		Logger.Log(text);
+	}
+
+	/// <summary>
+	/// The source and the app it is shown from do not change the store page.
+	/// </summary>
+	public static void DisplayAppInStore(string appId, string source, string fromAppId)
+	{
+		if (platform != null) platform.DisplayAppInStore(appId);
+	}
+
+	/// <summary>
+	/// This platform cannot ask the device about other apps.
+	/// </summary>
+	public static bool AppIsInstalled(string appId)
+	{
+		return false;
+	}
+
+	public static PMDeviceType GetDeviceType()
+	{
+		return PMDeviceType.other;
+	}
+
+	public static string GetDeviceLocalization()
+	{
+		return System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName;
+	}
+
+	internal static void OnPluginManagerIsReady() { if (PluginManagerIsReadyEvent != null) PluginManagerIsReadyEvent(); }
+	internal static void OnPurchaseInappSucesfull(string inapp) { if (PurchaseInappSucesfullEvent != null) PurchaseInappSucesfullEvent(inapp); }
+	internal static void OnPurchaseInappFail(string inapp) { if (PurchaseInappFailEvent != null) PurchaseInappFailEvent(inapp); }
+	internal static void OnBackFromBackground() { if (BackFromBackgroundEvent != null) BackFromBackgroundEvent(); }
+	internal static void OnPopupButtonClick(string button) { if (PopupButtonClickEvent != null) PopupButtonClickEvent(button); }
+	internal static void OnPromptWithOneFieldFinished(string text) { if (PromptWithOneFieldFinishedEvent != null) PromptWithOneFieldFinishedEvent(text); }
+	internal static void OnPromptWithTwoFieldFinished(string text1, string text2) { if (PromptWithTwoFieldFinishedEvent != null) PromptWithTwoFieldFinishedEvent(text1, text2); }
+	internal static void OnPromptCancelled() { if (PromptCancelledEvent != null) PromptCancelledEvent(); }
+}

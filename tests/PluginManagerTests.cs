@@ -20,9 +20,15 @@ public class PluginManagerTests : EngineTest
 	{
 		PluginManager.PluginManagerIsReadyEvent += () => ready++;
 		new GameObject("TestScript", typeof(TestScript));
-		Assert.True(Host.RunUntil(() => PluginManager.IsPluginManagerReady, 300));
+		RunUntil(() => PluginManager.IsPluginManagerReady);
 		ads = Object.FindObjectOfType<BlackBerryAdsProvider>();
 		platform = Object.FindObjectOfType<BlackBerryPluginManager>();
+	}
+
+	/// <summary>Runs frames until the condition holds; remote reads take real time.</summary>
+	static void RunUntil(System.Func<bool> condition)
+	{
+		Assert.True(System.Threading.SpinWait.SpinUntil(() => { Host.Frame(); return condition(); }, 10000));
 	}
 
 	void Press(string button)
@@ -157,7 +163,7 @@ public class PluginManagerTests : EngineTest
 			+ "<value key=\"ADS_SEQUENCE\" type=\"sequence\">BBA</value></config>");
 
 		PluginManager.RefreshConfig(new System.Uri(file).AbsoluteUri);
-		Assert.True(Host.RunUntil(() => changed == 1, 300));
+		RunUntil(() => changed == 1);
 		Assert.Equal("1", PluginManager.GetRemoteParameter("PM_ADS_BAN_TRY"));
 		Assert.Equal("", PluginManager.GetRemoteParameter("PM_ADS_BAN_TIME"));
 
@@ -168,7 +174,7 @@ public class PluginManagerTests : EngineTest
 		Assert.Equal(1, ads.Shows);
 
 		PluginManager.RefreshConfig();
-		Assert.True(Host.RunUntil(() => changed == 2, 300));
+		RunUntil(() => changed == 2);
 		Assert.Equal("2", PluginManager.GetRemoteParameter("PM_ADS_BAN_TRY"));
 	}
 
@@ -182,7 +188,7 @@ public class PluginManagerTests : EngineTest
 		Host.Frames(3);
 		Assert.Equal(0, changed);
 		Host.Frame(3600f);
-		Assert.True(Host.RunUntil(() => changed == 1, 300));
+		RunUntil(() => changed == 1);
 	}
 
 	[Fact]

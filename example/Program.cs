@@ -15,11 +15,14 @@ public static class Scene
 	/// </summary>
 	public static GameManager Create()
 	{
+		new GameObject("PluginManager", typeof(PluginManager));
+		new GameObject("ApplicationInitialization", typeof(ApplicationInitialization));
 		var menus = new GameObject("MenuManager", typeof(MenuManager));
 		new GameObject("Loading", typeof(MenuWindow)).transform.parent = menus.transform;
 		menus.GetComponent<MenuManager>().OpenMenu("Loading");
 		new GameObject("AudioManager", typeof(AudioManager));
 		new GameObject("EndGameAnimation", typeof(EndGameAnimation));
+		new GameObject("StatsTrackingController", typeof(StatsTrackingController));
 		return new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
 	}
 }
@@ -34,6 +37,8 @@ public static class Program
 			Application.persistentDataPath = Path.GetFullPath(args[2]);
 		Debug.ToConsole = false;
 
+		ApplicationInitialization.InitializedEvent += () => Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
+			"{0,6:F2}s  Application initialized, plugin manager started", Time.time));
 		GameManager game = Scene.Create();
 		GameState state = game.GameState;
 		Console.WriteLine("Level " + GameSettings.Instance.levelSettings.LevelName + ", throttle " + throttle);

@@ -13,5 +13,6 @@ public class LeaderboardManager {
 	public void RegisterScore(GameMode gameMode, GameDifficulty gameDifficulty, VehicleType vehicleType, string levelName, int totalScore) {
 		string leaderboardId = "leaderboard_" + gameDifficulty + "_" + vehicleType;
 		Debug.Log("Leaderboard " + leaderboardId + ": " + totalScore + " after " + gameMode + " " + levelName);
+		PluginManager.ReportScore(totalScore, leaderboardId);
 	}
 }

@@ -41,15 +41,21 @@ public abstract class GameTest : EngineTest
 public class GamePlayTests : GameTest
 {
 	[Fact]
-	public void GameManagerLoadsTheChosenLevelAndWaitsForThePlayer()
+	public void TheAppStartsThePluginManagerAndGameManagerLoadsTheChosenLevelAndWaitsForThePlayer()
 	{
 		GameSettings.Instance.levelSettings.LevelName = "level2";
-		int loaded = 0;
+		int loaded = 0, initialized = 0;
+		Action count = () => initialized++;
+		ApplicationInitialization.InitializedEvent += count;
 		game = Scene.Create();
 		game.LevelLoaded += () => loaded++;
 
 		Host.Frames(100);
+		ApplicationInitialization.InitializedEvent -= count;
 
+		Assert.Equal(1, initialized);
+		Assert.True(ApplicationInitialization.IsInitialized);
+		Assert.True(PluginManager.IsPluginManagerReady);
 		Assert.Equal(GameState.WaitingForPlayer, game.GameState);
 		Assert.Equal(1, loaded);
 		Assert.Equal(1, game.LevelIndex);
@@ -179,6 +185,26 @@ public class GamePlayTests : GameTest
 		Assert.Equal(0f, game.ElapsedTime);
 		Assert.True(Drive());
 		Assert.Equal(GameResult.Finished, game.GameResult);
+	}
+}
+
+public class StatsTrackingTests : GameTest
+{
+	[Fact]
+	public void StartRestartFinishAndCrashAreLoggedThroughThePluginManager()
+	{
+		StartLevel();
+		Assert.True(Drive());
+		game.RestartLevel();
+		Host.RunUntil(() => game.GameState == GameState.WaitingForPlayer, 100);
+		Input.SetAxis("Vertical", 1);
+		Host.Frame();
+		game.PlayEndGameAnimation(GameResult.Failed);
+		Host.RunUntil(() => game.GameState == GameState.EndGameScreen, 200);
+
+		var events = Debug.Messages.Where(m => m.StartsWith("LogEvent")).Select(m => m.Split(' ')[1]);
+		Assert.Equal(new[] { "STARTED", "FINISHED", "RESTARTED", "STARTED", "CRASHED" }, events);
+		Assert.Contains(Debug.Messages, m => m.StartsWith("LogEvent STARTED") && m.Contains("Level=1") && m.Contains("GameMode_Level=Career_level1"));
 	}
 }
 

@@ -36,6 +36,12 @@ public static class Program
 		if (args.Length > 2)
 			Application.persistentDataPath = Path.GetFullPath(args[2]);
 		Debug.ToConsole = false;
+		string[] levels = LevelDataManager.Instance.GetLevelList(GameSettings.Instance.levelSettings.GameMode);
+		if (Array.IndexOf(levels, GameSettings.Instance.levelSettings.LevelName) < 0)
+		{
+			Console.WriteLine("No level " + GameSettings.Instance.levelSettings.LevelName + "; the levels are " + string.Join(", ", levels));
+			return 2;
+		}
 
 		ApplicationInitialization.InitializedEvent += () => Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
 			"{0,6:F2}s  Application initialized, plugin manager started", Time.time));

@@ -55,7 +55,7 @@ public class GamePlayTests : GameTest
 
 		Assert.Equal(1, initialized);
 		Assert.True(ApplicationInitialization.IsInitialized);
-		Assert.True(PluginManager.IsPluginManagerReady);
+		Assert.NotNull(GameObject.Find("BlackBerryPluginManager"));
 		Assert.Equal(GameState.WaitingForPlayer, game.GameState);
 		Assert.Equal(1, loaded);
 		Assert.Equal(1, game.LevelIndex);

@@ -14,40 +14,26 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     /// <summary>A running routine; yielding it waits until it has finished.</summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly string name;
         readonly IEnumerator routine;
         internal bool done;
         internal int startFrame;
         object waitingFor;
         float resumeAt;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
             this.routine = routine;
-            this.name = name;
         }
 
         internal void Stop() { done = true; }
 
-        internal bool Ready(bool endOfFrame)
+        internal bool Ready()
         {
-            if (waitingFor is WaitForEndOfFrame)
-                return endOfFrame;
-            if (endOfFrame)
-                return false;
             if (waitingFor is WaitForSeconds)
                 return Time.time >= resumeAt;
             if (waitingFor is Coroutine)

@@ -14,27 +14,14 @@ namespace UnityEngine
     {
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> pendingStart = new List<Component>();
-        static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<Invocation> invocations = new List<Invocation>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
-        static readonly HashSet<string> contacts = new HashSet<string>();
 
         /// <summary>Number of frames run since the last Reset.</summary>
         public static int FrameCount { get; private set; }
 
-        /// <summary>The texts of the GUI controls drawn in the last frame.</summary>
-        public static List<string> DrawnControls { get; private set; } = new List<string>();
-
         internal static string pressedControl;
-
-        class Invocation
-        {
-            public MonoBehaviour target;
-            public string method;
-            public float due;
-            public float repeat;
-        }
 
         /// <summary>Destroys every object and clears time, input and the GUI, as a fresh scene.</summary>
         public static void Reset()
@@ -45,13 +32,10 @@ namespace UnityEngine
             pendingStart.Clear();
             pendingDestroy.Clear();
             coroutines.Clear();
-            invocations.Clear();
-            contacts.Clear();
             FrameCount = 0;
             Time.Reset();
             Input.Reset();
             pressedControl = null;
-            DrawnControls = new List<string>();
         }
 
         /// <summary>Runs one frame of the given unscaled length in seconds.</summary>
@@ -60,16 +44,11 @@ namespace UnityEngine
             Time.Advance(seconds);
             FrameCount++;
             StartPending();
-            ForEachBehaviour("FixedUpdate");
             Physics.Step();
             ForEachBehaviour("Update");
-            RunInvocations();
-            ResumeCoroutines(false);
-            ForEachBehaviour("LateUpdate");
+            ResumeCoroutines();
             DrawGUI();
-            ResumeCoroutines(true);
             DestroyPending();
-            Input.EndFrame();
         }
 
         public static void Frames(int count, float seconds = 1f / 60f)
@@ -118,7 +97,7 @@ namespace UnityEngine
                 Wake((MonoBehaviour)c);
         }
 
-        /// <summary>Awake once, when the object is first active, then OnEnable.</summary>
+        /// <summary>Awake once, when the object is first active.</summary>
         static void Wake(MonoBehaviour c)
         {
             if (!c.awoken)
@@ -126,8 +105,6 @@ namespace UnityEngine
                 c.awoken = true;
                 Call(c, "Awake", null);
             }
-            if (!c.destroyed && c.enabled)
-                Call(c, "OnEnable", null);
         }
 
         internal static void ActiveChanged(GameObject go, bool nowActive)
@@ -138,17 +115,14 @@ namespace UnityEngine
                     continue;
                 if (nowActive)
                     Wake(c);
-                else if (c.enabled)
-                {
-                    Call(c, "OnDisable", null);
-                    StopCoroutines(c, null);
-                }
+                else
+                    StopCoroutines(c);
             }
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
-            pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            pendingDestroy.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -172,11 +146,8 @@ namespace UnityEngine
                 Component c = (Component)obj;
                 if (c is MonoBehaviour)
                 {
-                    if (((Behaviour)c).enabled && c.gameObject.activeInHierarchy)
-                        Call(c, "OnDisable", null);
                     Call(c, "OnDestroy", null);
-                    StopCoroutines((MonoBehaviour)c, null);
-                    CancelInvoke((MonoBehaviour)c, null);
+                    StopCoroutines((MonoBehaviour)c);
                 }
                 c.gameObject.components.Remove(c);
             }
@@ -185,12 +156,9 @@ namespace UnityEngine
 
         static void DestroyPending()
         {
-            List<KeyValuePair<Object, float>> due = pendingDestroy.Where(p => p.Value <= Time.time).ToList();
-            foreach (KeyValuePair<Object, float> p in due)
-            {
-                pendingDestroy.Remove(p);
-                DestroyNow(p.Key);
-            }
+            foreach (Object obj in pendingDestroy.ToArray())
+                DestroyNow(obj);
+            pendingDestroy.Clear();
         }
 
         // ---- Messages ----
@@ -228,7 +196,7 @@ namespace UnityEngine
                 throw;
             }
             if (result is IEnumerator && target is MonoBehaviour)
-                StartCoroutine((MonoBehaviour)target, (IEnumerator)result, name);
+                StartCoroutine((MonoBehaviour)target, (IEnumerator)result);
             return true;
         }
 
@@ -267,70 +235,39 @@ namespace UnityEngine
 
         static void DrawGUI()
         {
-            DrawnControls = new List<string>();
             foreach (Component c in Behaviours())
                 if (!pendingStart.Contains(c))
                     Call(c, "OnGUI", null);
             pressedControl = null;
         }
 
-        // ---- Coroutines and Invoke ----
+        // ---- Coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine(owner, routine, name);
+            Coroutine co = new Coroutine(owner, routine);
             coroutines.Add(co);
             co.Step();
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string name)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner && (name == null || c.name == name)).ToList())
+            foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner).ToList())
                 co.Stop();
         }
 
-        static void ResumeCoroutines(bool endOfFrame)
+        static void ResumeCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
-                if (co.done || co.startFrame == FrameCount && !endOfFrame)
+                if (co.done || co.startFrame == FrameCount)
                     continue;
                 if (co.owner.destroyed) { co.Stop(); continue; }
-                if (co.Ready(endOfFrame))
+                if (co.Ready())
                     co.Step();
             }
             coroutines.RemoveAll(c => c.done);
-        }
-
-        internal static void Invoke(MonoBehaviour target, string method, float delay, float repeat)
-        {
-            invocations.Add(new Invocation { target = target, method = method, due = Time.time + delay, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invocations.Any(i => i.target == (object)target && i.method == method);
-        }
-
-        static void RunInvocations()
-        {
-            foreach (Invocation i in invocations.ToArray())
-            {
-                if (i.due > Time.time || !invocations.Contains(i))
-                    continue;
-                if (i.repeat >= 0)
-                    i.due += Math.Max(i.repeat, 0.0001f);
-                else
-                    invocations.Remove(i);
-                if (!i.target.destroyed)
-                    Call(i.target, i.method, null);
-            }
         }
     }
 }

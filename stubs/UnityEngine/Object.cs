@@ -21,10 +21,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public int GetInstanceID() { return instanceId; }
-
-        public override string ToString() { return (name ?? "") + " (" + GetType().Name + ")"; }
-
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
 
         public override int GetHashCode() { return instanceId; }
@@ -40,45 +36,19 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public static implicit operator bool(Object o) { return o != null; }
-
         /// <summary>Takes effect at the end of the frame, as in Unity.</summary>
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (obj != null)
-                Host.ScheduleDestroy(obj, t);
+                Host.ScheduleDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj) { if (obj != null) Host.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target) { }
 
-        public static Object Instantiate(Object original) { return Instantiate(original, null); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Instantiate(original);
-            Transform t = copy is GameObject ? ((GameObject)copy).transform : copy is Component ? ((Component)copy).transform : null;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
-
-        static Object Instantiate(Object original, Transform parent)
-        {
-            if (original is Component)
-            {
-                Component c = (Component)original;
-                GameObject go = (GameObject)Instantiate(c.gameObject);
-                return go.GetComponent(c.GetType());
-            }
-            if (original is GameObject)
-                return ((GameObject)original).Clone(parent);
-            Object copy = (Object)original.MemberwiseClone();
-            copy.destroyed = false;
-            return copy;
-        }
+        /// <summary>A copy of a GameObject, its components' fields and its children.</summary>
+        public static Object Instantiate(Object original) { return ((GameObject)original).Clone(null); }
 
         public static Object FindObjectOfType(Type type)
         {
@@ -95,8 +65,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-        public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
     }
 
     public sealed class GameObject : Object
@@ -106,8 +74,6 @@ namespace UnityEngine
 
         public int layer;
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -120,16 +86,10 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
 
-        public GameObject gameObject { get { return this; } }
-
-        public bool activeSelf { get { return isActive; } }
-
         public bool activeInHierarchy
         {
             get { return isActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public void SetActive(bool value)
         {
@@ -164,23 +124,12 @@ namespace UnityEngine
             return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         }
 
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
-        }
-
         public T GetComponent<T>() where T : class { return GetComponent(typeof(T)) as T; }
 
         public Component[] GetComponents(Type type)
         {
             return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
         }
-
-        public T[] GetComponents<T>() where T : class { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
-
-        public T GetComponentInChildren<T>() where T : class { return GetComponentsInChildren<T>().FirstOrDefault(); }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
@@ -203,8 +152,6 @@ namespace UnityEngine
                 child.gameObject.CollectInChildren(type, includeInactive, found);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -217,30 +164,11 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform)
-                child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-
         public bool CompareTag(string tag) { return this.tag == tag; }
 
         public static GameObject Find(string name)
         {
             return Host.FindObjects(typeof(GameObject)).Cast<GameObject>().FirstOrDefault(g => g.name == name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Host.FindObjects(typeof(GameObject)).Cast<GameObject>().Where(g => g.tag == tag).ToArray();
         }
 
         /// <summary>Deep copy of the object, its components' fields and its children.</summary>
@@ -296,71 +224,27 @@ namespace UnityEngine
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-
-        public Camera camera { get { return GetComponent<Camera>(); } }
-
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
-
-        public Component GetComponent(string type) { return owner.GetComponent(type); }
 
         public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 
-        public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
-
-        public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
-
-        public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
-
-        public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return owner.GetComponentsInChildren(type, includeInactive); }
-
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-
         public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            owner.BroadcastMessage(methodName, value, options);
-        }
 
         public bool CompareTag(string tag) { return owner.CompareTag(tag); }
     }
 
     public class Behaviour : Component
     {
-        bool isEnabled = true;
-
-        /// <summary>Switching off calls OnDisable at once; switching on calls OnEnable.</summary>
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set
-            {
-                if (isEnabled == value)
-                    return;
-                isEnabled = value;
-                if (owner != null && owner.activeInHierarchy && !destroyed)
-                    Host.Call(this, value ? "OnEnable" : "OnDisable", null);
-            }
-        }
-
-        public bool isActiveAndEnabled { get { return isEnabled && owner.activeInHierarchy; } }
+        public bool enabled = true;
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
         internal bool awoken;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
@@ -374,32 +258,13 @@ namespace UnityEngine
                 return null;
             }
             object[] args = method.GetParameters().Length == 0 ? null : new[] { value };
-            return Host.StartCoroutine(this, (IEnumerator)method.Invoke(this, args), methodName);
+            return Host.StartCoroutine(this, (IEnumerator)method.Invoke(this, args));
         }
 
-        public void StopCoroutine(string methodName) { Host.StopCoroutines(this, methodName); }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-
-        public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
-
-        public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.Invoke(this, methodName, time, repeatRate); }
-
-        public void CancelInvoke() { Host.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
+        public void StopAllCoroutines() { Host.StopCoroutines(this); }
     }
 
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
     }
 }

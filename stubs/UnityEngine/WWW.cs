@@ -8,14 +8,13 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task<byte[]> request;
 
         public WWW(string url)
         {
-            this.url = url;
             Uri uri;
             if (Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile)
                 request = Task.Run(() => File.ReadAllBytes(uri.LocalPath));
@@ -23,11 +22,7 @@ namespace UnityEngine
                 request = client.GetByteArrayAsync(url);
         }
 
-        public string url { get; private set; }
-
         public bool isDone { get { return request.IsCompleted; } }
-
-        public float progress { get { return isDone ? 1f : 0f; } }
 
         /// <summary>Null on success, else the failure's message. Waits for the request.</summary>
         public string error
@@ -39,12 +34,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes { get { return error == null ? request.Result : new byte[0]; } }
-
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
-
-        public Texture2D texture { get { return new Texture2D(bytes); } }
-
-        public void Dispose() { }
+        public string text { get { return error == null ? Encoding.UTF8.GetString(request.Result) : string.Empty; } }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -17,6 +18,9 @@ public class MenuManager : MonoBehaviour {
 
 	public MenuWindow CurrentMenu { get; private set; }
 
+	/// <summary>Raised as a menu opens (MenuOpen) and once it is open (MenuOpened); likewise on close.</summary>
+	public event Action<MenuWindow> MenuOpen, MenuOpened, MenuClose, MenuClosed;
+
 	public MenuWindow GetMenu(string menuName) {
 		foreach (MenuWindow menu in GetComponentsInChildren<MenuWindow>(true)) {
 			if (menu.name == menuName) {
@@ -35,8 +39,10 @@ public class MenuManager : MonoBehaviour {
 		if (!onTop && CurrentMenu != null && CurrentMenu != menu) {
 			CloseMenu(CurrentMenu.name, animated);
 		}
+		if (MenuOpen != null) MenuOpen(menu);
 		menu.SetState(MenuWindow.MenuState.Open);
 		CurrentMenu = menu;
+		if (MenuOpened != null) MenuOpened(menu);
 	}
 
 	public void CloseMenu(string menuName, bool animated = true) {
@@ -44,10 +50,12 @@ public class MenuManager : MonoBehaviour {
 		if (menu == null || menu.CurrentMenuState == MenuWindow.MenuState.Closed) {
 			return;
 		}
+		if (MenuClose != null) MenuClose(menu);
 		menu.SetState(MenuWindow.MenuState.Closed);
 		if (CurrentMenu == menu) {
 			CurrentMenu = null;
 		}
+		if (MenuClosed != null) MenuClosed(menu);
 	}
 }
 

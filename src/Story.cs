@@ -115,9 +115,3 @@ public static class TextUtils {
 		return mode == TextDisplayMode.UpperCase ? text.ToUpperInvariant() : text;
 	}
 }
-
-/// <summary>
-/// A pressable GUI button.
-/// </summary>
-public class Button : MonoBehaviour {
-}

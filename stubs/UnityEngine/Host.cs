@@ -72,6 +72,9 @@ namespace UnityEngine
         /// <summary>The next frame's OnGUI returns true for the first control drawn with this text.</summary>
         public static void Press(string controlText) { pressedControl = controlText; }
 
+        /// <summary>The player clicks the object: Unity sends a collider-backed object OnMouseUpAsButton.</summary>
+        public static void Click(GameObject go) { go.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver); }
+
         public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
 
         // ---- Objects ----

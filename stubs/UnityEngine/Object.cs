@@ -224,6 +224,8 @@ namespace UnityEngine
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
 
         public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }

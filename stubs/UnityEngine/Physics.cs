@@ -33,6 +33,21 @@ namespace UnityEngine
         public override Bounds bounds { get { return WorldBounds(center, size); } }
     }
 
+    /// <summary>A body that physics moves by its velocity unless it is kinematic.</summary>
+    public class Rigidbody : Component
+    {
+        public bool isKinematic;
+        public Vector3 velocity = Vector3.zero;
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
+        public Transform transform { get { return collider.transform; } }
+    }
+
     public class Collision
     {
         public Collider collider { get; internal set; }
@@ -49,9 +64,53 @@ namespace UnityEngine
             return Host.FindObjects(typeof(Collider)).Cast<Collider>().Where(c => c.enabled).ToList();
         }
 
+        /// <summary>The nearest collider whose bounds the ray meets within the distance, on the layers of the mask
+        /// (all but "Ignore Raycast" by default); triggers are hit too, as Unity's queriesHitTriggers.</summary>
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = ~(1 << 2))
+        {
+            hitInfo = new RaycastHit();
+            Vector3 d = direction.normalized;
+            float best = distance;
+            foreach (Collider c in Active())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0)
+                    continue;
+                float t = Enter(c.bounds, origin, d);
+                if (t >= 0f && t <= best)
+                {
+                    best = t;
+                    hitInfo = new RaycastHit { collider = c, point = origin + d * t, distance = t };
+                }
+            }
+            return hitInfo.collider != null;
+        }
+
+        /// <summary>The distance along the ray at which it enters the box (0 from inside), or -1.</summary>
+        static float Enter(Bounds b, Vector3 o, Vector3 d)
+        {
+            float near = 0f, far = float.PositiveInfinity;
+            float[] origin = { o.x, o.y, o.z }, dir = { d.x, d.y, d.z }, min = { b.min.x, b.min.y, b.min.z }, max = { b.max.x, b.max.y, b.max.z };
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(dir[i]) < 1e-8f)
+                {
+                    if (origin[i] < min[i] || origin[i] > max[i])
+                        return -1f;
+                    continue;
+                }
+                float t1 = (min[i] - origin[i]) / dir[i], t2 = (max[i] - origin[i]) / dir[i];
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+            }
+            return near <= far ? near : -1f;
+        }
+
         /// <summary>Sends Enter and Exit messages for the pairs of colliders that began or ceased to overlap.</summary>
         internal static void Step()
         {
+            foreach (Rigidbody body in Host.FindObjects(typeof(Rigidbody)).Cast<Rigidbody>())
+                if (!body.isKinematic)
+                    body.transform.position += body.velocity * Time.deltaTime;
             List<Collider> colliders = Active();
             HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
             for (int i = 0; i < colliders.Count; i++)
@@ -84,7 +143,7 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Vehicle", "GUI", "GUIInvisible", "Traffic", "LevelElement", "Terrain" };
+        static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Vehicle", "GUI", "GUIInvisible", "Traffic", "LevelElement", "Terrain", "TrafficCar", "Crossroad", "Camera" };
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(layers, layerName); }
     }

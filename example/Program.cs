@@ -17,6 +17,9 @@ public static class Scene
 	{
 		new GameObject("PluginManager", typeof(PluginManager));
 		new GameObject("ApplicationInitialization", typeof(ApplicationInitialization));
+		new GameObject("StoreManager", typeof(IAP.StoreManager));
+		new GameObject("LevelListManager", typeof(LevelListManager));
+		new GameObject("HandleLevelsUnlockIAP", typeof(HandleLevelsUnlockIAP));
 		var menus = new GameObject("MenuManager", typeof(MenuManager));
 		new GameObject("Loading", typeof(MenuWindow)).transform.parent = menus.transform;
 		menus.GetComponent<MenuManager>().OpenMenu("Loading");

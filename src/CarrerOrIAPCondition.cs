@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ParkingGame.Modes;
-using ParkingGame.Scoring;
 
 public class CarrerOrIAPCondition : ButtonCondition
 {
@@ -29,7 +27,7 @@ public class CarrerOrIAPCondition : ButtonCondition
 		bool completed = true;
 		for(int i=0;i<CurrentModeScoreData.Count;i++)
 		{
-			if(CurrentModeScoreData[i].LevelState==ball.Enum.LevelStateType.NotCompleted)
+			if(CurrentModeScoreData[i].levelState==LevelState.Locked || CurrentModeScoreData[i].levelState==LevelState.Unlocked)
 				completed = false;	
 		}
 		return completed;

@@ -118,6 +118,14 @@ public class PluginManager : MonoBehaviour
 		if (platform != null) platform.ShowPopup(title, message, buttons);
 	}
 
+	/// <summary>
+	/// What the platform's billing service says; nothing is bought before the plugin manager starts.
+	/// </summary>
+	public static bool IsInappBought(string key)
+	{
+		return platform != null && platform.IsInappBought(key);
+	}
+
 	public static void ReportScore(int score, string leaderboardId)
 	{
 		if (platform != null) platform.ReportScore(score, leaderboardId);

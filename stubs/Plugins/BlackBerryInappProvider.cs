@@ -1,6 +1,9 @@
 // Stand-in for the BlackBerry billing service behind the plugin manager's storeKit. Nothing can be
-// paid on this machine: every purchase answers unpaid (PurchaseFailEvent), no item is bought, and
-// there is nothing to restore. See README.md.
+// paid on this machine: every purchase the app asks for answers unpaid (PurchaseFailEvent), and
+// there is nothing to restore. Only Pay, the user paying on the service's own page (a test acting
+// as the user), buys an item; the service keeps it for this device, in later runs too. See README.md.
+using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public class BlackBerryInappProvider : MonoBehaviour
@@ -27,9 +30,22 @@ public class BlackBerryInappProvider : MonoBehaviour
 		if (PurchaseFailEvent != null) PurchaseFailEvent(key);
 	}
 
+	/// <summary>The service's record of the items paid for on this device.</summary>
+	static string Purchases { get { return Path.Combine(Application.persistentDataPath, "BlackBerryInapp.txt"); } }
+
+	/// <summary>
+	/// The user pays for the item: the service keeps the purchase and reports it to the running app.
+	/// </summary>
+	public static void Pay(string key)
+	{
+		File.AppendAllLines(Purchases, new[] { key });
+		foreach (BlackBerryInappProvider provider in FindObjectsOfType(typeof(BlackBerryInappProvider)))
+			if (provider.PurchaseSucesfullEvent != null) provider.PurchaseSucesfullEvent(key);
+	}
+
 	public bool IsInappBought(string key)
 	{
-		return false;
+		return File.Exists(Purchases) && File.ReadAllLines(Purchases).Contains(key);
 	}
 
 	public void RestoreInapps()

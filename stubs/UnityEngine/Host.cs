@@ -100,7 +100,7 @@ namespace UnityEngine
                 Wake((MonoBehaviour)c);
         }
 
-        /// <summary>Awake once, when the object is first active.</summary>
+        /// <summary>Awake once, when the object is first active; then OnEnable each time it becomes active.</summary>
         static void Wake(MonoBehaviour c)
         {
             if (!c.awoken)
@@ -108,6 +108,8 @@ namespace UnityEngine
                 c.awoken = true;
                 Call(c, "Awake", null);
             }
+            if (c.enabled && !c.destroyed && c.gameObject.activeInHierarchy)
+                Call(c, "OnEnable", null);
         }
 
         internal static void ActiveChanged(GameObject go, bool nowActive)

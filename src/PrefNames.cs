@@ -1,0 +1,6 @@
+/// <summary>
+/// PlayerPrefs keys, each used through its name.
+/// </summary>
+public enum PrefNames {
+	AllLevelUnlockedThisVersion
+}

@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IAP;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Buttons of the game scene, clicked through the stand-in, with the commands and conditions on them.
+/// </summary>
+public class ButtonTests : GameTest
+{
+	static MenuWindow Menu(string name)
+	{
+		var menu = new GameObject(name, typeof(MenuWindow)).GetComponent<MenuWindow>();
+		menu.transform.parent = MenuManager.Instance.transform;
+		return menu;
+	}
+
+	static T Button<T>(params Type[] parts) where T : Component
+	{
+		return new GameObject("Button", parts).GetComponent<T>();
+	}
+
+	static LevelState SavedState(int level)
+	{
+		var saved = Serializer.Deserialize<List<Dictionary<VehicleType, LevelScoreData>>>(File.ReadAllText(FileUtils.DataPath + "Scores/Career_Normal.txt"));
+		return saved[level].Count == 0 ? LevelState.Locked : saved[level][VehicleType.DefaultVehicle].levelState;
+	}
+
+	[Fact]
+	public void OpenMenuOnTopOpensItsMenuAndKeepsTheOneBelowOpen()
+	{
+		StartLevel();
+		MenuWindow pause = Menu("PauseMenu"), settings = Menu("Settings");
+		MenuManager.Instance.OpenMenu("PauseMenu");
+		Button<OpenMenuOnTopCommand>(typeof(Button), typeof(OpenMenuOnTopCommand)).menuName = "Settings";
+
+		Host.Click(GameObject.Find("Button"));
+
+		Assert.Equal(MenuWindow.MenuState.Open, settings.CurrentMenuState);
+		Assert.Equal(MenuWindow.MenuState.Open, pause.CurrentMenuState);
+	}
+
+	[Fact]
+	public void ToggleOpensAndClosesItsMenuAndFollowsAMenuClosedElsewhere()
+	{
+		StartLevel();
+		MenuWindow settings = Menu("Settings");
+		Button<ToggleMenuOnTopCommand>(typeof(SwitchButton), typeof(ToggleMenuOnTopCommand)).menuName = "Settings";
+		GameObject button = GameObject.Find("Button");
+		Host.Frame();
+
+		Host.Click(button);
+		Assert.Equal(MenuWindow.MenuState.Open, settings.CurrentMenuState);
+		Host.Click(button);
+		Assert.Equal(MenuWindow.MenuState.Closed, settings.CurrentMenuState);
+		Host.Click(button);
+		MenuManager.Instance.CloseMenu("Settings");
+
+		Assert.False(button.GetComponent<SwitchButton>().State);
+		Assert.Equal(MenuWindow.MenuState.Closed, settings.CurrentMenuState);
+	}
+
+	[Fact]
+	public void SkipLevelUnlocksTheNextLevelUsesOneSkipAndHides()
+	{
+		StartLevel();
+		BlackBerryInappProvider.Pay("iap_skip_level");
+		Assert.Equal(1, PlayerPrefs.GetInt("iap_skip_level"));
+		GameObject button = Button<Button>(typeof(Button), typeof(UnlockLevelCommand)).gameObject;
+		Assert.True(button.activeInHierarchy);
+
+		Host.Click(button);
+
+		Assert.Equal(LevelState.Unlocked, SavedState(1));
+		Assert.Equal(0, PlayerPrefs.GetInt("iap_skip_level"));
+		Assert.False(button.activeInHierarchy);
+	}
+
+	[Fact]
+	public void SkipLevelIsHiddenOnTheModesLastLevel()
+	{
+		StartLevel("level2");
+
+		Assert.False(Button<Button>(typeof(Button), typeof(UnlockLevelCommand)).gameObject.activeInHierarchy);
+	}
+
+	/// <summary>A button to the second mode's levels, for owners of all levels or players who finished the career.</summary>
+	static GameObject GatedButton()
+	{
+		Menu("Shop");
+		Menu("Levels");
+		GameObject button = new GameObject("Button", typeof(Button), typeof(CarrerOrIAPCondition), typeof(OpenMenuOnTopCommand));
+		CarrerOrIAPCondition condition = button.GetComponent<CarrerOrIAPCondition>();
+		condition.itemID = IAPItemID.iap_level_all;
+		condition.menuPopupName = "Shop";
+		button.GetComponent<OpenMenuOnTopCommand>().menuName = "Levels";
+		return button;
+	}
+
+	[Fact]
+	public void UnpaidWithTheCareerNotCompleteTheButtonOpensTheShopInsteadUntilTheItemIsBought()
+	{
+		StartLevel();
+		GameObject button = GatedButton();
+
+		Host.Click(button);
+		Assert.Equal(MenuWindow.MenuState.Open, MenuManager.Instance.GetMenu("Shop").CurrentMenuState);
+		Assert.Equal(MenuWindow.MenuState.Closed, MenuManager.Instance.GetMenu("Levels").CurrentMenuState);
+		BlackBerryInappProvider.Pay("iap_level_all");
+		Host.Click(button);
+
+		Assert.Equal(MenuWindow.MenuState.Open, MenuManager.Instance.GetMenu("Levels").CurrentMenuState);
+	}
+
+	[Fact]
+	public void WithEveryLevelOfTheModeFinishedTheButtonRunsUnpaid()
+	{
+		StartLevel();
+		Assert.True(Drive());
+		Host.Reset();
+		StartLevel("level2");
+		Assert.True(Drive());
+		GameObject button = GatedButton();
+
+		Host.Click(button);
+
+		Assert.Equal(MenuWindow.MenuState.Closed, MenuManager.Instance.GetMenu("Shop").CurrentMenuState);
+		Assert.Equal(MenuWindow.MenuState.Open, MenuManager.Instance.GetMenu("Levels").CurrentMenuState);
+	}
+
+	[Fact]
+	public void OwningAllLevelsUnlocksEveryLevelOncePerAppVersion()
+	{
+		BlackBerryInappProvider.Pay("iap_level_all");
+		StartLevel();
+		Assert.Equal(LevelState.Unlocked, SavedState(1));
+
+		Host.Reset();
+		StartLevel();
+
+		Assert.Single(Debug.Messages, m => m.StartsWith("UNLOCKING ALL"));
+	}
+
+	[Fact]
+	public void UnpaidNothingIsUnlockedAndTheVersionIsNotCheckedAgain()
+	{
+		StartLevel();
+		Assert.Equal(LevelState.Locked, SavedState(1));
+		BlackBerryInappProvider.Pay("iap_level_all");
+
+		Host.Reset();
+		StartLevel();
+
+		Assert.Equal(LevelState.Locked, SavedState(1));
+	}
+}

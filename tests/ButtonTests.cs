@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using IAP;
 using UnityEngine;
 using Xunit;
@@ -18,9 +17,9 @@ public class ButtonTests : GameTest
 		return menu;
 	}
 
-	static T Button<T>(params Type[] parts) where T : Component
+	static GameObject Button(params Type[] parts)
 	{
-		return new GameObject("Button", parts).GetComponent<T>();
+		return new GameObject("Button", parts);
 	}
 
 	static LevelState SavedState(int level)
@@ -35,9 +34,10 @@ public class ButtonTests : GameTest
 		StartLevel();
 		MenuWindow pause = Menu("PauseMenu"), settings = Menu("Settings");
 		MenuManager.Instance.OpenMenu("PauseMenu");
-		Button<OpenMenuOnTopCommand>(typeof(Button), typeof(OpenMenuOnTopCommand)).menuName = "Settings";
+		GameObject button = Button(typeof(Button), typeof(OpenMenuOnTopCommand));
+		button.GetComponent<OpenMenuOnTopCommand>().menuName = "Settings";
 
-		Host.Click(GameObject.Find("Button"));
+		Host.Click(button);
 
 		Assert.Equal(MenuWindow.MenuState.Open, settings.CurrentMenuState);
 		Assert.Equal(MenuWindow.MenuState.Open, pause.CurrentMenuState);
@@ -48,8 +48,8 @@ public class ButtonTests : GameTest
 	{
 		StartLevel();
 		MenuWindow settings = Menu("Settings");
-		Button<ToggleMenuOnTopCommand>(typeof(SwitchButton), typeof(ToggleMenuOnTopCommand)).menuName = "Settings";
-		GameObject button = GameObject.Find("Button");
+		GameObject button = Button(typeof(SwitchButton), typeof(ToggleMenuOnTopCommand));
+		button.GetComponent<ToggleMenuOnTopCommand>().menuName = "Settings";
 		Host.Frame();
 
 		Host.Click(button);
@@ -69,7 +69,7 @@ public class ButtonTests : GameTest
 		StartLevel();
 		BlackBerryInappProvider.Pay("iap_skip_level");
 		Assert.Equal(1, PlayerPrefs.GetInt("iap_skip_level"));
-		GameObject button = Button<Button>(typeof(Button), typeof(UnlockLevelCommand)).gameObject;
+		GameObject button = Button(typeof(Button), typeof(UnlockLevelCommand));
 		Assert.True(button.activeInHierarchy);
 
 		Host.Click(button);
@@ -84,7 +84,7 @@ public class ButtonTests : GameTest
 	{
 		StartLevel("level2");
 
-		Assert.False(Button<Button>(typeof(Button), typeof(UnlockLevelCommand)).gameObject.activeInHierarchy);
+		Assert.False(Button(typeof(Button), typeof(UnlockLevelCommand)).activeInHierarchy);
 	}
 
 	/// <summary>A button to the second mode's levels, for owners of all levels or players who finished the career.</summary>
@@ -92,7 +92,7 @@ public class ButtonTests : GameTest
 	{
 		Menu("Shop");
 		Menu("Levels");
-		GameObject button = new GameObject("Button", typeof(Button), typeof(CarrerOrIAPCondition), typeof(OpenMenuOnTopCommand));
+		GameObject button = Button(typeof(Button), typeof(CarrerOrIAPCondition), typeof(OpenMenuOnTopCommand));
 		CarrerOrIAPCondition condition = button.GetComponent<CarrerOrIAPCondition>();
 		condition.itemID = IAPItemID.iap_level_all;
 		condition.menuPopupName = "Shop";

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The app's start: it starts the plugin manager, then reports the app initialized.
+/// The app's start: it starts the plugin manager and, once, the video replay, then reports the app
+/// initialized.
 /// </summary>
 public class ApplicationInitialization : MonoBehaviour {
 	public static event Action InitializedEvent;
@@ -11,6 +12,7 @@ public class ApplicationInitialization : MonoBehaviour {
 
 	void Start() {
 		PluginManager.StartPluginManager();
+		if (!IsInitialized) VideoReplayManager.Instance.Init();
 		IsInitialized = true;
 		if (InitializedEvent != null) {
 			InitializedEvent();

@@ -245,6 +245,82 @@ public class BlackBerryPluginManager : PlatformPluginManager
     }
     #endregion
 
+    #region VideoMethods
+    // BlackBerry registers no video recorder: recording is not supported, nothing is ever being
+    // recorded, and no thumbnail can be loaded.
+    public override bool IsRecordingSupported()
+    {
+        NoVideoRecorder("IsRecordingSupported");
+        return false;
+    }
+
+    public override bool IsDuringRecordingVideo()
+    {
+        return false;
+    }
+
+    public override bool IsRecordingVideoPaused()
+    {
+        return false;
+    }
+
+    public override void ShowVideoManager()
+    {
+        NoVideoRecorder("ShowVideoManager");
+    }
+
+    public override void PlayLastRecordingVideo()
+    {
+        NoVideoRecorder("PlayLastRecordingVideo");
+    }
+
+    public override void SetVideoMetadata(VideoManagerMetadata key, string value)
+    {
+        NoVideoRecorder("SetVideoMetadata " + key + "=" + value);
+    }
+
+    public override void StartRecordingVideo()
+    {
+        NoVideoRecorder("StartRecordingVideo");
+    }
+
+    public override void StopRecordingVideo()
+    {
+        NoVideoRecorder("StopRecordingVideo");
+    }
+
+    public override void PauseRecordingVideo()
+    {
+        NoVideoRecorder("PauseRecordingVideo");
+    }
+
+    public override void ResumeRecordingVideo()
+    {
+        NoVideoRecorder("ResumeRecordingVideo");
+    }
+
+    public override void VideoSharingModal()
+    {
+        NoVideoRecorder("VideoSharingModal");
+    }
+
+    public override void TakeThumbnail()
+    {
+        NoVideoRecorder("TakeThumbnail");
+    }
+
+    public override void LoadThumbnailFromFile(string filePath)
+    {
+        NoVideoRecorder("LoadThumbnailFromFile " + filePath);
+        OnThumbnailLoadError();
+    }
+
+    private void NoVideoRecorder(string call)
+    {
+        Debug.Log(call + ": no video recorder on Blackberry");
+    }
+    #endregion
+
     #region Notifications
     public void OnBannerHide()
     {

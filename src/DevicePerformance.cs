@@ -10,6 +10,11 @@ namespace Performance
 		Fast
 	}
 
+	public enum PerformanceFunctionality
+	{
+		EVERYPLAY
+	}
+
 	/// <summary>
 	/// Classes the device by its memory and sets the shader level to match.
 	/// </summary>
@@ -27,6 +32,20 @@ namespace Performance
 				return memory < 512 ? DevicePerformanceClass.Slow : memory < 1024 ? DevicePerformanceClass.Medium_Slow
 					: memory < 2048 ? DevicePerformanceClass.Medium_Fast : DevicePerformanceClass.Fast;
 			}
+		}
+
+		/// <summary>
+		/// Every functionality sees the device in its one class.
+		/// </summary>
+		public bool ClassSlowerEqual(PerformanceFunctionality functionality, DevicePerformanceClass deviceClass) {
+			return DeviceClass <= deviceClass;
+		}
+
+		/// <summary>
+		/// This version keeps no list of devices on which a functionality is turned off.
+		/// </summary>
+		public bool IsFunctionalityDisabledOnDevice(PerformanceFunctionality functionality) {
+			return false;
 		}
 
 		public void SetShaders() {

@@ -88,6 +88,7 @@ public abstract class PlatformPluginManager : MonoBehaviour
 		document.LoadXml(www.text);
 		remoteParameters = new Dictionary<string, string>();
 		sequences = new Dictionary<string, AdSequence>();
+		valvitixPrompt = null;
 		foreach (XmlElement value in document.DocumentElement.SelectNodes("value"))
 		{
 			string key = value.GetAttribute("key");
@@ -275,6 +276,11 @@ public abstract class PlatformPluginManager : MonoBehaviour
 		PluginManager.OnPromptCancelled();
 	}
 
+	protected void OnThumbnailLoadError()
+	{
+		PluginManager.OnThumbnailLoadError();
+	}
+
 	#endregion
 
 	#region Parsing helpers
@@ -340,6 +346,19 @@ public abstract class PlatformPluginManager : MonoBehaviour
 	public abstract bool LaunchPropeller();
 	public abstract bool LaunchPropellerAferMatch(int score);
 	public abstract void GetChallengeCounts();
+	public abstract void ShowVideoManager();
+	public abstract void PlayLastRecordingVideo();
+	public abstract void SetVideoMetadata(VideoManagerMetadata key, string value);
+	public abstract void StartRecordingVideo();
+	public abstract void StopRecordingVideo();
+	public abstract void PauseRecordingVideo();
+	public abstract void ResumeRecordingVideo();
+	public abstract bool IsDuringRecordingVideo();
+	public abstract bool IsRecordingVideoPaused();
+	public abstract bool IsRecordingSupported();
+	public abstract void VideoSharingModal();
+	public abstract void TakeThumbnail();
+	public abstract void LoadThumbnailFromFile(string filePath);
 	protected abstract void InitUtilityProviders();
 	protected abstract void InitAdProviders();
 

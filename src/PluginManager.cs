@@ -20,6 +20,9 @@ public class PluginManager : MonoBehaviour
 	public static event AdAction DisableAllTouchesEvent;
 	public static event AdAction StartRecordingVideoEvent;
 	public static event AdAction StopRecordingVideoEvent;
+	public static event AdActionString ThumbnailReadyAtFilePathEvent;
+	public static event AdAction<Texture2D> ThumbnailLoadSuccessEvent;
+	public static event AdAction ThumbnailLoadErrorEvent;
 
 	/// <summary>
 	/// Compares equal to null once its object is destroyed, and is then created again.
@@ -118,6 +121,74 @@ public class PluginManager : MonoBehaviour
 		if (platform != null) platform.ShowPopup(title, message, buttons);
 	}
 
+	public static void ShowVideoManager()
+	{
+		if (platform != null) platform.ShowVideoManager();
+	}
+
+	public static void PlayLastRecordingVideo()
+	{
+		if (platform != null) platform.PlayLastRecordingVideo();
+	}
+
+	public static void SetVideoMetadata(VideoManagerMetadata key, string value)
+	{
+		if (platform != null) platform.SetVideoMetadata(key, value);
+	}
+
+	public static void StartRecordingVideo()
+	{
+		if (platform != null) platform.StartRecordingVideo();
+	}
+
+	public static void StopRecordingVideo()
+	{
+		if (platform != null) platform.StopRecordingVideo();
+	}
+
+	public static void PauseRecordingVideo()
+	{
+		if (platform != null) platform.PauseRecordingVideo();
+	}
+
+	public static void ResumeRecordingVideo()
+	{
+		if (platform != null) platform.ResumeRecordingVideo();
+	}
+
+	public static bool IsDuringRecordingVideo()
+	{
+		return platform != null && platform.IsDuringRecordingVideo();
+	}
+
+	public static bool IsRecordingVideoPaused()
+	{
+		return platform != null && platform.IsRecordingVideoPaused();
+	}
+
+	public static bool IsRecordingSupported()
+	{
+		return platform != null && platform.IsRecordingSupported();
+	}
+
+	public static void VideoSharingModal()
+	{
+		if (platform != null) platform.VideoSharingModal();
+	}
+
+	public static void TakeThumbnail()
+	{
+		if (platform != null) platform.TakeThumbnail();
+	}
+
+	/// <summary>
+	/// The thumbnail comes back as ThumbnailLoadSuccessEvent or ThumbnailLoadErrorEvent.
+	/// </summary>
+	public static void LoadThumbnailFromFile(string filePath)
+	{
+		if (platform != null) platform.LoadThumbnailFromFile(filePath);
+	}
+
 	public static void ReportScore(int score, string leaderboardId)
 	{
 		if (platform != null) platform.ReportScore(score, leaderboardId);
@@ -168,4 +239,5 @@ public class PluginManager : MonoBehaviour
 	internal static void OnPromptWithOneFieldFinished(string text) { if (PromptWithOneFieldFinishedEvent != null) PromptWithOneFieldFinishedEvent(text); }
 	internal static void OnPromptWithTwoFieldFinished(string text1, string text2) { if (PromptWithTwoFieldFinishedEvent != null) PromptWithTwoFieldFinishedEvent(text1, text2); }
 	internal static void OnPromptCancelled() { if (PromptCancelledEvent != null) PromptCancelledEvent(); }
+	internal static void OnThumbnailLoadError() { if (ThumbnailLoadErrorEvent != null) ThumbnailLoadErrorEvent(); }
 }

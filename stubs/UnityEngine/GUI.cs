@@ -12,4 +12,17 @@ namespace UnityEngine
             return true;
         }
     }
+
+    public sealed class GUILayoutOption
+    {
+        internal GUILayoutOption() { }
+    }
+
+    /// <summary>Automatic layout; nothing is laid out: a button returns true as GUI.Button does.</summary>
+    public static class GUILayout
+    {
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(new Rect(), text); }
+
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+    }
 }

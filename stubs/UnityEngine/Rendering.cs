@@ -24,6 +24,10 @@ namespace UnityEngine
     {
     }
 
+    public class Texture2D : Texture
+    {
+    }
+
     public class Shader : Object
     {
         public static int globalMaximumLOD = int.MaxValue;

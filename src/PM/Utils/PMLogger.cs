@@ -27,3 +27,13 @@ namespace PM.Utils
 	{
 	}
 }
+
+namespace BRANODEX.Utils
+{
+	/// <summary>
+	/// The older name of PM.Utils: the same native utilities.
+	/// </summary>
+	public class PMNativeUtils : PM.Utils.PMNativeUtils
+	{
+	}
+}

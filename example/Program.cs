@@ -67,6 +67,7 @@ public static class Program
 		Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Time {0:F2}s of {1:F2}s", game.ElapsedTime, game.BestTime));
 		Console.WriteLine("Score " + game.Score.finalScore + ", stars " + game.Score.StarCount
 			+ (game.Score.isHighscore ? ", a new best" : "") + (game.NextWasUnlocked ? ", next level unlocked" : ""));
+		Console.WriteLine("Video replay: " + (VideoReplayManager.Instance.IsRecoringSupported() ? "the run was recorded" : "not supported on this platform, nothing recorded"));
 		string saved = FileUtils.DataPath + "Scores/" + GameSettings.Instance.levelSettings.GameMode + "_"
 			+ GameSettings.Instance.levelSettings.GameDifficulty + ".txt";
 		Console.WriteLine("Saved " + saved + ":");

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Sends every ad request to the single provider stored under "BBA", and purchases to storeKit.
-/// Leaderboards, achievements and mail are stubs that report nothing or false.
+/// Leaderboards, achievements, mail and video recording are stubs that report nothing or false.
 /// </summary>
 public class BlackBerryPluginManager : PlatformPluginManager
 {

@@ -23,6 +23,14 @@ public static class Scene
 		new GameObject("AudioManager", typeof(AudioManager));
 		new GameObject("EndGameAnimation", typeof(EndGameAnimation));
 		new GameObject("StatsTrackingController", typeof(StatsTrackingController));
+		var camera = new GameObject("Main Camera", typeof(Camera), typeof(CarCameras), typeof(ObstaclesCheck), typeof(CameraQualitySettings), typeof(CameraSettingsManager));
+		camera.GetComponent<CarCameras>().meshHiding.enableMeshHiding = true;
+		var cameraCollider = new GameObject("CameraCollider", typeof(BoxCollider));
+		cameraCollider.GetComponent<BoxCollider>().isTrigger = true;
+		cameraCollider.layer = LayerMask.NameToLayer("Camera");
+		cameraCollider.transform.parent = camera.transform;
+		camera.GetComponent<ObstaclesCheck>().cameraColliders = new[] { cameraCollider };
+		camera.GetComponent<ObstaclesCheck>().collisionLayerMask = 1 << LayerMask.NameToLayer("Default");
 		return new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
 	}
 }
@@ -51,6 +59,9 @@ public static class Program
 		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen; frame++)
 		{
 			Host.Frame();
+			if (frame % 60 == 0 && game.Vehicle != null)
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  vehicle at {1}, camera at {2}", Time.time,
+					game.Vehicle.transform.position, CameraSettingsManager.Instance.CarCamera.transform.position));
 			if (game.GameState != state)
 			{
 				state = game.GameState;

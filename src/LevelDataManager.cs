@@ -53,7 +53,7 @@ public class LevelDataManager {
 		levelRoot = new GameObject("Level");
 		foreach (ElementData record in levelData.elements) {
 			var elementObject = new GameObject(record.type);
-			elementObject.layer = LayerMask.NameToLayer("LevelElement");
+			elementObject.layer = LayerMask.NameToLayer(record.layer);
 			elementObject.transform.parent = levelRoot.transform;
 			elementObject.AddComponent<BoxCollider>().isTrigger = true;
 			var element = (LevelElement) elementObject.AddComponent(Type.GetType(record.type, true));
@@ -103,5 +103,9 @@ public class LevelDataManager {
 	[Serializable]
 	public class ElementData : LevelElementSerializable {
 		public string type;
+		/// <summary>
+		/// Scenery the camera must not pass through, such as a wall, goes on the "Default" layer.
+		/// </summary>
+		public string layer = "LevelElement";
 	}
 }

@@ -47,6 +47,7 @@ namespace UnityEngine
             Physics.Step();
             ForEachBehaviour("Update");
             ResumeCoroutines();
+            ForEachBehaviour("LateUpdate");
             DrawGUI();
             DestroyPending();
         }

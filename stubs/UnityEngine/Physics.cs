@@ -143,6 +143,12 @@ namespace UnityEngine
 
     public struct LayerMask
     {
+        int mask;
+
+        public static implicit operator int(LayerMask layerMask) { return layerMask.mask; }
+
+        public static implicit operator LayerMask(int mask) { return new LayerMask { mask = mask }; }
+
         static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Vehicle", "GUI", "GUIInvisible", "Traffic", "LevelElement", "Terrain", "TrafficCar", "Crossroad", "Camera" };
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(layers, layerName); }

@@ -201,6 +201,9 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write("Warning: ", message); }
 
         public static void LogError(object message) { Write("Error: ", message); }
+
+        /// <summary>Nothing is drawn.</summary>
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public static class SystemInfo

@@ -82,7 +82,8 @@ public class ButtonTests : GameTest
 	[Fact]
 	public void SkipLevelIsHiddenOnTheModesLastLevel()
 	{
-		StartLevel("level2");
+		string[] levels = LevelDataManager.Instance.GetLevelList(GameMode.Career);
+		StartLevel(levels[levels.Length - 1]);
 
 		Assert.False(Button(typeof(Button), typeof(UnlockLevelCommand)).activeInHierarchy);
 	}
@@ -120,9 +121,10 @@ public class ButtonTests : GameTest
 	{
 		StartLevel();
 		Assert.True(Drive());
-		Host.Reset();
-		StartLevel("level2");
-		Assert.True(Drive());
+		List<LevelScoreData> scores = LevelScoreDataManager.Instance.LoadModeScores(GameMode.Career, GameDifficulty.Normal, VehicleType.DefaultVehicle);
+		foreach (LevelScoreData score in scores)
+			score.levelState = LevelState.Gold;
+		LevelScoreDataManager.Instance.SaveModeScores(scores, GameMode.Career, GameDifficulty.Normal, VehicleType.DefaultVehicle);
 		GameObject button = GatedButton();
 
 		Host.Click(button);

@@ -1,7 +1,7 @@
 // The start. Unity would load the game scene and run its frame loop; no scene is among the sources, so this
 // program does that part: it creates the scene's root objects with the game's own components, runs frames on
 // the engine stand-in, and holds the throttle as a player would until the level ends.
-// Arguments: [level name, default level1] [throttle 0..1, default 1] [folder for saved data]
+// Arguments: [level name, default level1, or mode/level name] [throttle 0..1, default 1] [folder for saved data]
 using System;
 using System.Globalization;
 using System.IO;
@@ -23,7 +23,14 @@ public static class Scene
 		new GameObject("AudioManager", typeof(AudioManager));
 		new GameObject("EndGameAnimation", typeof(EndGameAnimation));
 		new GameObject("StatsTrackingController", typeof(StatsTrackingController));
-		return new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
+		new GameObject("StatisticsManager", typeof(StatisticsManager));
+		GameManager game = new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
+		// The HUD's parking precision bar, with the marker of the required precision on it.
+		var hud = new GameObject("ParkingIndicator", typeof(ParkingIndicator)).GetComponent<ParkingIndicator>();
+		hud.precisionBar = new GameObject("PrecisionBar", typeof(exSprite)).GetComponent<exSprite>();
+		hud.requiredPrecisionIndicator = new GameObject("RequiredPrecision").transform;
+		hud.precisionBar.transform.parent = hud.requiredPrecisionIndicator.parent = hud.transform;
+		return game;
 	}
 }
 
@@ -31,7 +38,10 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		GameSettings.Instance.levelSettings.LevelName = args.Length > 0 ? args[0] : "level1";
+		string[] level = (args.Length > 0 ? args[0] : "level1").Split('/');
+		if (level.Length > 1)
+			GameSettings.Instance.levelSettings.GameMode = (GameMode)Enum.Parse(typeof(GameMode), level[0]);
+		GameSettings.Instance.levelSettings.LevelName = level[level.Length - 1];
 		float throttle = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 1f;
 		if (args.Length > 2)
 			Application.persistentDataPath = Path.GetFullPath(args[2]);
@@ -47,6 +57,8 @@ public static class Program
 			"{0,6:F2}s  Application initialized, plugin manager started", Time.time));
 		GameManager game = Scene.Create();
 		GameState state = game.GameState;
+		ParkingIndicator hud = UnityEngine.Object.FindObjectOfType<ParkingIndicator>();
+		float shown = 0f;
 		Console.WriteLine("Level " + GameSettings.Instance.levelSettings.LevelName + ", throttle " + throttle);
 		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen; frame++)
 		{
@@ -57,6 +69,17 @@ public static class Program
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  {1}", Time.time, state));
 				if (state == GameState.WaitingForPlayer)
 					Input.SetAxis("Vertical", throttle);
+			}
+			// The player brakes while the precision bar is up, that is in a parking zone, and drives on when it is not.
+			bool barUp = hud.gameObject.layer == LayerMask.NameToLayer("GUI");
+			if (game.GameState == GameState.Playing)
+				Input.SetAxis("Vertical", barUp ? -1f : throttle);
+			float bar = hud.precisionBar.transform.localScale.x;
+			if (barUp && Math.Abs(bar - shown) >= 0.1f || shown > 0 && bar == 0)
+			{
+				shown = bar;
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  Precision {1:F2}, required {2:F2}",
+					Time.time, bar, hud.requiredPrecisionIndicator.localPosition.x));
 			}
 		}
 		if (game.GameState != GameState.EndGameScreen)

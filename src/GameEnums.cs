@@ -4,7 +4,8 @@
 /// </summary>
 public enum GameMode
 {
-	Career
+	Career,
+	Parking
 }
 
 public enum GameDifficulty

@@ -57,6 +57,9 @@ public class LevelDataManager {
 			elementObject.transform.parent = levelRoot.transform;
 			elementObject.AddComponent<BoxCollider>().isTrigger = true;
 			var element = (LevelElement) elementObject.AddComponent(Type.GetType(record.type, true));
+			if (element is PreciseParkingFinish) {
+				AddParkingBay(elementObject);
+			}
 			element.Load(record);
 			LevelElementManager.Instance.Elements.Add(element);
 		}
@@ -82,7 +85,25 @@ public class LevelDataManager {
 		body.transform.localPosition = Vector3.zero;
 		body.transform.localRotation = Quaternion.identity;
 		body.transform.localScale = new Vector3(2f, 1.5f, 4.5f);
-		return body.AddComponent<Vehicle>();
+		var vehicle = body.AddComponent<Vehicle>();
+		body.AddComponent<VehicleStatsMeter>().distanceNotificationThreshold = 10f;
+		return vehicle;
+	}
+
+	/// <summary>
+	/// A parking finish holds its bay: a VehiclePlacement with blank placeholder art, a box for the outline tiles
+	/// and the pointer, and a hidden free-parking area.
+	/// </summary>
+	private static void AddParkingBay(GameObject finish) {
+		var tile = new GameObject("OutlineTile", typeof(MeshRenderer));
+		var area = new GameObject("StretchableArea", typeof(MeshRenderer), typeof(WaypointVisual));
+		tile.transform.parent = finish.transform;
+		area.transform.parent = finish.transform;
+		area.SetActive(false);
+		var placement = finish.AddComponent<VehiclePlacement>();
+		placement.outlineTile = tile;
+		placement.pointer = tile;
+		placement.stretchableArea = area.GetComponent<WaypointVisual>();
 	}
 
 	[Serializable]

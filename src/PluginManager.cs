@@ -123,6 +123,16 @@ public class PluginManager : MonoBehaviour
 		if (platform != null) platform.ReportScore(score, leaderboardId);
 	}
 
+	public static void ReportAchievement(string achievementId, float percent)
+	{
+		if (platform != null) platform.ReportAchievement(achievementId, percent);
+	}
+
+	public static void ShowAchievements()
+	{
+		if (platform != null) platform.ShowAchievements();
+	}
+
 	/// <summary>
 	/// This platform has no analytics provider: the event goes to the log.
 	/// </summary>

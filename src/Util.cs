@@ -35,4 +35,18 @@ public static class Util
 		}
 		return bounds;
 	}
+
+	/// <summary>
+	/// Puts the object and all its children on the layer.
+	/// </summary>
+	public static void MoveToLayer(Transform root, int layer) {
+		root.gameObject.layer = layer;
+		foreach (Transform child in root) {
+			MoveToLayer(child, layer);
+		}
+	}
+
+	public static int BoolToInt(bool value) {
+		return value ? 1 : 0;
+	}
 }

@@ -54,13 +54,13 @@ public class VehicleStatsMeter : MonoBehaviour
             {
                 distanceReverse += vehicle.Velocity * Time.deltaTime;
 
-                CheckForNotification(distanceReverse + startDistanceReverse, ref lastSignaledDistanceReverse, OnDistanceThresholdReached);
+                CheckForNotification(distanceReverse + startDistanceReverse, ref lastSignaledDistanceReverse, OnReverseDistanceThresholdReached);
             }
             else
             {
                 distance += vehicle.Velocity * Time.deltaTime;
 
-                CheckForNotification(distance + startDistance, ref lastSignaledDistanceForwards, OnReverseDistanceThresholdReached);
+                CheckForNotification(distance + startDistance, ref lastSignaledDistanceForwards, OnDistanceThresholdReached);
             }
         }
     }

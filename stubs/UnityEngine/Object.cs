@@ -47,8 +47,15 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target) { }
 
-        /// <summary>A copy of a GameObject, its components' fields and its children.</summary>
-        public static Object Instantiate(Object original) { return ((GameObject)original).Clone(null); }
+        /// <summary>A copy of a GameObject, its components' fields and its children; for a component, the copy's
+        /// component of that type.</summary>
+        public static Object Instantiate(Object original)
+        {
+            Component component = original as Component;
+            if (component != null)
+                return component.gameObject.Clone(null).GetComponent(component.GetType());
+            return ((GameObject)original).Clone(null);
+        }
 
         public static Object FindObjectOfType(Type type)
         {
@@ -169,6 +176,14 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             return Host.FindObjects(typeof(GameObject)).Cast<GameObject>().FirstOrDefault(g => g.name == name);
+        }
+
+        /// <summary>An active object with the tag, or null.</summary>
+        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return Host.FindObjects(typeof(GameObject)).Cast<GameObject>().Where(g => g.tag == tag).ToArray();
         }
 
         /// <summary>Deep copy of the object, its components' fields and its children.</summary>

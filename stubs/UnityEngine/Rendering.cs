@@ -59,6 +59,16 @@ namespace UnityEngine
     {
     }
 
+    public class Mesh : Object
+    {
+        public Bounds bounds;
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+    }
+
     public class Camera : Behaviour
     {
         public float farClipPlane = 1000f;

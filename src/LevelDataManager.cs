@@ -86,6 +86,7 @@ public class LevelDataManager {
 		body.transform.localRotation = Quaternion.identity;
 		body.transform.localScale = new Vector3(2f, 1.5f, 4.5f);
 		var vehicle = body.AddComponent<Vehicle>();
+		// Its stats meter reports every 10 m driven.
 		body.AddComponent<VehicleStatsMeter>().distanceNotificationThreshold = 10f;
 		return vehicle;
 	}
@@ -95,7 +96,7 @@ public class LevelDataManager {
 	/// and the pointer, and a hidden free-parking area.
 	/// </summary>
 	private static void AddParkingBay(GameObject finish) {
-		var tile = new GameObject("OutlineTile", typeof(MeshRenderer));
+		var tile = new GameObject("Placeholder", typeof(MeshRenderer));
 		var area = new GameObject("StretchableArea", typeof(MeshRenderer), typeof(WaypointVisual));
 		tile.transform.parent = finish.transform;
 		area.transform.parent = finish.transform;

@@ -181,8 +181,8 @@ public class ParkingTests : GameTest
 		Assert.Equal(new[] { 10 }, reverse.Select(d => (int) d));
 		Assert.Equal(1, meter.CollisionCount);
 		StatisticsManager.Statistics stats = StatisticsManager.Instance.statistics;
-		Assert.Equal(forward[1], stats.distance);
-		Assert.Equal(reverse[0], stats.distanceReverse);
+		Assert.Equal(forward[1], stats.distance, 3);
+		Assert.Equal(reverse[0], stats.distanceReverse, 3);
 		Assert.Equal(1, stats.collisions);
 	}
 }

@@ -23,6 +23,7 @@ public static class Scene
 		new GameObject("AudioManager", typeof(AudioManager));
 		new GameObject("EndGameAnimation", typeof(EndGameAnimation));
 		new GameObject("StatsTrackingController", typeof(StatsTrackingController));
+		new GameObject("Road", typeof(Road));
 		return new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
 	}
 }
@@ -48,6 +49,8 @@ public static class Program
 		GameManager game = Scene.Create();
 		GameState state = game.GameState;
 		Console.WriteLine("Level " + GameSettings.Instance.levelSettings.LevelName + ", throttle " + throttle);
+		game.TimePenaltyApplied += penalty => Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
+			"{0,6:F2}s  Hit an obstacle: {1:F2}s added to the time", Time.time, penalty));
 		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen; frame++)
 		{
 			Host.Frame();

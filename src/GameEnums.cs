@@ -7,9 +7,13 @@ public enum GameMode
 	Career
 }
 
+/// <summary>
+/// Normal stays the default; on Baby the mines do not go off.
+/// </summary>
 public enum GameDifficulty
 {
-	Normal
+	Normal,
+	Baby
 }
 
 public enum VehicleType

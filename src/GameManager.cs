@@ -119,7 +119,10 @@ public class GameManager : MonoBehaviour {
 		LoadLevel();
 	}
 
-	readonly string levelURL = "http://www.levels.example/AdManager/Levels/";
+	/// <summary>
+	/// The folder of the level server that LoadLevelWWW reads "name.txt" from.
+	/// </summary>
+	public string levelURL = "http://www.levels.example/AdManager/Levels/";
 
 	//---- Update ----//
 	void Update() {
@@ -251,16 +254,23 @@ public class GameManager : MonoBehaviour {
 		if (string.IsNullOrEmpty(dataRequest.error)) {
 			var levelData = Serializer.Deserialize<LevelDataManager.LevelData>(dataRequest.text);
 
-			downloadCallback("Serialization error");
-
-			downloadCallback(dataRequest.text);
-
 			if (levelData != null) {
 				LevelDataManager.Instance.LoadLevel(levelData, GameSettings.Instance.levelSettings.GameDifficulty);
 				downloadCallback(null);
+				CurrentLevelSettings = SetLevelSettings(levelData);
+				// As LoadingSequence: the new level's finish, time limit and vehicle.
+				FinishMonitor = FindObjectOfType(typeof (GameFinishMonitor)) as GameFinishMonitor;
+				if (FinishMonitor != null) {
+					FinishMonitor.FinishGame += HandleFinishGame;
+				}
+				ResetStateParams();
+				OnVehicleLoaded();
+				StartCoroutine("WaitForAwakesAndSignalLevelLoaded");
+			} else {
+				downloadCallback("Serialization error");
+
+				downloadCallback(dataRequest.text);
 			}
-			CurrentLevelSettings = SetLevelSettings(levelData);
-			StartCoroutine("WaitForAwakesAndSignalLevelLoaded");
 		}
 	}
 

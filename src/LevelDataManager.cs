@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// <summary>
 /// Reads the level lists and level data from Resources/Levels and builds a level's elements and its vehicle.
-/// An element record names its component; the element gets a unit trigger box that its scale sizes.
+/// An element record names its component; the element gets a unit trigger box that its scale sizes, solid for an
+/// obstacle, and the record's fields set the component's values, as a prefab would.
 /// </summary>
 public class LevelDataManager {
 	private static LevelDataManager instance;
@@ -55,12 +57,34 @@ public class LevelDataManager {
 			var elementObject = new GameObject(record.type);
 			elementObject.layer = LayerMask.NameToLayer("LevelElement");
 			elementObject.transform.parent = levelRoot.transform;
-			elementObject.AddComponent<BoxCollider>().isTrigger = true;
-			var element = (LevelElement) elementObject.AddComponent(Type.GetType(record.type, true));
+			var type = Type.GetType(record.type, true);
+			elementObject.AddComponent<BoxCollider>().isTrigger = !typeof(Obstacle).IsAssignableFrom(type);
+			if (typeof(AnimatedObstacle).IsAssignableFrom(type)) {
+				elementObject.AddComponent<Animation>();
+			}
+			var element = (LevelElement) elementObject.AddComponent(type);
+			if (record.fields != null) {
+				Serializer.Populate(record.fields, element);
+			}
+			if (element is ObstacleWithChild) {
+				((ObstacleWithChild) element).childTransforms = AddParts(elementObject, record);
+			}
 			element.Load(record);
 			LevelElementManager.Instance.Elements.Add(element);
 		}
 		ReloadVehicle();
+	}
+
+	/// <summary>
+	/// One part, a unit box, for each child transform the record saves.
+	/// </summary>
+	private static Transform[] AddParts(GameObject elementObject, ElementData record) {
+		var parts = new Transform[((TransformValue[]) record.elementParameters["childrenTransforms"]).Length];
+		for (int i = 0; i < parts.Length; i++) {
+			parts[i] = new GameObject("Part" + i, typeof(MeshRenderer)).transform;
+			parts[i].parent = elementObject.transform;
+		}
+		return parts;
 	}
 
 	public void DestroyVehicle() {
@@ -68,15 +92,18 @@ public class LevelDataManager {
 	}
 
 	/// <summary>
-	/// Places a new vehicle at the level's start, under a LevelElement root; null when no level is loaded.
+	/// Places a new vehicle, a body that explosions can push, at the level's start, under a LevelElement root in the
+	/// level; null when no level is loaded.
 	/// </summary>
 	public Vehicle ReloadVehicle() {
 		if (LastLoadedLevelData == null) {
 			return null;
 		}
 		vehicleRoot = new GameObject("VehicleRoot");
+		vehicleRoot.transform.parent = levelRoot.transform;
 		vehicleRoot.AddComponent<LevelElement>().Load(new LevelElementSerializable { transformValue = LastLoadedLevelData.vehicle });
-		var body = new GameObject("Vehicle", typeof(MeshRenderer), typeof(BoxCollider));
+		var body = new GameObject("Vehicle", typeof(MeshRenderer), typeof(BoxCollider), typeof(Rigidbody));
+		body.GetComponent<Rigidbody>().drag = 2f;
 		body.layer = LayerMask.NameToLayer("Vehicle");
 		body.transform.parent = vehicleRoot.transform;
 		body.transform.localPosition = Vector3.zero;
@@ -103,5 +130,6 @@ public class LevelDataManager {
 	[Serializable]
 	public class ElementData : LevelElementSerializable {
 		public string type;
+		public JObject fields;
 	}
 }

@@ -33,6 +33,17 @@ public class LevelElement : MonoBehaviour {
 		ElementParametersLoaded();
 	}
 
+	/// <summary>
+	/// The element's record as it stands: its local transform, and its parameters, which it writes first.
+	/// </summary>
+	public LevelElementSerializable Save() {
+		ElementParametersSaving();
+		return new LevelElementSerializable {
+			transformValue = new TransformValue(transform.localPosition, transform.localRotation, transform.localScale),
+			elementParameters = elementParameters
+		};
+	}
+
 	public void SetCollidersState(bool state) {
 		foreach (Collider elementCollider in GetComponentsInChildren<Collider>(true)) {
 			elementCollider.enabled = state;

@@ -37,6 +37,13 @@ public static class Serializer
 		}
 	}
 
+	/// <summary>
+	/// Sets the target's public fields named in the values.
+	/// </summary>
+	public static void Populate(JObject values, object target) {
+		JsonSerializer.Create(settings).Populate(values.CreateReader(), target);
+	}
+
 	private class PublicFieldsResolver : DefaultContractResolver
 	{
 		protected override List<MemberInfo> GetSerializableMembers(Type objectType) {

@@ -84,8 +84,16 @@ public class Vehicle : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// A hit stops the vehicle; an obstacle hit reacts and adds its penalty to the time.
+	/// </summary>
 	void OnCollisionEnter(Collision collision) {
 		speed = 0;
+		Obstacle obstacle = collision.gameObject.GetComponent<Obstacle>();
+		if (obstacle != null) {
+			obstacle.ReactToCollision(collision);
+			GameManager.Instance.ApplyTimePenalty(obstacle.collisionPenalty);
+		}
 		if (VehicleCollision != null) {
 			VehicleCollision(collision);
 		}

@@ -244,6 +244,7 @@ namespace UnityEngine
 
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
 
@@ -259,6 +260,11 @@ namespace UnityEngine
             SetMinMax(Vector3.Min(min, bounds.min), Vector3.Max(max, bounds.max));
         }
 
+        public static bool operator ==(Bounds a, Bounds b) { return a.m_Center == b.m_Center && a.m_Extents == b.m_Extents; }
+        public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
+        public override bool Equals(object obj) { return obj is Bounds b && m_Center.Equals(b.m_Center) && m_Extents.Equals(b.m_Extents); }
+        public override int GetHashCode() { return HashCode.Combine(m_Center, m_Extents); }
+
         /// <summary>Boxes that touch count as intersecting.</summary>
         public bool Intersects(Bounds bounds)
         {
@@ -266,6 +272,22 @@ namespace UnityEngine
                 && min.y <= bounds.max.y && max.y >= bounds.min.y
                 && min.z <= bounds.max.z && max.z >= bounds.min.z;
         }
+    }
+
+    /// <summary>A transformation matrix, held by its four columns.</summary>
+    public struct Matrix4x4
+    {
+        readonly Vector3 column0, column1, column2, column3;
+
+        public Matrix4x4(Vector3 column0, Vector3 column1, Vector3 column2, Vector3 column3)
+        {
+            this.column0 = column0;
+            this.column1 = column1;
+            this.column2 = column2;
+            this.column3 = column3;
+        }
+
+        public static Matrix4x4 identity { get { return new Matrix4x4(Vector3.right, Vector3.up, Vector3.forward, Vector3.zero); } }
     }
 
     /// <summary>Only named by a using alias in GameManager.</summary>

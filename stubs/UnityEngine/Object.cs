@@ -86,6 +86,8 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
 
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
         public bool activeInHierarchy
         {
             get { return isActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
@@ -99,6 +101,13 @@ namespace UnityEngine
             isActive = value;
             if (was != activeInHierarchy)
                 Host.ActiveChanged(this, !was);
+        }
+
+        /// <summary>Unity 4's obsolete form of SetActive.</summary>
+        public bool active
+        {
+            get { return activeInHierarchy; }
+            set { SetActive(value); }
         }
 
         public void SetActiveRecursively(bool state)
@@ -225,6 +234,8 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
+        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
 

@@ -33,11 +33,30 @@ namespace UnityEngine
         public override Bounds bounds { get { return WorldBounds(center, size); } }
     }
 
-    /// <summary>A body that physics moves by its velocity unless it is kinematic.</summary>
+    /// <summary>A body that physics moves by its velocity unless it is kinematic; drag slows it each frame.</summary>
     public class Rigidbody : Component
     {
         public bool isKinematic;
         public Vector3 velocity = Vector3.zero;
+        public float drag;
+
+        /// <summary>Pushes the body from the explosion's position, moved down by upwardsModifier, toward the
+        /// body's centre, by the force less its fall-off over the radius (none beyond it; a radius of 0 has no
+        /// fall-off). Kinematic bodies take no force.</summary>
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
+        {
+            float distance = Vector3.Distance(explosionPosition, transform.position);
+            if (isKinematic || explosionRadius > 0f && distance > explosionRadius)
+                return;
+            float falloff = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
+            velocity += (transform.position - (explosionPosition - Vector3.up * upwardsModifier)).normalized * explosionForce * falloff;
+        }
+    }
+
+    /// <summary>VelocityChange: the force is a change of velocity, whatever the mass.</summary>
+    public enum ForceMode
+    {
+        VelocityChange = 2
     }
 
     public struct RaycastHit
@@ -51,6 +70,8 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; internal set; }
+        /// <summary>The other collider's velocity less this one's.</summary>
+        public Vector3 relativeVelocity { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
     }
@@ -58,6 +79,8 @@ namespace UnityEngine
     public static class Physics
     {
         static readonly HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
+        static Dictionary<Collider, Vector3> positions = new Dictionary<Collider, Vector3>();
+        static readonly Dictionary<Collider, Vector3> velocities = new Dictionary<Collider, Vector3>();
 
         static List<Collider> Active()
         {
@@ -110,8 +133,17 @@ namespace UnityEngine
         {
             foreach (Rigidbody body in Host.FindObjects(typeof(Rigidbody)).Cast<Rigidbody>())
                 if (!body.isKinematic)
+                {
+                    body.velocity *= Mathf.Clamp01(1f - body.drag * Time.deltaTime);
                     body.transform.position += body.velocity * Time.deltaTime;
+                }
             List<Collider> colliders = Active();
+            // Objects move by their transforms here, so a collider's velocity is how far it moved since the last step.
+            Dictionary<Collider, Vector3> last = positions;
+            positions = colliders.ToDictionary(c => c, c => c.transform.position);
+            velocities.Clear();
+            foreach (Collider c in colliders)
+                velocities[c] = last.ContainsKey(c) && Time.deltaTime > 0f ? (positions[c] - last[c]) / Time.deltaTime : Vector3.zero;
             HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -132,11 +164,17 @@ namespace UnityEngine
             Send(pair.Item2, pair.Item1, trigger, phase);
         }
 
+        static Vector3 Velocity(Collider c)
+        {
+            Vector3 v;
+            return velocities.TryGetValue(c, out v) ? v : Vector3.zero;
+        }
+
         static void Send(Collider self, Collider other, bool trigger, string phase)
         {
             if (self.destroyed || other.destroyed)
                 return;
-            object argument = trigger ? (object)other : new Collision { collider = other };
+            object argument = trigger ? (object)other : new Collision { collider = other, relativeVelocity = Velocity(other) - Velocity(self) };
             self.gameObject.SendMessage((trigger ? "OnTrigger" : "OnCollision") + phase, argument, SendMessageOptions.DontRequireReceiver);
         }
     }

@@ -40,6 +40,8 @@ namespace UnityEngine
     {
         Material mat = new Material();
 
+        public bool enabled = true;
+
         public Material material { get { return mat; } set { mat = value; } }
 
         /// <summary>The world box around the object's unit cube, as its transform places it.</summary>

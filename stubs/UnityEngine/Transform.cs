@@ -68,6 +68,18 @@ namespace UnityEngine
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
+        public Vector3 right { get { return rotation * Vector3.right; } }
+
+        /// <summary>The matrix of TransformPoint: its columns are the world axes, scaled, and the position.</summary>
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                Vector3 o = TransformPoint(Vector3.zero);
+                return new Matrix4x4(TransformPoint(Vector3.right) - o, TransformPoint(Vector3.up) - o, TransformPoint(Vector3.forward) - o, o);
+            }
+        }
+
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPosition + localRotation * Vector3.Scale(localScale, point);

@@ -106,7 +106,6 @@ namespace UnityEngine
         /// <summary>Unity 4's obsolete form of SetActive.</summary>
         public bool active
         {
-            get { return activeInHierarchy; }
             set { SetActive(value); }
         }
 

@@ -34,6 +34,7 @@ public static class Scene
 		cameraCollider.transform.parent = camera.transform;
 		camera.GetComponent<ObstaclesCheck>().cameraColliders = new[] { cameraCollider };
 		camera.GetComponent<ObstaclesCheck>().collisionLayerMask = 1 << LayerMask.NameToLayer("Default");
+		new GameObject("Road", typeof(Road));
 		new GameObject("StatisticsManager", typeof(StatisticsManager));
 		GameManager game = new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
 		// The HUD's parking precision bar, with the marker of the required precision on it.
@@ -71,6 +72,8 @@ public static class Program
 		ParkingIndicator hud = UnityEngine.Object.FindObjectOfType<ParkingIndicator>();
 		float shown = 0f;
 		Console.WriteLine("Level " + GameSettings.Instance.levelSettings.LevelName + ", throttle " + throttle);
+		game.TimePenaltyApplied += penalty => Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
+			"{0,6:F2}s  Hit an obstacle: {1:F2}s added to the time", Time.time, penalty));
 		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen; frame++)
 		{
 			Host.Frame();

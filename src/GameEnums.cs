@@ -8,9 +8,13 @@ public enum GameMode
 	Parking
 }
 
+/// <summary>
+/// Normal stays the default; on Baby the mines do not go off.
+/// </summary>
 public enum GameDifficulty
 {
-	Normal
+	Normal,
+	Baby
 }
 
 public enum VehicleType

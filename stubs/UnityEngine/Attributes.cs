@@ -14,4 +14,7 @@ namespace UnityEngine
     {
         public RequireComponent(Type requiredComponent) { }
     }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute { }
 }

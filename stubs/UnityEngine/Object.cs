@@ -93,6 +93,8 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
 
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
         public bool activeInHierarchy
         {
             get { return isActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
@@ -106,6 +108,12 @@ namespace UnityEngine
             isActive = value;
             if (was != activeInHierarchy)
                 Host.ActiveChanged(this, !was);
+        }
+
+        /// <summary>Unity 4's obsolete form of SetActive.</summary>
+        public bool active
+        {
+            set { SetActive(value); }
         }
 
         public void SetActiveRecursively(bool state)
@@ -240,6 +248,8 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
+        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
 

@@ -15,15 +15,51 @@ public static class Scene
 	/// </summary>
 	public static GameManager Create()
 	{
+		Application.loadedLevelName = "game";
 		new GameObject("PluginManager", typeof(PluginManager));
 		new GameObject("ApplicationInitialization", typeof(ApplicationInitialization));
-		var menus = new GameObject("MenuManager", typeof(MenuManager));
+		new GameObject("PromptHandler", typeof(PromptHandler));
+		new GameObject("PluginManagerConfigPrompt", typeof(PluginManagerConfigPrompt));
+		new GameObject("DragObserver", typeof(DragObserver));
+		var menus = new GameObject("MenuManager", typeof(MenuManager), typeof(HelpWatcher), typeof(AndroidEscapeButton));
 		new GameObject("Loading", typeof(MenuWindow)).transform.parent = menus.transform;
+		foreach (string menu in new[] { "Help", "PauseMenu", "Shop", "BackgroundMenu", "StoryMenu" })
+			new GameObject(menu, typeof(MenuWindow)).transform.parent = menus.transform;
 		menus.GetComponent<MenuManager>().OpenMenu("Loading");
 		new GameObject("AudioManager", typeof(AudioManager));
 		new GameObject("EndGameAnimation", typeof(EndGameAnimation));
 		new GameObject("StatsTrackingController", typeof(StatsTrackingController));
-		return new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
+		GameManager game = new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
+		CreateStory(menus.transform.Find("StoryMenu"));
+		return game;
+	}
+
+	/// <summary>
+	/// The story manager, the dimmer and three speakers' line windows in the story menu; the manager wakes with its windows set.
+	/// </summary>
+	static void CreateStory(Transform storyMenu)
+	{
+		new GameObject("DimmManager", typeof(DimmManager));
+		var story = new GameObject("StoryManager");
+		story.SetActive(false);
+		StoryManager manager = story.AddComponent<StoryManager>();
+		manager.backgroundMaterial = new Material();
+		manager.lineWindows = new StoryLineWindow[3];
+		for (int i = 0; i < manager.lineWindows.Length; i++)
+		{
+			var window = new GameObject("StoryLine" + i, typeof(StoryLineWindow), typeof(GameObjectAnimation));
+			var box = new GameObject("LinesBox", typeof(GameObjectAnimation), typeof(exSpriteFontLayout));
+			window.transform.parent = storyMenu;
+			box.transform.parent = window.transform;
+			StoryLineWindow line = manager.lineWindows[i] = window.GetComponent<StoryLineWindow>();
+			line.avatarMaterial = new Material();
+			line.showAnimation = window.GetComponent<GameObjectAnimation>();
+			line.showAnimation.animationTime = 0.5f;
+			line.linesBoxAnimation = box.GetComponent<GameObjectAnimation>();
+			line.linesBoxAnimation.animationTime = 0.25f;
+			line.linesFont = box.GetComponent<exSpriteFontLayout>();
+		}
+		story.SetActive(true);
 	}
 }
 
@@ -47,16 +83,29 @@ public static class Program
 			"{0,6:F2}s  Application initialized, plugin manager started", Time.time));
 		GameManager game = Scene.Create();
 		GameState state = game.GameState;
+		StoryLineWindow[] windows = StoryManager.Instance.lineWindows;
+		string[] shown = new string[windows.Length];
 		Console.WriteLine("Level " + GameSettings.Instance.levelSettings.LevelName + ", throttle " + throttle);
-		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen; frame++)
+		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen && !Host.HasQuit; frame++)
 		{
 			Host.Frame();
+			for (int i = 0; i < windows.Length; i++)
+				if (windows[i].linesFont.text != shown[i])
+				{
+					shown[i] = windows[i].linesFont.text;
+					Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s    {1} ({2}): {3}", Time.time, windows[i].name, windows[i].avatarMaterial.mainTexture.name, shown[i]));
+				}
 			if (game.GameState != state)
 			{
 				state = game.GameState;
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  {1}", Time.time, state));
 				if (state == GameState.WaitingForPlayer)
 					Input.SetAxis("Vertical", throttle);
+			}
+			if (MenuManager.Instance.GetMenu("Help").CurrentMenuState == MenuWindow.MenuState.Open)
+			{
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  Help shown on the first play, the game paused; the player closes it", Time.time));
+				MenuManager.Instance.CloseMenu("Help");
 			}
 		}
 		if (game.GameState != GameState.EndGameScreen)

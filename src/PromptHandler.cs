@@ -33,9 +33,9 @@ public class PromptHandler : MonoBehaviour {
     }
 
     /// <summary>
-    /// Show an aidem prompt
+    /// Show the prompt of the remote configuration
     /// </summary>
     private void TryShowPrompt() {
-        PluginManager.ShowAidemPrompt();
+        PluginManager.ShowValvitixPrompt();
     }
 }

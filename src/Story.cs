@@ -3,11 +3,17 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// A level's story: the dialog before the start and the one after the finish.
+/// A level's story: the dialog before the start and the one after the finish. The level data gives
+/// them as the parameters "storyStartData" and "storyData"; one left out stays empty.
 /// </summary>
 public class StoryLevelElement : LevelElement {
 	public StoryData storyStartData = new StoryData();
 	public StoryData storyData = new StoryData();
+
+	protected override void ElementParametersLoaded() {
+		storyStartData = elementParameters["storyStartData"] as StoryData ?? storyStartData;
+		storyData = elementParameters["storyData"] as StoryData ?? storyData;
+	}
 
 	[Serializable]
 	public class StoryData {

@@ -234,9 +234,9 @@ public class StoryManager : MonoBehaviour
     {
         // Characters get windows in the order they first speak, with names compared
         // case-insensitively. The first character that finds no free window ends assignment. The
-        // map persists between calls, so a name mapped earlier keeps its window and takes no new
-        // one.
-        int currentDialogWindow = 0;
+        // map persists between calls, so a name mapped earlier keeps its window and a new name takes
+        // the next window no one holds yet.
+        int currentDialogWindow = characterWindowMap.Count;
         for (int i = 0; i < dialogData.dialogText.Length; i++)
         {
             if (!characterWindowMap.ContainsKey(dialogData.dialogText[i].characterName.ToLower()))

@@ -23,6 +23,9 @@ namespace UnityEngine
 
         internal static string pressedControl;
 
+        /// <summary>True once Application.Quit has ended the player; no frame runs after it.</summary>
+        public static bool HasQuit { get; private set; }
+
         /// <summary>Destroys every object and clears time, input and the GUI, as a fresh scene.</summary>
         public static void Reset()
         {
@@ -33,6 +36,7 @@ namespace UnityEngine
             pendingDestroy.Clear();
             coroutines.Clear();
             FrameCount = 0;
+            HasQuit = false;
             Time.Reset();
             Input.Reset();
             pressedControl = null;
@@ -41,6 +45,8 @@ namespace UnityEngine
         /// <summary>Runs one frame of the given unscaled length in seconds.</summary>
         public static void Frame(float seconds = 1f / 60f)
         {
+            if (HasQuit)
+                return;
             Time.Advance(seconds);
             FrameCount++;
             StartPending();
@@ -49,6 +55,7 @@ namespace UnityEngine
             ResumeCoroutines();
             DrawGUI();
             DestroyPending();
+            Input.EndFrame();
         }
 
         public static void Frames(int count, float seconds = 1f / 60f)
@@ -76,6 +83,14 @@ namespace UnityEngine
         public static void Click(GameObject go) { go.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver); }
 
         public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
+
+        internal static void Quit()
+        {
+            if (HasQuit)
+                return;
+            Broadcast("OnApplicationQuit");
+            HasQuit = true;
+        }
 
         // ---- Objects ----
 

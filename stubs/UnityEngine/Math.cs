@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         public float x;
         public float y;
+
+        public Vector2(float x, float y) { this.x = x; this.y = y; }
     }
 
     public struct Vector3 : IEquatable<Vector3>
@@ -232,6 +234,12 @@ namespace UnityEngine
             this.y = y;
             this.width = width;
             this.height = height;
+        }
+
+        /// <summary>The right and top edges are outside, as in Unity.</summary>
+        public bool Contains(Vector2 point)
+        {
+            return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
         }
     }
 

@@ -40,25 +40,62 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
+        Escape = 27,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,
-        LeftArrow = 276
+        LeftArrow = 276,
+        Menu = 319
     }
 
-    /// <summary>Input the host sets: keys held and axes.</summary>
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public struct Touch
+    {
+        public Vector2 position { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    /// <summary>Input the host sets: keys held and axes; key presses and touches last one frame.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static Touch[] frameTouches = new Touch[0];
 
-        /// <summary>Host side: holds or releases a key.</summary>
+        /// <summary>Host side: holds or releases a key; a key newly held is down in the next frame.</summary>
         public static void SetKey(KeyCode key, bool down)
         {
-            if (down)
-                held.Add(key);
-            else
+            if (down && held.Add(key))
+                pressed.Add(key);
+            else if (!down)
                 held.Remove(key);
+        }
+
+        /// <summary>Host side: a finger lifts at this screen point (origin bottom left) in the next frame.</summary>
+        public static void Tap(float x, float y)
+        {
+            frameTouches = new[] { new Touch { position = new Vector2(x, y), phase = TouchPhase.Ended } };
+        }
+
+        public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
+
+        public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }
+
+        public static int touchCount { get { return frameTouches.Length; } }
+
+        internal static void EndFrame()
+        {
+            pressed.Clear();
+            frameTouches = new Touch[0];
         }
 
         /// <summary>Host side: sets an axis such as "Vertical" or "Horizontal", from -1 to 1.</summary>
@@ -75,6 +112,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             held.Clear();
+            EndFrame();
             axes.Clear();
         }
     }
@@ -110,11 +148,18 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
 
+        /// <summary>The name of the scene the host has loaded; the host sets it.</summary>
+        public static string loadedLevelName { get; set; } = "";
+
         /// <summary>Nothing is launched: the URL goes to the log.</summary>
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
-        /// <summary>The host decides when to stop: the request goes to the log.</summary>
-        public static void Quit() { Debug.Log("Application.Quit"); }
+        /// <summary>The player ends after this frame: OnApplicationQuit goes to every behaviour, then no frame runs.</summary>
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+            Host.Quit();
+        }
     }
 
     /// <summary>Settings kept in one file under Application.persistentDataPath.</summary>

@@ -26,6 +26,7 @@ public abstract class GameTest : EngineTest
 		GameSettings.Instance.levelSettings.LevelName = levelName;
 		game = Scene.Create();
 		Assert.True(Host.RunUntil(() => game.GameState == GameState.WaitingForPlayer, 100));
+		MenuManager.Instance.CloseMenu("Help"); // the help of the first play, closed as the player would
 	}
 
 	/// <summary>Holds the throttle until the end screen; false when the level did not end.</summary>

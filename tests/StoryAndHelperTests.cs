@@ -7,23 +7,29 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game scene as the example creates it, with the app not yet initialised, no dialog open and an 800x480 screen.
+/// The game scene as the example creates it, with no dialog open and an 800x480 screen.
 /// </summary>
 public abstract class SceneTest : GameTest
 {
 	protected SceneTest()
 	{
-		typeof(ApplicationInitialization).GetProperty("IsInitialized").SetValue(null, false);
 		NativeDialogs.Cancel();
 		Host.SetScreenSize(800, 480);
 	}
 
-	/// <summary>Runs the scene until the app is initialised (the configuration is read in real time) and the level waits.</summary>
+	/// <summary>Whether the plugin manager had read its configuration when the scene's app start reported initialised.</summary>
+	protected bool configurationReadWhenInitialised;
+
+	/// <summary>Runs the scene until its app start reports initialised (the configuration is read in real time) and the level waits.</summary>
 	protected void StartScene(string level = "level1")
 	{
+		bool initialized = false;
+		Action done = () => { initialized = true; configurationReadWhenInitialised = PluginManager.IsPluginManagerReady; };
+		ApplicationInitialization.InitializedEvent += done;
 		GameSettings.Instance.levelSettings.LevelName = level;
 		game = Scene.Create();
-		RunUntil(() => ApplicationInitialization.IsInitialized && game.GameState == GameState.WaitingForPlayer);
+		RunUntil(() => initialized && game.GameState == GameState.WaitingForPlayer);
+		ApplicationInitialization.InitializedEvent -= done;
 	}
 
 	protected static void RunUntil(Func<bool> condition)
@@ -157,12 +163,20 @@ public class AndroidEscapeButtonTests : SceneTest
 	}
 }
 
-public class PromptTests : SceneTest
+public class PromptAndConfigGestureTests : SceneTest
 {
+	/// <summary>
+	/// The app is initialised once per program; the scene's handler, started before that in a fresh program, shows the
+	/// prompt then, and one started after it (as here, a later scene's) shows it at once.
+	/// </summary>
 	[Fact]
 	public void OnceTheAppIsInitialisedThePromptOfTheConfigurationShowsOnce()
 	{
 		StartScene();
+		Assert.True(configurationReadWhenInitialised);
+		NativeDialogs.Cancel();
+		new GameObject("PromptHandler", typeof(PromptHandler));
+		Host.Frame();
 		Assert.Equal("New game", NativeDialogs.Title);
 		Assert.Equal(new[] { "Later", "Show me" }, NativeDialogs.Buttons);
 		NativeDialogs.Press("Later");

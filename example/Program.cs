@@ -23,7 +23,7 @@ public static class Scene
 		new GameObject("DragObserver", typeof(DragObserver));
 		var menus = new GameObject("MenuManager", typeof(MenuManager), typeof(HelpWatcher), typeof(AndroidEscapeButton));
 		new GameObject("Loading", typeof(MenuWindow)).transform.parent = menus.transform;
-		foreach (string menu in new[] { "Help", "PauseMenu", "Shop", "BackgroundMenu", "StoryMenu" })
+		foreach (string menu in new[] { "Help", "BackgroundMenu", "StoryMenu" })
 			new GameObject(menu, typeof(MenuWindow)).transform.parent = menus.transform;
 		menus.GetComponent<MenuManager>().OpenMenu("Loading");
 		new GameObject("AudioManager", typeof(AudioManager));

@@ -21,12 +21,11 @@ public abstract class SceneTest : GameTest
 	protected bool configurationReadWhenInitialised;
 
 	/// <summary>Runs the scene until its app start reports initialised (the configuration is read in real time) and the level waits.</summary>
-	protected void StartScene(string level = "level1")
+	protected void StartScene()
 	{
 		bool initialized = false;
 		Action done = () => { initialized = true; configurationReadWhenInitialised = PluginManager.IsPluginManagerReady; };
 		ApplicationInitialization.InitializedEvent += done;
-		GameSettings.Instance.levelSettings.LevelName = level;
 		game = Scene.Create();
 		RunUntil(() => initialized && game.GameState == GameState.WaitingForPlayer);
 		ApplicationInitialization.InitializedEvent -= done;
@@ -40,6 +39,12 @@ public abstract class SceneTest : GameTest
 	protected static MenuWindow.MenuState State(string menu)
 	{
 		return MenuManager.Instance.GetMenu(menu).CurrentMenuState;
+	}
+
+	/// <summary>A menu window of the scene's menu manager beside those the scene holds.</summary>
+	protected static void AddMenu(string name)
+	{
+		new GameObject(name, typeof(MenuWindow)).transform.parent = MenuManager.Instance.transform;
 	}
 }
 
@@ -146,6 +151,7 @@ public class AndroidEscapeButtonTests : SceneTest
 	{
 		StartScene();
 		MenuManager.Instance.CloseMenu("Help");
+		AddMenu("PauseMenu");
 
 		Press(KeyCode.Menu);
 		Assert.Equal(MenuWindow.MenuState.Open, State("PauseMenu"));
@@ -203,6 +209,7 @@ public class PromptAndConfigGestureTests : SceneTest
 	public void FiveCornersWithTheShopOpenOpenTheConfigPromptWhichReadsTheTestOrTheRemoteConfiguration()
 	{
 		StartScene();
+		AddMenu("Shop");
 		MenuManager.Instance.OpenMenu("Shop");
 
 		Tap(0, 1, 2, 3, 1);
@@ -221,6 +228,7 @@ public class PromptAndConfigGestureTests : SceneTest
 	{
 		StartScene();
 		NativeDialogs.Cancel();
+		AddMenu("Shop");
 		MenuManager.Instance.OpenMenu("Shop");
 		Tap(0, 1, 2, 2, 3, 1);
 		Assert.Null(NativeDialogs.Title);

@@ -15,13 +15,19 @@ public static class Scene
 	/// </summary>
 	public static GameManager Create()
 	{
+		Application.loadedLevelName = "game";
 		new GameObject("PluginManager", typeof(PluginManager));
 		new GameObject("ApplicationInitialization", typeof(ApplicationInitialization));
 		new GameObject("StoreManager", typeof(IAP.StoreManager));
 		new GameObject("LevelListManager", typeof(LevelListManager));
 		new GameObject("HandleLevelsUnlockIAP", typeof(HandleLevelsUnlockIAP));
-		var menus = new GameObject("MenuManager", typeof(MenuManager));
+		new GameObject("PromptHandler", typeof(PromptHandler));
+		new GameObject("PluginManagerConfigPrompt", typeof(PluginManagerConfigPrompt));
+		new GameObject("DragObserver", typeof(DragObserver));
+		var menus = new GameObject("MenuManager", typeof(MenuManager), typeof(HelpWatcher), typeof(AndroidEscapeButton));
 		new GameObject("Loading", typeof(MenuWindow)).transform.parent = menus.transform;
+		foreach (string menu in new[] { "Help", "BackgroundMenu", "StoryMenu" })
+			new GameObject(menu, typeof(MenuWindow)).transform.parent = menus.transform;
 		menus.GetComponent<MenuManager>().OpenMenu("Loading");
 		new GameObject("AudioManager", typeof(AudioManager));
 		new GameObject("EndGameAnimation", typeof(EndGameAnimation));
@@ -42,7 +48,36 @@ public static class Scene
 		hud.precisionBar = new GameObject("PrecisionBar", typeof(exSprite)).GetComponent<exSprite>();
 		hud.requiredPrecisionIndicator = new GameObject("RequiredPrecision").transform;
 		hud.precisionBar.transform.parent = hud.requiredPrecisionIndicator.parent = hud.transform;
+		CreateStory(menus.transform.Find("StoryMenu"));
 		return game;
+	}
+
+	/// <summary>
+	/// The story manager, the dimmer and three speakers' line windows in the story menu; the manager wakes with its windows set.
+	/// </summary>
+	static void CreateStory(Transform storyMenu)
+	{
+		new GameObject("DimmManager", typeof(DimmManager));
+		var story = new GameObject("StoryManager");
+		story.SetActive(false);
+		StoryManager manager = story.AddComponent<StoryManager>();
+		manager.backgroundMaterial = new Material();
+		manager.lineWindows = new StoryLineWindow[3];
+		for (int i = 0; i < manager.lineWindows.Length; i++)
+		{
+			var window = new GameObject("StoryLine" + i, typeof(StoryLineWindow), typeof(GameObjectAnimation));
+			var box = new GameObject("LinesBox", typeof(GameObjectAnimation), typeof(exSpriteFontLayout));
+			window.transform.parent = storyMenu;
+			box.transform.parent = window.transform;
+			StoryLineWindow line = manager.lineWindows[i] = window.GetComponent<StoryLineWindow>();
+			line.avatarMaterial = new Material();
+			line.showAnimation = window.GetComponent<GameObjectAnimation>();
+			line.showAnimation.animationTime = 0.5f;
+			line.linesBoxAnimation = box.GetComponent<GameObjectAnimation>();
+			line.linesBoxAnimation.animationTime = 0.25f;
+			line.linesFont = box.GetComponent<exSpriteFontLayout>();
+		}
+		story.SetActive(true);
 	}
 }
 
@@ -70,16 +105,24 @@ public static class Program
 		GameManager game = Scene.Create();
 		GameState state = game.GameState;
 		ParkingIndicator hud = UnityEngine.Object.FindObjectOfType<ParkingIndicator>();
-		float shown = 0f;
+		float precisionShown = 0f;
+		StoryLineWindow[] windows = StoryManager.Instance.lineWindows;
+		string[] shown = new string[windows.Length];
 		Console.WriteLine("Level " + GameSettings.Instance.levelSettings.LevelName + ", throttle " + throttle);
 		game.TimePenaltyApplied += penalty => Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
 			"{0,6:F2}s  Hit an obstacle: {1:F2}s added to the time", Time.time, penalty));
-		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen; frame++)
+		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen && !Host.HasQuit; frame++)
 		{
 			Host.Frame();
 			if (frame % 60 == 0 && game.Vehicle != null)
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  vehicle at {1}, camera at {2}", Time.time,
 					game.Vehicle.transform.position, CameraSettingsManager.Instance.CarCamera.transform.position));
+			for (int i = 0; i < windows.Length; i++)
+				if (windows[i].linesFont.text != shown[i])
+				{
+					shown[i] = windows[i].linesFont.text;
+					Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s    {1} ({2}): {3}", Time.time, windows[i].name, windows[i].avatarMaterial.mainTexture.name, shown[i]));
+				}
 			if (game.GameState != state)
 			{
 				state = game.GameState;
@@ -92,11 +135,16 @@ public static class Program
 			if (game.GameState == GameState.Playing)
 				Input.SetAxis("Vertical", barUp ? -1f : throttle);
 			float bar = hud.precisionBar.transform.localScale.x;
-			if (barUp && Math.Abs(bar - shown) >= 0.1f || shown > 0 && bar == 0)
+			if (barUp && Math.Abs(bar - precisionShown) >= 0.1f || precisionShown > 0 && bar == 0)
 			{
-				shown = bar;
+				precisionShown = bar;
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  Precision {1:F2}, required {2:F2}",
 					Time.time, bar, hud.requiredPrecisionIndicator.localPosition.x));
+			}
+			if (MenuManager.Instance.GetMenu("Help").CurrentMenuState == MenuWindow.MenuState.Open)
+			{
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  Help shown on the first play, the game paused; the player closes it", Time.time));
+				MenuManager.Instance.CloseMenu("Help");
 			}
 		}
 		if (game.GameState != GameState.EndGameScreen)

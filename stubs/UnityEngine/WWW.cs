@@ -16,8 +16,12 @@ namespace UnityEngine
         public WWW(string url)
         {
             Uri uri;
+            // A file on this machine is read at once, so a run does not depend on how fast frames go.
             if (Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile)
-                request = Task.Run(() => File.ReadAllBytes(uri.LocalPath));
+            {
+                try { request = Task.FromResult(File.ReadAllBytes(uri.LocalPath)); }
+                catch (Exception e) { request = Task.FromException<byte[]>(e); }
+            }
             else
                 request = client.GetByteArrayAsync(url);
         }

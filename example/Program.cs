@@ -1,7 +1,8 @@
 // The start. Unity would load the game scene and run its frame loop; no scene is among the sources, so this
 // program does that part: it creates the scene's root objects with the game's own components, runs frames on
 // the engine stand-in, and holds the throttle as a player would until the level ends.
-// Arguments: [level name, default level1] [throttle 0..1, default 1] [folder for saved data]
+// Arguments: [level name, default level1] [throttle 0..1, default 1] [folder for saved data]. On a follow level the
+// program drives behind the followed car instead.
 using System;
 using System.Globalization;
 using System.IO;
@@ -23,6 +24,9 @@ public static class Scene
 		new GameObject("AudioManager", typeof(AudioManager));
 		new GameObject("EndGameAnimation", typeof(EndGameAnimation));
 		new GameObject("StatsTrackingController", typeof(StatsTrackingController));
+		new GameObject("TrafficManager", typeof(TrafficManager));
+		new GameObject("FollowIndicator", typeof(FollowIndicator));
+		new GameObject("MessageDisplayManager", typeof(MessageDisplayManager));
 		return new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
 	}
 }
@@ -48,6 +52,9 @@ public static class Program
 		GameManager game = Scene.Create();
 		GameState state = game.GameState;
 		Console.WriteLine("Level " + GameSettings.Instance.levelSettings.LevelName + ", throttle " + throttle);
+		FollowVehicleFinish follow = null;
+		TrafficVehicle followed = null;
+		string message = null;
 		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen; frame++)
 		{
 			Host.Frame();
@@ -57,7 +64,14 @@ public static class Program
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  {1}", Time.time, state));
 				if (state == GameState.WaitingForPlayer)
 					Input.SetAxis("Vertical", throttle);
+				follow = game.FinishMonitor as FollowVehicleFinish;
+				if (state == GameState.WaitingForPlayer && follow != null)
+					followed = TrafficManager.Instance.ActiveCars.Find(car => car.TrafficPoint.Group == follow.trafficGroupID);
 			}
+			if (followed != null)
+				Follow(follow, (TrafficCarBehaviour)followed, game);
+			if (MessageDisplayManager.Instance.Message != message && (message = MessageDisplayManager.Instance.Message) != null)
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  \"{1}\"", Time.time, message));
 		}
 		if (game.GameState != GameState.EndGameScreen)
 		{
@@ -72,5 +86,22 @@ public static class Program
 		Console.WriteLine("Saved " + saved + ":");
 		Console.WriteLine(File.ReadAllText(saved));
 		return 0;
+	}
+
+	/// <summary>
+	/// The player of a follow level: steers toward the followed car and sets the speed to keep the distance in the
+	/// middle of the good zone of the bar; once the game ends, lets go.
+	/// </summary>
+	static void Follow(FollowVehicleFinish follow, TrafficCarBehaviour car, GameManager game)
+	{
+		bool playing = game.GameState == GameState.Playing || game.GameState == GameState.WaitingForPlayer;
+		Transform vehicle = game.Vehicle.transform;
+		Vector3 to = car.transform.position - vehicle.position;
+		float angle = (Mathf.Atan2(to.x, to.z) - Mathf.Atan2(vehicle.forward.x, vehicle.forward.z)) * 180 / (float) Math.PI;
+		angle = angle > 180 ? angle - 360 : angle < -180 ? angle + 360 : angle;
+		float speed = car.currentTranslateSpeed + (to.magnitude - (follow.minDistanceWarning + follow.maxDistanceWarning) / 2) * 0.5f;
+		float vertical = Mathf.Clamp(speed / game.Vehicle.maxSpeed, -1, 1);
+		Input.SetAxis("Horizontal", playing ? Mathf.Clamp(angle / 15, -1, 1) : 0);
+		Input.SetAxis("Vertical", playing && (vertical > 0 || game.Vehicle.Velocity > 0.5f) ? vertical : 0);
 	}
 }

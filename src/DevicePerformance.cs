@@ -29,6 +29,13 @@ namespace Performance
 			}
 		}
 
+		/// <summary>
+		/// Whether the device is of the given class or a slower one.
+		/// </summary>
+		public bool ClassSlowerEqual(DevicePerformanceClass performanceClass) {
+			return DeviceClass <= performanceClass;
+		}
+
 		public void SetShaders() {
 			Shader.globalMaximumLOD = DeviceClass <= DevicePerformanceClass.Medium_Slow ? 200 : 600;
 		}

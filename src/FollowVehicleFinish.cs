@@ -320,8 +320,6 @@ public class FollowVehicleFinish : GameFinishMonitor
                             FollowIndicator.Instance.ShowDistanceTimer(warningZoneTimer);
                             break;
                     }
-
-                    DistanceWrongAction();
                     break;
                 case FollowIndicator.DistanceBracket.TooFar:
                     switch (gameFinishType)

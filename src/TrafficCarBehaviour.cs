@@ -378,7 +378,7 @@ public class TrafficCarBehaviour : TrafficVehicle
 		
 		if(carDirection == DrivingDirection.Inversed)
 		{
-			if(point.PreviousPoint != null)
+			if(point.PreviousTrafficPoint != null)
 			{
 				// Inversed cars travel against point order, so they face the end of the previous
 				// segment.

@@ -20,6 +20,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         readonly IEnumerator routine;
         internal bool done;
+        internal bool invoked;
         internal int startFrame;
         object waitingFor;
         float resumeAt;

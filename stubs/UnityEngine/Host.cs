@@ -17,6 +17,9 @@ namespace UnityEngine
         static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static HashSet<Renderer> visible = new HashSet<Renderer>();
+        const float fixedStep = 0.02f;
+        static float fixedTime;
 
         /// <summary>Number of frames run since the last Reset.</summary>
         public static int FrameCount { get; private set; }
@@ -32,6 +35,8 @@ namespace UnityEngine
             pendingStart.Clear();
             pendingDestroy.Clear();
             coroutines.Clear();
+            visible.Clear();
+            fixedTime = 0f;
             FrameCount = 0;
             Time.Reset();
             Input.Reset();
@@ -44,9 +49,11 @@ namespace UnityEngine
             Time.Advance(seconds);
             FrameCount++;
             StartPending();
+            FixedSteps();
             Physics.Step();
             ForEachBehaviour("Update");
             ResumeCoroutines();
+            UpdateVisibility();
             DrawGUI();
             DestroyPending();
         }
@@ -100,7 +107,7 @@ namespace UnityEngine
                 Wake((MonoBehaviour)c);
         }
 
-        /// <summary>Awake once, when the object is first active.</summary>
+        /// <summary>Awake once, when the object is first active; then OnEnable each time it becomes active and enabled.</summary>
         static void Wake(MonoBehaviour c)
         {
             if (!c.awoken)
@@ -108,6 +115,8 @@ namespace UnityEngine
                 c.awoken = true;
                 Call(c, "Awake", null);
             }
+            if (c.enabled && !c.destroyed && c.gameObject.activeInHierarchy)
+                Call(c, "OnEnable", null);
         }
 
         internal static void ActiveChanged(GameObject go, bool nowActive)
@@ -119,7 +128,11 @@ namespace UnityEngine
                 if (nowActive)
                     Wake(c);
                 else
+                {
+                    if (c.enabled && c.awoken)
+                        Call(c, "OnDisable", null);
                     StopCoroutines(c);
+                }
             }
         }
 
@@ -149,6 +162,8 @@ namespace UnityEngine
                 Component c = (Component)obj;
                 if (c is MonoBehaviour)
                 {
+                    if (((MonoBehaviour)c).enabled && ((MonoBehaviour)c).awoken && c.gameObject.activeInHierarchy)
+                        Call(c, "OnDisable", null);
                     Call(c, "OnDestroy", null);
                     StopCoroutines((MonoBehaviour)c);
                 }
@@ -224,6 +239,32 @@ namespace UnityEngine
                     Call(c, name, null);
         }
 
+        /// <summary>FixedUpdate at Unity's fixed steps of 0.02 s of scaled time, as many as have passed, catching up at most
+        /// Unity's maximum of a third of a second in one frame; deltaTime is the step in it.</summary>
+        static void FixedSteps()
+        {
+            float frameDelta = Time.deltaTime;
+            Time.deltaTime = fixedStep;
+            for (fixedTime += Math.Min(frameDelta, 1f / 3f); fixedTime >= fixedStep; fixedTime -= fixedStep)
+                ForEachBehaviour("FixedUpdate");
+            Time.deltaTime = frameDelta;
+        }
+
+        /// <summary>Sends OnBecameVisible and OnBecameInvisible to the objects whose enabled renderers came into or went out of a camera's view.</summary>
+        static void UpdateVisibility()
+        {
+            List<Camera> cameras = FindObjects(typeof(Camera)).Cast<Camera>().ToList();
+            if (cameras.Count == 0 && visible.Count == 0)
+                return;
+            HashSet<Renderer> now = new HashSet<Renderer>(FindObjects(typeof(Renderer)).Cast<Renderer>().Where(r => r.enabled && cameras.Any(cam => cam.Sees(r.bounds))));
+            foreach (Renderer r in now.Where(r => !visible.Contains(r)).Concat(visible.Where(r => !now.Contains(r) && !r.destroyed)).ToList())
+            {
+                r.isVisible = now.Contains(r);
+                r.gameObject.SendMessage(r.isVisible ? "OnBecameVisible" : "OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver);
+            }
+            visible = now;
+        }
+
         static void StartPending()
         {
             foreach (Component c in pendingStart.ToArray())
@@ -256,7 +297,7 @@ namespace UnityEngine
 
         internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner).ToList())
+            foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner && !c.invoked).ToList())
                 co.Stop();
         }
 

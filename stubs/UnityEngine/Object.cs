@@ -239,7 +239,21 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled = true;
+        bool isEnabled = true;
+
+        /// <summary>On an active object, turning it off calls OnDisable at once and turning it on OnEnable, as in Unity.</summary>
+        public bool enabled
+        {
+            get { return isEnabled; }
+            set
+            {
+                if (isEnabled == value)
+                    return;
+                isEnabled = value;
+                if (this is MonoBehaviour && ((MonoBehaviour)this).awoken && gameObject.activeInHierarchy)
+                    Host.Call(this, value ? "OnEnable" : "OnDisable", null);
+            }
+        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -264,6 +278,15 @@ namespace UnityEngine
         }
 
         public void StopAllCoroutines() { Host.StopCoroutines(this); }
+
+        /// <summary>Calls the method by name after the delay in scaled seconds; StopAllCoroutines leaves it, as in Unity.</summary>
+        public void Invoke(string methodName, float time) { Host.StartCoroutine(this, InvokeAfter(methodName, time)).invoked = true; }
+
+        IEnumerator InvokeAfter(string methodName, float time)
+        {
+            yield return new WaitForSeconds(time);
+            Host.Call(this, methodName, null);
+        }
     }
 
     public class ScriptableObject : Object

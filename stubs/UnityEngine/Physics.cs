@@ -65,7 +65,8 @@ namespace UnityEngine
         }
 
         /// <summary>The nearest collider whose bounds the ray meets within the distance, on the layers of the mask
-        /// (all but "Ignore Raycast" by default); triggers are hit too, as Unity's queriesHitTriggers.</summary>
+        /// (all but "Ignore Raycast" by default); triggers are hit too, as Unity's queriesHitTriggers, and as in Unity
+        /// a collider the ray starts inside is not.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = ~(1 << 2))
         {
             hitInfo = new RaycastHit();
@@ -76,7 +77,7 @@ namespace UnityEngine
                 if ((layerMask & (1 << c.gameObject.layer)) == 0)
                     continue;
                 float t = Enter(c.bounds, origin, d);
-                if (t >= 0f && t <= best)
+                if (t > 0f && t <= best)
                 {
                     best = t;
                     hitInfo = new RaycastHit { collider = c, point = origin + d * t, distance = t };
@@ -112,10 +113,11 @@ namespace UnityEngine
                 if (!body.isKinematic)
                     body.transform.position += body.velocity * Time.deltaTime;
             List<Collider> colliders = Active();
+            Bounds[] bounds = colliders.Select(c => c.bounds).ToArray();
             HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
-                    if (colliders[i].gameObject != colliders[j].gameObject && colliders[i].bounds.Intersects(colliders[j].bounds))
+                    if (colliders[i].gameObject != colliders[j].gameObject && bounds[i].Intersects(bounds[j]))
                         now.Add(Tuple.Create(colliders[i], colliders[j]));
             foreach (Tuple<Collider, Collider> pair in now.Where(p => !touching.Contains(p)).ToList())
                 Notify(pair, "Enter");

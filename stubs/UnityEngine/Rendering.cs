@@ -40,6 +40,11 @@ namespace UnityEngine
     {
         Material mat = new Material();
 
+        public bool enabled = true;
+
+        /// <summary>Whether a camera saw it in the last frame; the host sends OnBecameVisible and OnBecameInvisible as it changes.</summary>
+        public bool isVisible { get; internal set; }
+
         public Material material { get { return mat; } set { mat = value; } }
 
         /// <summary>The world box around the object's unit cube, as its transform places it.</summary>
@@ -62,6 +67,23 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float farClipPlane = 1000f;
+        public float fieldOfView = 60f;
+
+        /// <summary>A plain view test: the box's centre or a corner lies ahead within farClipPlane and inside the
+        /// field of view (vertical, widened across by the screen's aspect).</summary>
+        internal bool Sees(Bounds b)
+        {
+            float tan = (float)System.Math.Tan(fieldOfView * System.Math.PI / 360), aspect = (float)Screen.width / Screen.height;
+            Quaternion toLocal = Quaternion.Inverse(transform.rotation);
+            for (int i = 0; i < 9; i++)
+            {
+                Vector3 p = i == 8 ? b.center : new Vector3((i & 1) == 0 ? b.min.x : b.max.x, (i & 2) == 0 ? b.min.y : b.max.y, (i & 4) == 0 ? b.min.z : b.max.z);
+                Vector3 v = toLocal * (p - transform.position);
+                if (v.z > 0f && v.z < farClipPlane && System.Math.Abs(v.y) <= v.z * tan && System.Math.Abs(v.x) <= v.z * tan * aspect)
+                    return true;
+            }
+            return false;
+        }
     }
 
     public class AudioListener : Behaviour

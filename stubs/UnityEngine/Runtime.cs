@@ -13,7 +13,7 @@ namespace UnityEngine
         static float scale = 1f;
 
         public static float time { get; private set; }
-        public static float deltaTime { get; private set; }
+        public static float deltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; private set; }
 
         /// <summary>0 pauses scaled time; deltaTime is the frame's length times this.</summary>

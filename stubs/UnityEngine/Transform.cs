@@ -68,6 +68,8 @@ namespace UnityEngine
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
+        public Vector3 right { get { return rotation * Vector3.right; } }
+
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPosition + localRotation * Vector3.Scale(localScale, point);
@@ -88,5 +90,31 @@ namespace UnityEngine
         {
             localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
         }
+
+        /// <summary>Turns the forward axis toward the point, keeping the world's up.</summary>
+        public void LookAt(Vector3 worldPosition)
+        {
+            Vector3 d = (worldPosition - position).normalized;
+            if (d != Vector3.zero)
+                rotation = Quaternion.Euler((float)(-System.Math.Asin(d.y) * 180 / System.Math.PI), (float)(System.Math.Atan2(d.x, d.z) * 180 / System.Math.PI), 0f);
+        }
+
+        public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : rotation * translation; }
+
+        /// <summary>Turns the object by the angle in degrees about the axis through the point.</summary>
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Vector3 n = axis.normalized;
+            float s = (float)System.Math.Sin(angle * System.Math.PI / 360), c = (float)System.Math.Cos(angle * System.Math.PI / 360);
+            Quaternion q = new Quaternion(n.x * s, n.y * s, n.z * s, c);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+    }
+
+    public enum Space
+    {
+        World,
+        Self
     }
 }

@@ -92,7 +92,7 @@ public static class Program
 	/// The player of a follow level: steers toward the followed car and sets the speed to keep the distance in the
 	/// middle of the good zone of the bar; once the game ends, lets go.
 	/// </summary>
-	static void Follow(FollowVehicleFinish follow, TrafficCarBehaviour car, GameManager game)
+	public static void Follow(FollowVehicleFinish follow, TrafficCarBehaviour car, GameManager game)
 	{
 		bool playing = game.GameState == GameState.Playing || game.GameState == GameState.WaitingForPlayer;
 		Transform vehicle = game.Vehicle.transform;

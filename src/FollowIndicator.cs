@@ -191,19 +191,11 @@ public class ProgressBar
 }
 
 /// <summary>
-/// A marker that stands over a world object, raised by the offset.
+/// A marker the HUD draws over a world object, raised by the offset.
 /// </summary>
 [Serializable]
 public class TargetIndicator
 {
 	public Transform worldTarget;
 	public Vector3 targetOffset;
-
-	public Vector3 Position
-	{
-		get
-		{
-			return worldTarget.position + targetOffset;
-		}
-	}
 }

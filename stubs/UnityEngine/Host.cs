@@ -1,6 +1,7 @@
 // The engine stand-in's own host (not a Unity API): it holds the scene's objects and runs
 // frames as Unity's player loop does, calling messages by name, resuming coroutines,
-// destroying objects at the end of the frame and moving the physics of collider bounds.
+// destroying objects at the end of the frame, moving the physics of collider bounds and telling
+// objects when a camera starts or stops seeing their renderers.
 // The example and the tests drive it: frames, input, GUI presses and the screen size.
 using System;
 using System.Collections;
@@ -258,10 +259,7 @@ namespace UnityEngine
                 return;
             HashSet<Renderer> now = new HashSet<Renderer>(FindObjects(typeof(Renderer)).Cast<Renderer>().Where(r => r.enabled && cameras.Any(cam => cam.Sees(r.bounds))));
             foreach (Renderer r in now.Where(r => !visible.Contains(r)).Concat(visible.Where(r => !now.Contains(r) && !r.destroyed)).ToList())
-            {
-                r.isVisible = now.Contains(r);
-                r.gameObject.SendMessage(r.isVisible ? "OnBecameVisible" : "OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver);
-            }
+                r.gameObject.SendMessage(now.Contains(r) ? "OnBecameVisible" : "OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver);
             visible = now;
         }
 

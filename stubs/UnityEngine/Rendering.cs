@@ -42,9 +42,6 @@ namespace UnityEngine
 
         public bool enabled = true;
 
-        /// <summary>Whether a camera saw it in the last frame; the host sends OnBecameVisible and OnBecameInvisible as it changes.</summary>
-        public bool isVisible { get; internal set; }
-
         public Material material { get { return mat; } set { mat = value; } }
 
         /// <summary>The world box around the object's unit cube, as its transform places it.</summary>
@@ -67,13 +64,12 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float farClipPlane = 1000f;
-        public float fieldOfView = 60f;
 
-        /// <summary>A plain view test: the box's centre or a corner lies ahead within farClipPlane and inside the
-        /// field of view (vertical, widened across by the screen's aspect).</summary>
+        /// <summary>A plain view test: the box's centre or a corner lies ahead within farClipPlane and inside Unity's
+        /// default field of view of 60 degrees (vertical, widened across by the screen's aspect).</summary>
         internal bool Sees(Bounds b)
         {
-            float tan = (float)System.Math.Tan(fieldOfView * System.Math.PI / 360), aspect = (float)Screen.width / Screen.height;
+            float tan = (float)System.Math.Tan(60 * System.Math.PI / 360), aspect = (float)Screen.width / Screen.height;
             Quaternion toLocal = Quaternion.Inverse(transform.rotation);
             for (int i = 0; i < 9; i++)
             {

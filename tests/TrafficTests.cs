@@ -180,6 +180,7 @@ public class FollowVehicleFinishTests : GameTest
 		Assert.Empty(Messages());
 		Assert.Equal(3, game.Score.StarCount);
 		Assert.True(car.transform.position.x > 60);
+		Assert.DoesNotContain(car, TrafficManager.Instance.ActiveCars);
 	}
 
 	[Fact]

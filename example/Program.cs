@@ -1,7 +1,8 @@
 // The start. Unity would load the game scene and run its frame loop; no scene is among the sources, so this
 // program does that part: it creates the scene's root objects with the game's own components, runs frames on
 // the engine stand-in, and holds the throttle as a player would until the level ends.
-// Arguments: [level name, default level1, or mode/level name] [throttle 0..1, default 1] [folder for saved data]
+// Arguments: [level name, default level1, or mode/level name] [throttle 0..1, default 1] [folder for saved data].
+// On a follow level the program drives behind the followed car instead.
 using System;
 using System.Globalization;
 using System.IO;
@@ -42,6 +43,9 @@ public static class Scene
 		camera.GetComponent<ObstaclesCheck>().collisionLayerMask = 1 << LayerMask.NameToLayer("Default");
 		new GameObject("Road", typeof(Road));
 		new GameObject("StatisticsManager", typeof(StatisticsManager));
+		new GameObject("TrafficManager", typeof(TrafficManager));
+		new GameObject("FollowIndicator", typeof(FollowIndicator));
+		new GameObject("MessageDisplayManager", typeof(MessageDisplayManager));
 		GameManager game = new GameObject("GameManager", typeof(GameManager)).GetComponent<GameManager>();
 		// The HUD's parking precision bar, with the marker of the required precision on it.
 		var hud = new GameObject("ParkingIndicator", typeof(ParkingIndicator)).GetComponent<ParkingIndicator>();
@@ -111,6 +115,9 @@ public static class Program
 		Console.WriteLine("Level " + GameSettings.Instance.levelSettings.LevelName + ", throttle " + throttle);
 		game.TimePenaltyApplied += penalty => Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
 			"{0,6:F2}s  Hit an obstacle: {1:F2}s added to the time", Time.time, penalty));
+		FollowVehicleFinish follow = null;
+		TrafficVehicle followed = null;
+		string message = null;
 		for (int frame = 0; frame < 60 * 120 && game.GameState != GameState.EndGameScreen && !Host.HasQuit; frame++)
 		{
 			Host.Frame();
@@ -129,6 +136,9 @@ public static class Program
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  {1}", Time.time, state));
 				if (state == GameState.WaitingForPlayer)
 					Input.SetAxis("Vertical", throttle);
+				follow = game.FinishMonitor as FollowVehicleFinish;
+				if (state == GameState.WaitingForPlayer && follow != null)
+					followed = TrafficManager.Instance.ActiveCars.Find(car => car.TrafficPoint.Group == follow.trafficGroupID);
 			}
 			// The player brakes while the precision bar is up, that is in a parking zone, and drives on when it is not.
 			bool barUp = hud.gameObject.layer == LayerMask.NameToLayer("GUI");
@@ -146,6 +156,10 @@ public static class Program
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  Help shown on the first play, the game paused; the player closes it", Time.time));
 				MenuManager.Instance.CloseMenu("Help");
 			}
+			if (followed != null)
+				Follow(follow, (TrafficCarBehaviour)followed, game);
+			if (MessageDisplayManager.Instance.Message != message && (message = MessageDisplayManager.Instance.Message) != null)
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,6:F2}s  \"{1}\"", Time.time, message));
 		}
 		if (game.GameState != GameState.EndGameScreen)
 		{
@@ -161,5 +175,22 @@ public static class Program
 		Console.WriteLine("Saved " + saved + ":");
 		Console.WriteLine(File.ReadAllText(saved));
 		return 0;
+	}
+
+	/// <summary>
+	/// The player of a follow level: steers toward the followed car and sets the speed to keep the distance in the
+	/// middle of the good zone of the bar; once the game ends, lets go.
+	/// </summary>
+	public static void Follow(FollowVehicleFinish follow, TrafficCarBehaviour car, GameManager game)
+	{
+		bool playing = game.GameState == GameState.Playing || game.GameState == GameState.WaitingForPlayer;
+		Transform vehicle = game.Vehicle.transform;
+		Vector3 to = car.transform.position - vehicle.position;
+		float angle = (Mathf.Atan2(to.x, to.z) - Mathf.Atan2(vehicle.forward.x, vehicle.forward.z)) * 180 / (float) Math.PI;
+		angle = angle > 180 ? angle - 360 : angle < -180 ? angle + 360 : angle;
+		float speed = car.currentTranslateSpeed + (to.magnitude - (follow.minDistanceWarning + follow.maxDistanceWarning) / 2) * 0.5f;
+		float vertical = Mathf.Clamp(speed / game.Vehicle.maxSpeed, -1, 1);
+		Input.SetAxis("Horizontal", playing ? Mathf.Clamp(angle / 15, -1, 1) : 0);
+		Input.SetAxis("Vertical", playing && (vertical > 0 || game.Vehicle.Velocity > 0.5f) ? vertical : 0);
 	}
 }

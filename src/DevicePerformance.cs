@@ -35,10 +35,17 @@ namespace Performance
 		}
 
 		/// <summary>
+		/// Whether the device is of the given class or a slower one.
+		/// </summary>
+		public bool ClassSlowerEqual(DevicePerformanceClass performanceClass) {
+			return DeviceClass <= performanceClass;
+		}
+
+		/// <summary>
 		/// Every functionality sees the device in its one class.
 		/// </summary>
 		public bool ClassSlowerEqual(PerformanceFunctionality functionality, DevicePerformanceClass deviceClass) {
-			return DeviceClass <= deviceClass;
+			return ClassSlowerEqual(deviceClass);
 		}
 
 		/// <summary>

@@ -1,6 +1,7 @@
 // The engine stand-in's own host (not a Unity API): it holds the scene's objects and runs
 // frames as Unity's player loop does, calling messages by name, resuming coroutines,
-// destroying objects at the end of the frame and moving the physics of collider bounds.
+// destroying objects at the end of the frame, moving the physics of collider bounds and telling
+// objects when a camera starts or stops seeing their renderers.
 // The example and the tests drive it: frames, input, GUI presses and the screen size.
 using System;
 using System.Collections;
@@ -17,6 +18,9 @@ namespace UnityEngine
         static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static HashSet<Renderer> visible = new HashSet<Renderer>();
+        const float fixedStep = 0.02f;
+        static float fixedTime;
 
         /// <summary>Number of frames run since the last Reset.</summary>
         public static int FrameCount { get; private set; }
@@ -35,6 +39,8 @@ namespace UnityEngine
             pendingStart.Clear();
             pendingDestroy.Clear();
             coroutines.Clear();
+            visible.Clear();
+            fixedTime = 0f;
             FrameCount = 0;
             HasQuit = false;
             Time.Reset();
@@ -50,10 +56,12 @@ namespace UnityEngine
             Time.Advance(seconds);
             FrameCount++;
             StartPending();
+            FixedSteps();
             Physics.Step();
             ForEachBehaviour("Update");
             ResumeCoroutines();
             ForEachBehaviour("LateUpdate");
+            UpdateVisibility();
             DrawGUI();
             DestroyPending();
             Input.EndFrame();
@@ -116,7 +124,7 @@ namespace UnityEngine
                 Wake((MonoBehaviour)c);
         }
 
-        /// <summary>Awake once, when the object is first active; then OnEnable each time it becomes active.</summary>
+        /// <summary>Awake once, when the object is first active; then OnEnable each time it becomes active and enabled.</summary>
         static void Wake(MonoBehaviour c)
         {
             if (!c.awoken)
@@ -137,7 +145,11 @@ namespace UnityEngine
                 if (nowActive)
                     Wake(c);
                 else
+                {
+                    if (c.enabled && c.awoken)
+                        Call(c, "OnDisable", null);
                     StopCoroutines(c);
+                }
             }
         }
 
@@ -167,6 +179,8 @@ namespace UnityEngine
                 Component c = (Component)obj;
                 if (c is MonoBehaviour)
                 {
+                    if (((MonoBehaviour)c).enabled && ((MonoBehaviour)c).awoken && c.gameObject.activeInHierarchy)
+                        Call(c, "OnDisable", null);
                     Call(c, "OnDestroy", null);
                     StopCoroutines((MonoBehaviour)c);
                 }
@@ -242,6 +256,29 @@ namespace UnityEngine
                     Call(c, name, null);
         }
 
+        /// <summary>FixedUpdate at Unity's fixed steps of 0.02 s of scaled time, as many as have passed, catching up at most
+        /// Unity's maximum of a third of a second in one frame; deltaTime is the step in it.</summary>
+        static void FixedSteps()
+        {
+            float frameDelta = Time.deltaTime;
+            Time.deltaTime = fixedStep;
+            for (fixedTime += Math.Min(frameDelta, 1f / 3f); fixedTime >= fixedStep; fixedTime -= fixedStep)
+                ForEachBehaviour("FixedUpdate");
+            Time.deltaTime = frameDelta;
+        }
+
+        /// <summary>Sends OnBecameVisible and OnBecameInvisible to the objects whose enabled renderers came into or went out of a camera's view.</summary>
+        static void UpdateVisibility()
+        {
+            List<Camera> cameras = FindObjects(typeof(Camera)).Cast<Camera>().ToList();
+            if (cameras.Count == 0 && visible.Count == 0)
+                return;
+            HashSet<Renderer> now = new HashSet<Renderer>(FindObjects(typeof(Renderer)).Cast<Renderer>().Where(r => r.enabled && cameras.Any(cam => cam.Sees(r.bounds))));
+            foreach (Renderer r in now.Where(r => !visible.Contains(r)).Concat(visible.Where(r => !now.Contains(r) && !r.destroyed)).ToList())
+                r.gameObject.SendMessage(now.Contains(r) ? "OnBecameVisible" : "OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver);
+            visible = now;
+        }
+
         static void StartPending()
         {
             foreach (Component c in pendingStart.ToArray())
@@ -274,7 +311,7 @@ namespace UnityEngine
 
         internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner).ToList())
+            foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner && !c.invoked).ToList())
                 co.Stop();
         }
 

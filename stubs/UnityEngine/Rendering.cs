@@ -78,6 +78,22 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float farClipPlane = 1000f;
+
+        /// <summary>A plain view test: the box's centre or a corner lies ahead within farClipPlane and inside Unity's
+        /// default field of view of 60 degrees (vertical, widened across by the screen's aspect).</summary>
+        internal bool Sees(Bounds b)
+        {
+            float tan = (float)System.Math.Tan(60 * System.Math.PI / 360), aspect = (float)Screen.width / Screen.height;
+            Quaternion toLocal = Quaternion.Inverse(transform.rotation);
+            for (int i = 0; i < 9; i++)
+            {
+                Vector3 p = i == 8 ? b.center : new Vector3((i & 1) == 0 ? b.min.x : b.max.x, (i & 2) == 0 ? b.min.y : b.max.y, (i & 4) == 0 ? b.min.z : b.max.z);
+                Vector3 v = toLocal * (p - transform.position);
+                if (v.z > 0f && v.z < farClipPlane && System.Math.Abs(v.y) <= v.z * tan && System.Math.Abs(v.x) <= v.z * tan * aspect)
+                    return true;
+            }
+            return false;
+        }
     }
 
     public class AudioListener : Behaviour

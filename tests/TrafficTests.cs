@@ -17,6 +17,8 @@ public class TrafficTests : GameTest
 	{
 		StartLevel("traffic");
 		cars = TrafficManager.Instance.ActiveCars.Cast<TrafficCarBehaviour>().ToArray();
+		// Group 1 waits for the player at its trigger; these tests start it at once.
+		TrafficManager.Instance.OnGroupTriggered(1);
 	}
 
 	[Fact]
@@ -110,23 +112,33 @@ public class TrafficTests : GameTest
 	}
 
 	[Fact]
-	public void ACarOfATriggeredGroupWaitsUntilItsGroupIsTriggered()
+	public void DrivingIntoTheGroupTriggerStartsTheWaitingCarOncePerReset()
 	{
-		StartTraffic();
-		Object.FindObjectsOfType(typeof(TrafficGroup)).Cast<TrafficGroup>().Single(g => g.groupId == 1).groupType = TrafficGroup.TrafficGroupType.TriggeredStart;
+		StartLevel("traffic");
+		TrafficCarBehaviour waiting = TrafficManager.Instance.ActiveCars.Cast<TrafficCarBehaviour>().Single(car => car.TrafficPoint.Group == 1);
+		Vector3 start = waiting.transform.position;
+		int triggered = 0;
+		TrafficManager.Instance.GroupTriggered += group => triggered++;
+		Host.Frames(60);
+		Assert.Equal(start, waiting.transform.position);
+
+		Assert.True(DriveUntil(() => triggered == 1));
+		Host.Frames(60);
+		Assert.True(waiting.transform.position.z > start.z + 1);
+		game.Vehicle.transform.position = new Vector3(-30, 1, -40);
+		Host.Frame();
+		Assert.True(DriveUntil(() => game.Vehicle.transform.position.z > -25));
+		Assert.Equal(1, triggered);
+
 		game.RestartLevel();
 		Assert.True(Host.RunUntil(() => game.GameState == GameState.WaitingForPlayer, 100));
-		Vector3 start = cars[2].transform.position;
+		Assert.True(DriveUntil(() => triggered == 2));
+	}
 
-		Host.Frames(60);
-		TrafficManager.Instance.OnGroupTriggered(0);
-		Host.Frames(60);
-		Assert.Equal(start, cars[2].transform.position);
-		Assert.True(cars[1].transform.position.x > -59);
-		TrafficManager.Instance.OnGroupTriggered(1);
-		Host.Frames(60);
-
-		Assert.True(cars[2].transform.position.z > start.z + 1);
+	private bool DriveUntil(Func<bool> until)
+	{
+		Input.SetAxis("Vertical", 1);
+		return Host.RunUntil(until, 300);
 	}
 }
 

@@ -189,10 +189,15 @@ public abstract class PlatformPluginManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A failed ad counts against its tag in adSemafor.
+	/// The service reports a failed more-games page or ad alike: a failed page frees the next one; a failed ad
+	/// counts against its tag in adSemafor.
 	/// </summary>
 	protected void AdFail()
 	{
+		if (moreGamesShowed) {
+			moreGamesShowed = false;
+			return;
+		}
 		adShowed.Unblock();
 		adSemafor.BanAd(shownAd.Name);
 	}

@@ -25,10 +25,9 @@ public class PluginManagerTests : EngineTest
 		platform = Object.FindObjectOfType<BlackBerryPluginManager>();
 	}
 
-	/// <summary>Runs frames until the condition holds; remote reads take real time.</summary>
 	static void RunUntil(System.Func<bool> condition)
 	{
-		Assert.True(System.Threading.SpinWait.SpinUntil(() => { Host.Frame(); return condition(); }, 10000));
+		Assert.True(Host.RunUntil(condition, 600));
 	}
 
 	void Press(string button)
@@ -112,6 +111,12 @@ public class PluginManagerTests : EngineTest
 		PluginManager.ShowAdIfPossible();
 		Assert.Equal(2, ads.Shows);
 		Assert.Equal("ad", ads.Showing);
+
+		ads.Close();
+		Press("ShowMoreGames");
+		ads.Fail();
+		Press("ShowMoreGames");
+		Assert.Equal("more games", ads.Showing);
 	}
 
 	[Fact]

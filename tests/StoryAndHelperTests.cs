@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using Settings;
 using UnityEngine;
 using Xunit;
@@ -33,7 +32,7 @@ public abstract class SceneTest : GameTest
 
 	protected static void RunUntil(Func<bool> condition)
 	{
-		Assert.True(SpinWait.SpinUntil(() => { Host.Frame(); return condition(); }, 10000));
+		Assert.True(Host.RunUntil(condition, 600));
 	}
 
 	protected static MenuWindow.MenuState State(string menu)

@@ -99,7 +99,7 @@ public class PluginManagerPartsTests : EngineTest
 	static void StartPluginManager()
 	{
 		PluginManager.StartPluginManager();
-		Assert.True(System.Threading.SpinWait.SpinUntil(() => { Host.Frame(); return PluginManager.IsPluginManagerReady; }, 10000));
+		Assert.True(Host.RunUntil(() => PluginManager.IsPluginManagerReady, 600));
 	}
 
 	[Fact]
@@ -153,7 +153,7 @@ public class PluginManagerPartsTests : EngineTest
 		File.WriteAllText(file, "<config><value key=\"ADS_SEQUENCE\" type=\"sequence\">BBA</value></config>");
 
 		PluginManager.RefreshConfig(new Uri(file).AbsoluteUri);
-		Assert.True(System.Threading.SpinWait.SpinUntil(() => { Host.Frame(); return changed == 1; }, 10000));
+		Assert.True(Host.RunUntil(() => changed == 1, 600));
 		PluginManager.ShowValvitixPrompt();
 
 		Assert.Null(NativeDialogs.Title);

@@ -33,7 +33,7 @@ public class FastHash : MonoBehaviour {
 		else{
 			// If the text names a local parameter, its value is hashed instead of the text.
 			string appId=PluginManager.GetLocalParameter(text);
-			if(!string.IsNullOrEmpty(appId))
+			if(appId!=string.Empty)
 				return Md5Sum(appId+PMNativeUtils.GetIdForVendor());
 			return Md5Sum(text+PMNativeUtils.GetIdForVendor());
 		}

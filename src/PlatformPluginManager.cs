@@ -111,7 +111,7 @@ public abstract class PlatformPluginManager : MonoBehaviour
 
 	public string GetLocalParameter(string key)
 	{
-		return localParameters.ContainsKey(key) ? localParameters[key] : null;
+		return localParameters.ContainsKey(key) ? localParameters[key] : string.Empty;
 	}
 
 	public string GetLocalParameterKey(string value)

@@ -42,11 +42,11 @@ public class PluginManager : MonoBehaviour
 	public static bool IsPluginManagerReady { get { return platform != null && platform.IsReady; } }
 
 	/// <summary>
-	/// Null when the local parameters have no such key.
+	/// Empty when the local parameters have no such key.
 	/// </summary>
 	public static string GetLocalParameter(string key)
 	{
-		return platform != null ? platform.GetLocalParameter(key) : null;
+		return platform != null ? platform.GetLocalParameter(key) : string.Empty;
 	}
 
 	public static string GetLocalParameterKey(string value)
@@ -60,15 +60,6 @@ public class PluginManager : MonoBehaviour
 	public static string GetRemoteParameter(string key)
 	{
 		return platform != null ? platform.GetRemoteParameter(key) : string.Empty;
-	}
-
-	/// <summary>
-	/// The remote value, else the local one, else empty.
-	/// </summary>
-	public static string GetParameter(string key)
-	{
-		string value = GetRemoteParameter(key);
-		return value != string.Empty ? value : GetLocalParameter(key) ?? string.Empty;
 	}
 
 	public static void RefreshConfig()
@@ -221,32 +212,6 @@ public class PluginManager : MonoBehaviour
 		if (parameters != null)
 			foreach (KeyValuePair<string, string> parameter in parameters) text += " " + parameter.Key + "=" + parameter.Value;
 		Logger.Log(text);
-	}
-
-	/// <summary>
-	/// The source and the app it is shown from do not change the store page.
-	/// </summary>
-	public static void DisplayAppInStore(string appId, string source, string fromAppId)
-	{
-		if (platform != null) platform.DisplayAppInStore(appId);
-	}
-
-	/// <summary>
-	/// This platform cannot ask the device about other apps.
-	/// </summary>
-	public static bool AppIsInstalled(string appId)
-	{
-		return false;
-	}
-
-	public static PMDeviceType GetDeviceType()
-	{
-		return PMDeviceType.other;
-	}
-
-	public static string GetDeviceLocalization()
-	{
-		return System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName;
 	}
 
 	internal static void OnPluginManagerIsReady() { if (PluginManagerIsReadyEvent != null) PluginManagerIsReadyEvent(); }

@@ -46,10 +46,9 @@ public class PluginManagerTests : EngineTest
 		Assert.Equal(1, ready);
 		Assert.Equal("com.example.carparking", PluginManager.GetLocalParameter("appId"));
 		Assert.Equal("appId", PluginManager.GetLocalParameterKey("com.example.carparking"));
-		Assert.Null(PluginManager.GetLocalParameter("missing"));
+		Assert.Equal("", PluginManager.GetLocalParameter("missing"));
 		Assert.Equal("2", PluginManager.GetRemoteParameter("PM_ADS_BAN_TRY"));
 		Assert.Equal("", PluginManager.GetRemoteParameter("missing"));
-		Assert.Equal("true", PluginManager.GetParameter("isLandscape"));
 		Assert.True(Logger.DEBUG);
 		Assert.Equal("market://details?id=com.example.carparking", platform.GetAppLink());
 	}

@@ -257,7 +257,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
 
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 
         public bool CompareTag(string tag) { return owner.CompareTag(tag); }
     }

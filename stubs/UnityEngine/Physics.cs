@@ -62,9 +62,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public class Collision
@@ -73,7 +71,6 @@ namespace UnityEngine
         /// <summary>The other collider's velocity less this one's.</summary>
         public Vector3 relativeVelocity { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics
@@ -103,7 +100,7 @@ namespace UnityEngine
                 if (t > 0f && t <= best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { collider = c, point = origin + d * t, distance = t };
+                    hitInfo = new RaycastHit { collider = c, distance = t };
                 }
             }
             return hitInfo.collider != null;

@@ -46,7 +46,7 @@ namespace UnityEngine
 
         public bool enabled = true;
 
-        public Material material { get { return mat; } set { mat = value; } }
+        public Material material { get { return mat; } }
 
         /// <summary>The world box around the object's unit cube, as its transform places it.</summary>
         public Bounds bounds

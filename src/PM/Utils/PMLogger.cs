@@ -11,11 +11,6 @@ public class PMLogger
 	{
 		Debug.Log(message);
 	}
-
-	public static void Log(string message, Object context)
-	{
-		Debug.Log(message, context);
-	}
 }
 
 namespace PM.Utils

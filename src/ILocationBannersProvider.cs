@@ -1,6 +1,0 @@
-/// <summary>
-/// A provider of banners shown at a named location; the plugin manager calls nothing of it in this version.
-/// </summary>
-public interface ILocationBannersProvider
-{
-}

@@ -53,7 +53,7 @@ public class VehicleSettingsManager {
 }
 
 /// <summary>
-/// Adjusts level settings to the difficulty; the one difficulty plays them as they are.
+/// Adjusts level settings to the difficulty; this version plays them as they are at every difficulty.
 /// </summary>
 public class LevelSettingsModifierManager {
 	private static LevelSettingsModifierManager instance;
@@ -89,7 +89,7 @@ public class GameConfigDataManager {
 }
 
 /// <summary>
-/// The points a drift run collects, which DriftLevelScore turns into a score.
+/// The points of a drift run, which DriftLevelScore turns into a score; nothing in this version collects any.
 /// </summary>
 public class PointsManager {
 	private static PointsManager instance;

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Opens and closes the menu windows under it by name. A menu opened on top keeps the current menu open.
+/// Opens and closes the menu windows under it by name. A menu opened on top keeps the current menu open, and
+/// becomes current again when the one on top closes.
 /// </summary>
 public class MenuManager : MonoBehaviour {
 	private static MenuManager instance;
@@ -16,7 +18,11 @@ public class MenuManager : MonoBehaviour {
 		}
 	}
 
-	public MenuWindow CurrentMenu { get; private set; }
+	private readonly List<MenuWindow> openMenus = new List<MenuWindow>();
+
+	public MenuWindow CurrentMenu {
+		get { return openMenus.Count > 0 ? openMenus[openMenus.Count - 1] : null; }
+	}
 
 	/// <summary>Raised as a menu opens (MenuOpen) and once it is open (MenuOpened); likewise on close.</summary>
 	public event Action<MenuWindow> MenuOpen, MenuOpened, MenuClose, MenuClosed;
@@ -41,7 +47,8 @@ public class MenuManager : MonoBehaviour {
 		}
 		if (MenuOpen != null) MenuOpen(menu);
 		menu.SetState(MenuWindow.MenuState.Open);
-		CurrentMenu = menu;
+		openMenus.Remove(menu);
+		openMenus.Add(menu);
 		if (MenuOpened != null) MenuOpened(menu);
 	}
 
@@ -52,9 +59,7 @@ public class MenuManager : MonoBehaviour {
 		}
 		if (MenuClose != null) MenuClose(menu);
 		menu.SetState(MenuWindow.MenuState.Closed);
-		if (CurrentMenu == menu) {
-			CurrentMenu = null;
-		}
+		openMenus.Remove(menu);
 		if (MenuClosed != null) MenuClosed(menu);
 	}
 }

@@ -40,9 +40,6 @@ public class ToggleMenuOnTopCommand : SwitchButtonCommand
     
     private void OnDestroy()
     {
-        // The menu manager may be gone first when the scene unloads.
-        if (MenuManager.Instance == null)
-            return;
         MenuManager.Instance.MenuClose -= HandleMenuManagerInstanceMenuClose;
         
         if (reactOnMenuOpen)

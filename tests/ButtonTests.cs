@@ -41,6 +41,8 @@ public class ButtonTests : GameTest
 
 		Assert.Equal(MenuWindow.MenuState.Open, settings.CurrentMenuState);
 		Assert.Equal(MenuWindow.MenuState.Open, pause.CurrentMenuState);
+		MenuManager.Instance.CloseMenu("Settings");
+		Assert.Same(pause, MenuManager.Instance.CurrentMenu);
 	}
 
 	[Fact]

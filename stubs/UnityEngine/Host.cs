@@ -181,7 +181,12 @@ namespace UnityEngine
                 {
                     if (((MonoBehaviour)c).enabled && ((MonoBehaviour)c).awoken && c.gameObject.activeInHierarchy)
                         Call(c, "OnDisable", null);
-                    Call(c, "OnDestroy", null);
+                    // Only an object that was once active gets OnDestroy; Unity logs what it throws and goes on.
+                    if (((MonoBehaviour)c).awoken)
+                    {
+                        try { Call(c, "OnDestroy", null); }
+                        catch (Exception e) { Debug.LogError(e); }
+                    }
                     StopCoroutines((MonoBehaviour)c);
                 }
                 c.gameObject.components.Remove(c);

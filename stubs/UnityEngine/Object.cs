@@ -169,8 +169,11 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
+        /// <summary>An inactive object receives no messages.</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
+            if (!activeInHierarchy)
+                return;
             bool received = false;
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour && !c.destroyed)

@@ -251,6 +251,7 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static int systemMemorySize { get { return 2048; } }
+        /// <summary>This machine's memory in megabytes.</summary>
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
     }
 }

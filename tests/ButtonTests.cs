@@ -10,13 +10,6 @@ using Xunit;
 /// </summary>
 public class ButtonTests : GameTest
 {
-	static MenuWindow Menu(string name)
-	{
-		var menu = new GameObject(name, typeof(MenuWindow)).GetComponent<MenuWindow>();
-		menu.transform.parent = MenuManager.Instance.transform;
-		return menu;
-	}
-
 	static GameObject Button(params Type[] parts)
 	{
 		return new GameObject("Button", parts);
@@ -24,7 +17,7 @@ public class ButtonTests : GameTest
 
 	static LevelState SavedState(int level)
 	{
-		var saved = Serializer.Deserialize<List<Dictionary<VehicleType, LevelScoreData>>>(File.ReadAllText(FileUtils.DataPath + "Scores/Career_Normal.txt"));
+		var saved = SavedScores();
 		return saved[level].Count == 0 ? LevelState.Locked : saved[level][VehicleType.DefaultVehicle].levelState;
 	}
 
@@ -32,7 +25,7 @@ public class ButtonTests : GameTest
 	public void OpenMenuOnTopOpensItsMenuAndKeepsTheOneBelowOpen()
 	{
 		StartLevel();
-		MenuWindow pause = Menu("PauseMenu"), settings = Menu("Settings");
+		MenuWindow pause = AddMenu("PauseMenu"), settings = AddMenu("Settings");
 		MenuManager.Instance.OpenMenu("PauseMenu");
 		GameObject button = Button(typeof(Button), typeof(OpenMenuOnTopCommand));
 		button.GetComponent<OpenMenuOnTopCommand>().menuName = "Settings";
@@ -49,7 +42,7 @@ public class ButtonTests : GameTest
 	public void ToggleOpensAndClosesItsMenuAndFollowsAMenuClosedElsewhere()
 	{
 		StartLevel();
-		MenuWindow settings = Menu("Settings");
+		MenuWindow settings = AddMenu("Settings");
 		GameObject button = Button(typeof(SwitchButton), typeof(ToggleMenuOnTopCommand));
 		button.GetComponent<ToggleMenuOnTopCommand>().menuName = "Settings";
 		Host.Frame();
@@ -93,8 +86,8 @@ public class ButtonTests : GameTest
 	/// <summary>A button to the second mode's levels, for owners of all levels or players who finished the career.</summary>
 	static GameObject GatedButton()
 	{
-		Menu("Shop");
-		Menu("Levels");
+		AddMenu("Shop");
+		AddMenu("Levels");
 		GameObject button = Button(typeof(Button), typeof(CarrerOrIAPCondition), typeof(OpenMenuOnTopCommand));
 		CarrerOrIAPCondition condition = button.GetComponent<CarrerOrIAPCondition>();
 		condition.itemID = IAPItemID.iap_level_all;

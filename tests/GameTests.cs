@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -36,6 +37,21 @@ public abstract class GameTest : EngineTest
 		bool ended = Host.RunUntil(() => game.GameState == GameState.EndGameScreen, 60 * 30);
 		Input.SetAxis("Vertical", 0);
 		return ended;
+	}
+
+	/// <summary>A menu window of the scene's menu manager beside those the scene holds.</summary>
+	protected static MenuWindow AddMenu(string name)
+	{
+		var menu = new GameObject(name, typeof(MenuWindow)).GetComponent<MenuWindow>();
+		menu.transform.parent = MenuManager.Instance.transform;
+		return menu;
+	}
+
+	/// <summary>The score file of the mode at the normal difficulty, level by level.</summary>
+	protected static List<Dictionary<VehicleType, LevelScoreData>> SavedScores(string mode = "Career")
+	{
+		return Serializer.Deserialize<List<Dictionary<VehicleType, LevelScoreData>>>(
+			File.ReadAllText(FileUtils.DataPath + "Scores/" + mode + "_Normal.txt"));
 	}
 }
 
@@ -242,8 +258,7 @@ public class ScoreTests : GameTest
 
 		Assert.False(game.Score.isHighscore);
 		Assert.False(game.NextWasUnlocked);
-		var saved = Serializer.Deserialize<System.Collections.Generic.List<System.Collections.Generic.Dictionary<VehicleType, LevelScoreData>>>(
-			File.ReadAllText(FileUtils.DataPath + "Scores/Career_Normal.txt"));
+		var saved = SavedScores();
 		LevelScoreData first = saved[0][VehicleType.DefaultVehicle];
 		Assert.Equal(best, first.scoreFinal);
 		Assert.Equal(bestTime, first.time);

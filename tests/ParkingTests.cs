@@ -70,8 +70,7 @@ public class ParkingTests : GameTest
 
 		Assert.Equal(GameResult.Finished, game.GameResult);
 		Assert.InRange(finish.ParkingPrecision, 0.6f, 1f);
-		var saved = Serializer.Deserialize<List<Dictionary<VehicleType, LevelScoreData>>>(
-			File.ReadAllText(FileUtils.DataPath + "Scores/Parking_Normal.txt"));
+		var saved = SavedScores("Parking");
 		Assert.Equal(game.Score.finalScore, saved[0][VehicleType.DefaultVehicle].scoreFinal);
 		Assert.Equal(LevelState.Unlocked, saved[1][VehicleType.DefaultVehicle].levelState);
 		Assert.Contains(Debug.Messages, m => m.Contains("leaderboard_Normal_DefaultVehicle: " + (1000 + game.Score.finalScore)));

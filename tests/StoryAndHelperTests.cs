@@ -39,12 +39,6 @@ public abstract class SceneTest : GameTest
 	{
 		return MenuManager.Instance.GetMenu(menu).CurrentMenuState;
 	}
-
-	/// <summary>A menu window of the scene's menu manager beside those the scene holds.</summary>
-	protected static void AddMenu(string name)
-	{
-		new GameObject(name, typeof(MenuWindow)).transform.parent = MenuManager.Instance.transform;
-	}
 }
 
 public class StoryTests : SceneTest

@@ -210,7 +210,13 @@ public class GameManager : MonoBehaviour {
 		LevelDataManager.Instance.LoadLevel(levelName, gameMode, gameDifficulty, vehicleType);
 		CurrentLevelSettings = SetLevelSettings(LevelDataManager.Instance.LastLoadedLevelData);
 		VehicleSettingsManager.Instance.LoadVehicleSettings(gameDifficulty, vehicleType);
+		PrepareLoadedLevel();
+	}
 
+	/// <summary>
+	/// The loaded level's finish, time limit and vehicle, then the level-loaded signal.
+	/// </summary>
+	void PrepareLoadedLevel() {
 		// Looked up and subscribed only once, so later loads do not add duplicate handlers.
 		if (FinishMonitor == null) {
 			FinishMonitor = FindObjectOfType(typeof (GameFinishMonitor)) as GameFinishMonitor;
@@ -258,14 +264,7 @@ public class GameManager : MonoBehaviour {
 				LevelDataManager.Instance.LoadLevel(levelData, GameSettings.Instance.levelSettings.GameDifficulty);
 				downloadCallback(null);
 				CurrentLevelSettings = SetLevelSettings(levelData);
-				// As LoadingSequence: the new level's finish, time limit and vehicle.
-				FinishMonitor = FindObjectOfType(typeof (GameFinishMonitor)) as GameFinishMonitor;
-				if (FinishMonitor != null) {
-					FinishMonitor.FinishGame += HandleFinishGame;
-				}
-				ResetStateParams();
-				OnVehicleLoaded();
-				StartCoroutine("WaitForAwakesAndSignalLevelLoaded");
+				PrepareLoadedLevel();
 			} else {
 				downloadCallback("Serialization error");
 

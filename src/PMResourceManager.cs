@@ -5,22 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using PM.Utils;
 
-public enum PMNResourceType
-{
-    texture = 0,
-    music,
-    sound,
-    text_file,
-    misc_file
-}
-
-public enum PMNResourcePlace
-{
-    unity_resource = 0,
-    normal_file,
-    url
-}
-
 /*
  * PMNewResourceManager
  * This class is responsible for handling resources in PM Framework

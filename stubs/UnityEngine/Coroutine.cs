@@ -14,6 +14,11 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
+    /// <summary>Resumes the routine at the end of the frame, once the GUI is drawn.</summary>
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
     /// <summary>A running routine; yielding it waits until it has finished.</summary>
     public sealed class Coroutine : YieldInstruction
     {
@@ -32,6 +37,8 @@ namespace UnityEngine
         }
 
         internal void Stop() { done = true; }
+
+        internal bool AtEndOfFrame { get { return waitingFor is WaitForEndOfFrame; } }
 
         internal bool Ready()
         {

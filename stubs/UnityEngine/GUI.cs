@@ -4,6 +4,12 @@ namespace UnityEngine
 {
     public static class GUI
     {
+        public static GUISkin skin { get; set; }
+
+        public static void DrawTexture(Rect position, Texture image) { }
+
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { }
+
         public static bool Button(Rect position, string text)
         {
             if (Host.pressedControl == null || Host.pressedControl != text)
@@ -11,6 +17,11 @@ namespace UnityEngine
             Host.pressedControl = null;
             return true;
         }
+    }
+
+    /// <summary>The look of the GUI's controls; nothing is drawn with it.</summary>
+    public class GUISkin : Object
+    {
     }
 
     public sealed class GUILayoutOption

@@ -59,10 +59,11 @@ namespace UnityEngine
             FixedSteps();
             Physics.Step();
             ForEachBehaviour("Update");
-            ResumeCoroutines();
+            ResumeCoroutines(false);
             ForEachBehaviour("LateUpdate");
             UpdateVisibility();
             DrawGUI();
+            ResumeCoroutines(true);
             DestroyPending();
             Input.EndFrame();
         }
@@ -320,11 +321,12 @@ namespace UnityEngine
                 co.Stop();
         }
 
-        static void ResumeCoroutines()
+        /// <summary>At the end of the frame, those waiting for it resume, even if they ran this frame; the others before.</summary>
+        static void ResumeCoroutines(bool endOfFrame)
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
-                if (co.done || co.startFrame == FrameCount)
+                if (co.done || co.AtEndOfFrame != endOfFrame || (!endOfFrame && co.startFrame == FrameCount))
                     continue;
                 if (co.owner.destroyed) { co.Stop(); continue; }
                 if (co.Ready())

@@ -293,8 +293,14 @@ namespace UnityEngine
         public static Matrix4x4 identity { get { return new Matrix4x4(Vector3.right, Vector3.up, Vector3.forward, Vector3.zero); } }
     }
 
-    /// <summary>Only named by a using alias in GameManager.</summary>
     public static class Random
     {
+        static readonly System.Random random = new System.Random();
+
+        /// <summary>In [0, 1], both ends included.</summary>
+        public static float value { get { return random.Next(16777217) / 16777216f; } }
+
+        /// <summary>The top is excluded.</summary>
+        public static int Range(int min, int max) { return random.Next(min, max); }
     }
 }

@@ -146,6 +146,7 @@ namespace UnityEngine
 
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
 
         /// <summary>The name of the scene the host has loaded; the host sets it.</summary>

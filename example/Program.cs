@@ -140,11 +140,13 @@ public static class Program
 				if (state == GameState.WaitingForPlayer && follow != null)
 					followed = TrafficManager.Instance.ActiveCars.Find(car => car.TrafficPoint.Group == follow.trafficGroupID);
 			}
-			// The player brakes while the precision bar is up, that is in a parking zone, and drives on when it is not.
+			// The player brakes while the precision bar is up, that is in a parking zone, and drives on when it is not;
+			// short of the required precision there, the player moves on at a crawl until it is reached.
 			bool barUp = hud.gameObject.layer == LayerMask.NameToLayer("GUI");
-			if (game.GameState == GameState.Playing)
-				Input.SetAxis("Vertical", barUp ? -1f : throttle);
 			float bar = hud.precisionBar.transform.localScale.x;
+			bool crawl = bar < hud.requiredPrecisionIndicator.localPosition.x && game.Vehicle.Velocity < 1f;
+			if (game.GameState == GameState.Playing)
+				Input.SetAxis("Vertical", barUp && !crawl ? -1f : throttle);
 			if (barUp && Math.Abs(bar - precisionShown) >= 0.1f || precisionShown > 0 && bar == 0)
 			{
 				precisionShown = bar;

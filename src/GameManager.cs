@@ -328,7 +328,6 @@ public class GameManager : MonoBehaviour {
 		}
 		yield return StartCoroutine(Util.WaitForFrames(3));
 		PauseLevel(false);
-		StartWaitingForPlayer();
 		MenuManager.Instance.CloseMenu("Loading");
 
 
@@ -350,6 +349,7 @@ public class GameManager : MonoBehaviour {
 	private void SignalLoadingFinished() {
 		GameState = GameState.WaitingForPlayer;
 		OnLevelLoaded();
+		StartWaitingForPlayer();
 	}
 
 	private void HandleStartDialogFinished() {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The player's controls, from the vertical and horizontal axes or the arrow keys. With UseRemote the values set
+/// The player's controls, from the vertical and horizontal axes. With UseRemote the values set
 /// by code are used instead.
 /// </summary>
 public class PlayerInput {
@@ -17,23 +17,17 @@ public class PlayerInput {
 	public bool UseRemote { get; set; }
 
 	public float Throttle {
-		get { return UseRemote ? throttle : Mathf.Max(Mathf.Clamp01(Input.GetAxis("Vertical")), Input.GetKey(KeyCode.UpArrow) ? 1 : 0); }
+		get { return UseRemote ? throttle : Mathf.Clamp01(Input.GetAxis("Vertical")); }
 		set { throttle = value; }
 	}
 
 	public float Brakes {
-		get { return UseRemote ? brakes : Mathf.Max(Mathf.Clamp01(-Input.GetAxis("Vertical")), Input.GetKey(KeyCode.DownArrow) ? 1 : 0); }
+		get { return UseRemote ? brakes : Mathf.Clamp01(-Input.GetAxis("Vertical")); }
 		set { brakes = value; }
 	}
 
 	public float Steering {
-		get {
-			if (UseRemote) {
-				return steering;
-			}
-			float keys = (Input.GetKey(KeyCode.RightArrow) ? 1 : 0) - (Input.GetKey(KeyCode.LeftArrow) ? 1 : 0);
-			return keys != 0 ? keys : Input.GetAxis("Horizontal");
-		}
+		get { return UseRemote ? steering : Input.GetAxis("Horizontal"); }
 		set { steering = value; }
 	}
 }

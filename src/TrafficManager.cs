@@ -21,6 +21,7 @@ public class TrafficManager : MonoBehaviour
 	private static TrafficManager instance;
 	private readonly List<TrafficVehicle> cars = new List<TrafficVehicle>();
 	private readonly List<TrafficVehicle> finishedCars = new List<TrafficVehicle>();
+	private readonly HashSet<int> triggeredGroups = new HashSet<int>();
 	private int rayCar;
 
 	public event Action WaypointsLoaded;
@@ -57,10 +58,12 @@ public class TrafficManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called by a group's trigger: the waiting cars of that group start.
+	/// Called by a group's trigger: the waiting cars of that group start, and for the rest of the run its cars
+	/// placed again drive on.
 	/// </summary>
 	public void OnGroupTriggered(int groupId)
 	{
+		triggeredGroups.Add(groupId);
 		if (GroupTriggered != null)
 		{
 			GroupTriggered(groupId);
@@ -71,6 +74,7 @@ public class TrafficManager : MonoBehaviour
 	{
 		ActiveCars = new List<TrafficVehicle>();
 		finishedCars.Clear();
+		triggeredGroups.Clear();
 		foreach (TrafficGroup group in FindObjectsOfType(typeof(TrafficGroup)))
 		{
 			foreach (int start in group.startPoints)
@@ -98,12 +102,16 @@ public class TrafficManager : MonoBehaviour
 	/// <summary>
 	/// The car is placed while its object is inactive: a car of a triggered group subscribes to GroupTriggered and
 	/// disables itself in InitVehicle, and on an active object that would call OnDisable at once, which drops the
-	/// subscription again.
+	/// subscription again. A car of a group that its trigger has started in this run drives on.
 	/// </summary>
 	private void PlaceCar(TrafficVehicle car, TrafficPoint point)
 	{
 		car.gameObject.SetActive(false);
 		car.InitVehicle(DrivingDirection.Ordered, point);
+		if (triggeredGroups.Contains(point.Group))
+		{
+			car.enabled = true;
+		}
 		car.gameObject.SetActive(true);
 	}
 

@@ -58,7 +58,7 @@ public class Vehicle : MonoBehaviour {
 		if (drive < 0 && PlayerInput.Instance.UseRemote || speed != 0 && drive != 0 && Math.Sign(drive) != Math.Sign(speed)) {
 			speed = Mathf.MoveTowards(speed, 0, brakeDeceleration * Mathf.Abs(drive) * dt);
 			heldAtStop = speed == 0;
-		} else if (drive == 0 || !heldAtStop) {
+		} else if (drive >= 0 || !heldAtStop) {
 			heldAtStop = false;
 			speed = Mathf.MoveTowards(speed, drive * (drive > 0 ? maxSpeed : maxReverseSpeed), acceleration * dt);
 		}

@@ -185,6 +185,20 @@ public class GamePlayTests : GameTest
 	}
 
 	[Fact]
+	public void FromBrakesHeldAtAStandstillTheThrottleDrivesOnAtOnce()
+	{
+		StartLevel();
+		Input.SetAxis("Vertical", 1);
+		Host.Frames(60);
+		Input.SetAxis("Vertical", -1);
+		Host.Frames(60);
+		Input.SetAxis("Vertical", 0.8f);
+		Host.Frames(30);
+
+		Assert.Equal(1, game.Vehicle.DrivingDirection);
+	}
+
+	[Fact]
 	public void RestartResetsTheElementsAndReloadsTheVehicleSoTheLevelFinishesAgain()
 	{
 		StartLevel();

@@ -92,6 +92,21 @@ public class StoryTests : SceneTest
 	}
 
 	[Fact]
+	public void AThrottleHeldFromTheLoadStartsTheGameAfterTheStartDialogAndNotBefore()
+	{
+		GameSettings.Instance.levelSettings.LevelName = "story";
+		Input.SetAxis("Vertical", 1);
+		game = Scene.Create();
+		bool dialogFinished = false;
+		StoryManager.Instance.DialogFinished += () => dialogFinished = true;
+
+		Assert.True(Host.RunUntil(() => game.GameState == GameState.Playing, 3000));
+		Assert.True(dialogFinished);
+		Host.Frames(30);
+		Assert.Equal(GameState.Playing, game.GameState);
+	}
+
+	[Fact]
 	public void ALevelWithoutAStoryGoesStraightOn()
 	{
 		StartLevel();

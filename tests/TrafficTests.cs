@@ -43,6 +43,8 @@ public class TrafficTests : GameTest
 		Assert.Equal(car.maxSpeed, straight, 1);
 		Assert.InRange(cornering, 1f, car.cornersSpeed + 0.5f);
 		Assert.True(Host.RunUntil(() => car.transform.position.z < -40, 60 * 5));
+		Host.Frames(60);
+		Assert.True(car.transform.position.z > -44);
 	}
 
 	[Fact]
@@ -131,7 +133,10 @@ public class TrafficTests : GameTest
 		Assert.Equal(1, triggered);
 
 		game.RestartLevel();
+		Input.SetAxis("Vertical", 0);
 		Assert.True(Host.RunUntil(() => game.GameState == GameState.WaitingForPlayer, 100));
+		Host.Frames(60);
+		Assert.Equal(start, waiting.transform.position);
 		Assert.True(DriveUntil(() => triggered == 2));
 	}
 

@@ -11,8 +11,8 @@ public class NcCurveAnimation : MonoBehaviour
 	public float m_fDurationTime;
 
 	/// <summary>
-	/// Sets the curves to the elapsed rate of the duration (0 is the start); with bResetStartTime the
-	/// animation plays on from there.
+	/// Would set the curves to the elapsed rate of the duration (0 is the start), with bResetStartTime
+	/// playing on from there; no curves are held here, so nothing changes.
 	/// </summary>
 	public void UpdateAnimation(float fElapsedRate, bool bResetStartTime)
 	{

@@ -41,10 +41,6 @@ namespace UnityEngine
     {
         None = 0,
         Escape = 27,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
         Menu = 319
     }
 
@@ -100,8 +96,6 @@ namespace UnityEngine
 
         /// <summary>Host side: sets an axis such as "Vertical" or "Horizontal", from -1 to 1.</summary>
         public static void SetAxis(string name, float value) { axes[name] = Mathf.Clamp(value, -1f, 1f); }
-
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
         public static float GetAxis(string axisName)
         {

@@ -19,7 +19,7 @@ public class ColliderMovementHelper : MovementHelper {
 	/// </summary>
 	protected override float CalculateGroundOffset() {
 		if(Collider != null && Road.Instance != null) {
-			return Road.Instance.transform.position.y + collider.size.y * 0.5f * transform.localScale.y - collider.center.y;
+			return Road.Instance.transform.position.y + (collider.size.y * 0.5f - collider.center.y) * transform.localScale.y;
 		}
 		else {
 			return transform.position.y;

@@ -65,6 +65,11 @@ public class EnterZoneFinish : GameFinishMonitor
                 WaypointManager.Instance.WaypointVisited -= HandleWaypointVisited;
             }
 
+            if (GameManager.Instance != null)
+            {
+                GameManager.Instance.GameFinished -= HandleGameFinished;
+            }
+
             if (zoneVisualsInstance != null)
             {
                 Destroy(zoneVisualsInstance);
@@ -138,7 +143,7 @@ public class EnterZoneFinish : GameFinishMonitor
         // size 4 and local scale 2 give 8; visuals 2 wide get scale 4.
         Vector3 finalVisualScale = new Vector3(finalCollizionSize.x / visualsSize.x, zoneVisualsInstance.transform.localScale.y, finalCollizionSize.z / visualsSize.z);
         zoneVisualsInstance.transform.localScale = finalVisualScale;
-        zoneVisualsInstance.transform.position = transform.position - visualAnchorOffset + Vector3.down * ((visualsSize.y / 2) - 0.05f);
+        zoneVisualsInstance.transform.position = transform.position + visualAnchorOffset + Vector3.down * ((visualsSize.y / 2) - 0.05f);
         zoneVisualsInstance.transform.localRotation = transform.localRotation;
 
         // Hidden until HandleWaypointVisited sees all waypoints visited.

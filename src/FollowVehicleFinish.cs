@@ -223,6 +223,10 @@ public class FollowVehicleFinish : GameFinishMonitor
         FollowIndicator.Instance.barProgress.colorZones[1].changeValue = zoneMax;
         FollowIndicator.Instance.barProgress.InitColorZones();
 
+        if (followedVehicle == null)
+        {
+            return;
+        }
         Bounds vehicleBounds = Util.CalculateObjectBounds(followedVehicle.gameObject);
 
         FollowIndicator.Instance.carIndicator.worldTarget = followedVehicle.transform;

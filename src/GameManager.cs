@@ -256,7 +256,7 @@ public class GameManager : MonoBehaviour {
 		var dataRequest = new WWW(levelURL + levelName + ".txt");
 		yield return dataRequest;
 
-		// When the request fails, nothing is signalled and IsLevelLoaded stays false.
+		// When the request fails, the callback gets its error and IsLevelLoaded stays false.
 		if (string.IsNullOrEmpty(dataRequest.error)) {
 			var levelData = Serializer.Deserialize<LevelDataManager.LevelData>(dataRequest.text);
 
@@ -270,6 +270,8 @@ public class GameManager : MonoBehaviour {
 
 				downloadCallback(dataRequest.text);
 			}
+		} else {
+			downloadCallback(dataRequest.error);
 		}
 	}
 
@@ -616,6 +618,7 @@ public class GameManager : MonoBehaviour {
 
 	private void OnLevelLoaded() {
 		IsLevelLoaded = true;
+		IsLoadingLevel = false;
 		if (LevelLoaded != null) {
 			LevelLoaded();
 		}

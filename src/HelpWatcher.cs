@@ -26,6 +26,10 @@ public class HelpWatcher : MonoBehaviour
     {
         MenuManager.Instance.MenuOpened -= HandleMenuManagerInstanceMenuOpened;
         MenuManager.Instance.MenuClosed -= HandleMenuClosed;
+        if (GameManager.Instance != null)
+        {
+            GameManager.Instance.LevelLoaded -= HandleLevelLoaded;
+        }
     }
 
     void HandleLevelLoaded()

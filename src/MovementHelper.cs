@@ -50,13 +50,13 @@ public class MovementHelper : MonoBehaviour {
 
 	
 	/// <summary>
-	/// Only local Y changes; X and Z stay where they are.
+	/// Only the world Y changes; X and Z stay where they are.
 	/// </summary>
 	public void Snap() {
-		Vector3 local = transform.localPosition;
+		Vector3 position = transform.position;
 		float offset = CalculateGroundOffset();
-		local.y = offset;
-		transform.localPosition = local;
+		position.y = offset;
+		transform.position = position;
 	}
 
 	/// <summary>
@@ -72,7 +72,7 @@ public class MovementHelper : MonoBehaviour {
 	
 	/// <summary>
 	/// Rests the renderer's bounds on the road. Without a renderer it uses the road height, and
-	/// without a road the current local height.
+	/// without a road the current height.
 	/// </summary>
 	protected virtual float CalculateGroundOffset() {
 		Debug.Log("CALC");
@@ -83,7 +83,7 @@ public class MovementHelper : MonoBehaviour {
 			return Road.Instance.transform.position.y;
 		}
 		else {
-			return transform.localPosition.y;
+			return transform.position.y;
 		}
 	}
 }

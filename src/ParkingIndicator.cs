@@ -34,6 +34,7 @@ public class ParkingIndicator : MonoBehaviour
 		{
 			GameManager.Instance.VehicleLoaded		-=	Init;
 			GameManager.Instance.LevelLoaded		-=	InitCheckpoints;
+			GameManager.Instance.GameFinished		-=	HandleGameFinished;
 		}
 	}
 	

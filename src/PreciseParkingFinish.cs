@@ -243,12 +243,19 @@ public class PreciseParkingFinish : GameFinishMonitor, IParkingPoint {
 		InitCarEvents();
 	}
 
+	/// <summary>
+	/// Each handler is removed before it is added, so a reset with the vehicle loaded attaches it once.
+	/// </summary>
 	private void InitCarEvents() {
+		GameManager.Instance.Vehicle.EndGameTriggerEntered -= CarInEndZone;
+		GameManager.Instance.Vehicle.EndGameTriggerExited -= CarOutOfEndZone;
 		GameManager.Instance.Vehicle.EndGameTriggerEntered += CarInEndZone;
 		GameManager.Instance.Vehicle.EndGameTriggerExited += CarOutOfEndZone;
 
 		if (GameManager.Instance.Trailers != null) {
 			for (var i = 0; i < GameManager.Instance.Trailers.Length; i++) {
+				GameManager.Instance.Trailers[i].EndGameTriggerEntered -= TrailerInEndZone;
+				GameManager.Instance.Trailers[i].EndGameTriggerExited -= TrailerOutOfEndZone;
 				GameManager.Instance.Trailers[i].EndGameTriggerEntered += TrailerInEndZone;
 				GameManager.Instance.Trailers[i].EndGameTriggerExited += TrailerOutOfEndZone;
 			}

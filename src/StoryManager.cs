@@ -268,6 +268,7 @@ public class StoryManager : MonoBehaviour
 
     private IEnumerator ShowDialog(StoryLevelElement.StoryData dialogData)
     {
+        OnDialogStarted();
         for (int i = 0; i < dialogData.dialogText.Length; i++)
         {
             int windowIndex;

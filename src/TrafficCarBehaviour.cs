@@ -441,8 +441,9 @@ public class TrafficCarBehaviour : TrafficVehicle
 
 		if(triggered)
 		{
-			TrafficManager.Instance.GroupTriggered += GroupTriggered;
+			// Disabled first: disabling an enabled car runs OnDisable, which drops the handler.
 			enabled = false;
+			TrafficManager.Instance.GroupTriggered += GroupTriggered;
 		} else
 		{
 			enabled = true;

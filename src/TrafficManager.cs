@@ -100,19 +100,16 @@ public class TrafficManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The car is placed while its object is inactive: a car of a triggered group subscribes to GroupTriggered and
-	/// disables itself in InitVehicle, and on an active object that would call OnDisable at once, which drops the
-	/// subscription again. A car of a group that its trigger has started in this run drives on.
+	/// A car of a triggered group waits for GroupTriggered, unless its trigger has started the group in this run:
+	/// then it drives on.
 	/// </summary>
 	private void PlaceCar(TrafficVehicle car, TrafficPoint point)
 	{
-		car.gameObject.SetActive(false);
 		car.InitVehicle(DrivingDirection.Ordered, point);
 		if (triggeredGroups.Contains(point.Group))
 		{
 			car.enabled = true;
 		}
-		car.gameObject.SetActive(true);
 	}
 
 	/// <summary>

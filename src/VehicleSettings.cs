@@ -101,6 +101,8 @@ public class OutsideCameraSetting
     {
         this.yawAngle = yawAngle;
         this.distance = distance;
+        pitchAngle = defaultPitch;
+        relativePosition = RelativePosition.Free;
         this.target = target;
     }
 

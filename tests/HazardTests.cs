@@ -126,6 +126,20 @@ public class LevelServerTests : GameTest
 	}
 
 	[Fact]
+	public void ALevelLoadsAgainOnceTheFirstLoadHasFinished()
+	{
+		StartLevel();
+		GameSettings.Instance.levelSettings.LevelName = "level2";
+
+		game.LoadLevel();
+		Assert.Equal(GameState.LoadingLevel, game.GameState);
+		Assert.True(Host.RunUntil(() => game.GameState == GameState.WaitingForPlayer, 100));
+
+		Assert.Equal(1, game.LevelIndex);
+		Assert.Equal(2, WaypointManager.Instance.Waypoints.Count);
+	}
+
+	[Fact]
 	public void ALevelThatDoesNotParseIsReportedAndLoadsNothing()
 	{
 		StartLevel();
@@ -141,6 +155,13 @@ public class LevelServerTests : GameTest
 		Assert.Equal(new[] { "Serialization error", "{ not a level" }, reports);
 		Assert.False(game.IsLevelLoaded);
 		Assert.Single(WaypointManager.Instance.Waypoints);
+
+		reports.Clear();
+		game.LoadLevelWWW("missing", reports.Add);
+		Host.Frames(30);
+		Assert.Single(reports);
+		Assert.NotNull(reports[0]);
+		Assert.False(game.IsLevelLoaded);
 	}
 }
 

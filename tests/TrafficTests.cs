@@ -201,6 +201,21 @@ public class FollowVehicleFinishTests : GameTest
 	}
 
 	[Fact]
+	public void ARestartWithNoCarOfTheFollowedGroupStillSignalsTheLevelLoaded()
+	{
+		StartFollow();
+		finish.trafficGroupID = 7;
+		int loaded = 0;
+		game.LevelLoaded += () => loaded++;
+
+		game.RestartLevel();
+		Host.Frames(30);
+
+		Assert.Equal(1, loaded);
+		Assert.Equal(GameState.WaitingForPlayer, game.GameState);
+	}
+
+	[Fact]
 	public void GettingTooCloseWhenThatEndsTheGameShowsItsMessageAndFailsOnce()
 	{
 		StartFollow();

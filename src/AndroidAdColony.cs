@@ -239,6 +239,8 @@ public class AndroidAdColony : MonoBehaviour, IAdsProvider, IVideoAds
 
     private bool videoRecentlyChecked;
 
+    private bool videoRecentlyAvailable;
+
     /// <summary>
     /// Throttles availability checks. The first call of a window returns false and opens a 0.5 s
     /// window, and later calls inside it return true. The first call after the window returns false
@@ -274,14 +276,14 @@ public class AndroidAdColony : MonoBehaviour, IAdsProvider, IVideoAds
 
     public bool IsVideoAvailable()
     {
-        // A repeated query inside the window reports no video rather than asking AdColony again.
+        // A repeated query inside the window repeats the last answer rather than asking AdColony
+        // again.
         if (IsCheckedRecently())
-            return false;
+            return videoRecentlyAvailable;
         Debug.Log("[PM] [AC] IsVideoAvailable: IsVideoAvailable -> " + AdColony.IsVideoAvailable(mainZoneId) +
             " IsV4VCAvailable -> " + AdColony.IsV4VCAvailable(mainZoneId));
-        if (AdColony.IsVideoAvailable(mainZoneId) || AdColony.IsV4VCAvailable(mainZoneId))
-            return true;
-        return false;
+        videoRecentlyAvailable = AdColony.IsVideoAvailable(mainZoneId) || AdColony.IsV4VCAvailable(mainZoneId);
+        return videoRecentlyAvailable;
     }
 
 

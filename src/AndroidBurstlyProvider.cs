@@ -299,6 +299,7 @@ public class AndroidBurstlyProvider : MonoBehaviour, IAdsProvider
 	public bool ShowBanner (BannerPosition bannerPosition, Vector2 suggestedSize, bool showOnlyInSuggestedSize)
 	{
 		CreateBanner(bannerPosition, suggestedSize/2);
+		isBannerShow = true;
 		return true;
 	}
 	
@@ -310,6 +311,7 @@ public class AndroidBurstlyProvider : MonoBehaviour, IAdsProvider
 		BurstlyAds.showAd("Banner");
 		BurstlyAds.addBannerToView("Banner");
 		BurstlyAds.cacheAd("Banner");
+		isBannerShow = true;
 		return true;
 
 	}
@@ -323,6 +325,7 @@ public class AndroidBurstlyProvider : MonoBehaviour, IAdsProvider
 		if (Logger.DEBUG) Logger.Log("Burstly HideBanner");
 		BurstlyAds.removeBannerFromView("Banner_UP");
 		BurstlyAds.removeBannerFromView("Banner_DOWN");
+		isBannerShow = false;
 		OnBannerHide();
 		return true;
 	}

@@ -114,7 +114,7 @@ public class AndroidChartBoostProvider : MonoBehaviour, IAdsProvider, ILocationA
         ChartboostAndroidManager.didFinishMoreAppsEvent += didFinishMoreAppsEvent;
         ChartboostAndroidManager.didCacheMoreAppsEvent += didCacheMoreAppsEvent;
 
-        // A finish with no completion before it pays nothing and raises no fail or cancel event.
+        // A finish with no completion before it pays nothing and raises the cancel event.
         ChartboostAndroidManager.didFinishRewardedVideoEvent += (location, reason) =>
         {
             if(Logger.DEBUG)
@@ -122,6 +122,8 @@ public class AndroidChartBoostProvider : MonoBehaviour, IAdsProvider, ILocationA
 
             if(currentVideoPoints != -1)
                 OnVideoWatchedWithSuccess(currentVideoPoints);
+            else
+                OnVideoWatchingCaneceled();
 
             currentVideoPoints = -1;
         };
@@ -258,11 +260,10 @@ public class AndroidChartBoostProvider : MonoBehaviour, IAdsProvider, ILocationA
         }
         else
         {
-            // A location first seen here is stored as not ready. Only a later cache success for it
-            // sets true.
+            // A location first seen here is stored as ready, like a later cache success for it.
             if (!haveCachedLocations.ContainsKey(location))
             {
-                haveCachedLocations.Add(location, false);
+                haveCachedLocations.Add(location, true);
             }
             else
             {
@@ -461,8 +462,8 @@ public class AndroidChartBoostProvider : MonoBehaviour, IAdsProvider, ILocationA
 
     public bool ShowAdWithLocation(string location)
     {
-        // A known location shows if ready, otherwise it fails next frame. In both cases it is
-        // re-cached and marked showing.
+        // A known location shows if ready and is marked showing, otherwise it fails next frame.
+        // In both cases it is re-cached.
         if (haveCachedLocations.ContainsKey(location))
         {
             if (haveCachedLocations[location])
@@ -473,6 +474,7 @@ public class AndroidChartBoostProvider : MonoBehaviour, IAdsProvider, ILocationA
                 }
                 ChartboostAndroid.showInterstitial(location);
                 haveCachedLocations[location] = false;
+                isAdShow = true;
             }
             else
             {
@@ -484,7 +486,6 @@ public class AndroidChartBoostProvider : MonoBehaviour, IAdsProvider, ILocationA
             }
 
             ChartboostAndroid.cacheInterstitial(location);
-            isAdShow = true;
         }
         else
         {

@@ -122,7 +122,7 @@ public class AndroidEveryplayProvider : MonoBehaviour, IAdsProvider, IVideoAds
             {
                 Logger.Log("AS AD");
             }
-            EndOfAdEvent.Invoke();
+            OnEndOfAd();
         }
 
         if (isVideoDisplayed)

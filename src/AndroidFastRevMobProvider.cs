@@ -232,7 +232,7 @@ public class AndroidFastRevmobProvider : MonoBehaviour, IAdsProvider
 			isAdShow = true;
 			return true;
 		}
-		else if (type == AdType.small)
+		else if (type == AdType.small && revmob != null)
         {
             revmob.ShowPopup();
 			isAdShow = true;
@@ -426,10 +426,13 @@ public class AndroidFastRevmobProvider : MonoBehaviour, IAdsProvider
 	}
 	#endregion
 	/// <summary>
-	/// Both events fire at once, right after the link is requested.
+	/// Both events fire at once, right after the link is requested. Without a RevMob instance
+	/// nothing is shown and false is returned.
 	/// </summary>
 	public bool ShowMoreGames ()
 	{
+		if (revmob == null)
+			return false;
 		revmob.OpenAdLink();
 		this.OnFalseBackFromBackground();
 		this.OnEndOfMoreGames();

@@ -380,8 +380,9 @@ public class AndroidRevmobProvider : MonoBehaviour, IAdsProvider, ICustomAdsProv
         {
             case AdType.fullscreen:
                 // A cached fullscreen is shown only once, and clearing the flag makes the next
-                // call request a new one. Without a cached ad, a new one is requested and failure
-                // is reported at the end of the frame. True is returned in both cases.
+                // call request a new one. Without a cached ad, a new one is requested, no ad is
+                // marked shown and failure is reported at the end of the frame. True is returned
+                // in both cases.
                 if (isFullscreenCached && fullscreen != null)
                 {
                     fullscreen.Show();
@@ -391,6 +392,7 @@ public class AndroidRevmobProvider : MonoBehaviour, IAdsProvider, ICustomAdsProv
                 else
                 {
                     fullscreen = revmob.CreateFullscreen();
+                    isAdShow = false;
                     StartCoroutine("WaitBeforeFail");
                 }
                 return true;
@@ -413,13 +415,14 @@ public class AndroidRevmobProvider : MonoBehaviour, IAdsProvider, ICustomAdsProv
 
     public bool ShowBanner(BannerPosition bannerPosition, Vector2 suggestedSize, bool showOnlyInSuggestedSize)
     {
-        // showOnlyInSuggestedSize is ignored and isBannerShow is left unchanged here. If
-        // isBannerShow is false, AdDisplayed hides this banner as soon as it appears.
+        // showOnlyInSuggestedSize is ignored. Marks the banner as wanted, so AdDisplayed keeps it
+        // on screen.
         CreateBanner(bannerPosition, suggestedSize);
         if (banner != null)
         {
             banner.Show();
         }
+        isBannerShow = true;
         return true;
     }
 
@@ -438,13 +441,14 @@ public class AndroidRevmobProvider : MonoBehaviour, IAdsProvider, ICustomAdsProv
 
     public bool HideBanner()
     {
-        // The banner is hidden and released only after it has been displayed. BannerHideEvent is
-        // raised on every call.
+        // The banner is hidden and released only after it has been displayed. Every call marks it
+        // as not wanted, so one displayed later is hidden by AdDisplayed, and raises
+        // BannerHideEvent.
+        isBannerShow = false;
         if (banner != null && isBannerRecived)
         {
             banner.Hide();
             banner.Release();
-            isBannerShow = false;
             isBannerRecived = false;
         }
         OnBannerHide();
@@ -558,8 +562,11 @@ public class AndroidRevmobProvider : MonoBehaviour, IAdsProvider, ICustomAdsProv
             {
                 Logger.Log("Try Kill showed Revmob");
             }
-            fullscreen.Hide();
-            fullscreen.Release();
+            if (fullscreen != null)
+            {
+                fullscreen.Hide();
+                fullscreen.Release();
+            }
             OnEndOfAd();
             fullscreen = revmob.CreateFullscreen();
             isAdShow = false;

@@ -242,6 +242,7 @@ public class AndroidTapjoyProvider : MonoBehaviour, IOfferWallProvider, IProvide
 			spendOfferWall = true;
 			TapjoyAndroid.getTapPoints();
 		} else if (isVideoDisplayed) {
+			isVideoDisplayed = false;
 			spendVideoAd = true;
 			TapjoyAndroid.getTapPoints();
 			OnVideoWatchedWithSuccess(1);
@@ -257,6 +258,7 @@ public class AndroidTapjoyProvider : MonoBehaviour, IOfferWallProvider, IProvide
 
 	public void HandleShowOffersFailed(string error)
 	{
+		isOfferWallDisplayed = false;
 		OnFailWhileOfferWall();
 	}
 
@@ -357,14 +359,14 @@ public class AndroidTapjoyProvider : MonoBehaviour, IOfferWallProvider, IProvide
 		Debug.Log("AndroidTapjoyProvider IsCheckedRecently");
 		currentTime = Time.time;
 
-		if (videoRecentlyChecked) {
+		if (videoRecentlyChecked && adTimeCounterStart + adTimeDelay >= currentTime) {
 			return true;
 		} else if (!videoRecentlyChecked) {
 			adTimeCounterStart = currentTime;
 			videoRecentlyChecked = true;
 			Debug.Log("1 IsCheckedRecently: false");
 			return false;
-		} else if (adTimeCounterStart + adTimeDelay >= currentTime) {
+		} else if (adTimeCounterStart + adTimeDelay < currentTime) {
 			videoRecentlyChecked = false;
 			Debug.Log("2 IsCheckedRecently: false");
 			return false;
@@ -377,7 +379,7 @@ public class AndroidTapjoyProvider : MonoBehaviour, IOfferWallProvider, IProvide
 	public bool IsVideoAvailable(){
 
 		if (IsCheckedRecently()) {
-			return false;
+			return videoAdContent;
 		}
 		if (Logger.DEBUG) {
 			Logger.Log("TapJoy IsVideoAvailable videoAdContent: " + videoAdContent);

@@ -182,6 +182,8 @@ public class AndroidVideoAppLovinProvider : MonoBehaviour, IAdsProvider, IProvid
 		while (Time.realtimeSinceStartup - startTime < time) {
 			yield return new WaitForEndOfFrame();
 		}
-		appLovin.CacheVideoAd();
+		if (appLovin != null) {
+			appLovin.CacheVideoAd();
+		}
 	}
 }

@@ -66,7 +66,7 @@ public class BurstlyProvider : MonoBehaviour, IAdsProvider
                 {
                     if (Logger.DEBUG) Logger.Log("BURSTLY SHOW INTERESTITIAL");
                 }
-                else if (isAdShow)
+                else if (isAdShow && strings[1] == "8")
                 {
                     isAdShow = false;
                     OnEndOfAd();
@@ -180,14 +180,14 @@ public class BurstlyProvider : MonoBehaviour, IAdsProvider
 
     /// <summary>
     /// Returns the screen size in points for banner placement. Orientation comes from the local
-    /// parameter "isLandscape", which must be exactly "true". Only iphone3 and the two iPad types
+    /// parameter "isLandscape", which must be exactly "true". Only iphone5 and the two iPad types
     /// get their own sizes; every other type falls back to 480x320.
     /// </summary>
     private Vector2 GetXCODEResolution()
     {
         float h = 0f;
         float w = 0f;
-        if (deviceType == IOSDeviceType.iphone3)
+        if (deviceType == IOSDeviceType.iphone5)
         {
             if (PluginManager.GetLocalParameter("isLandscape") == "true")
             {
@@ -334,6 +334,7 @@ public class BurstlyProvider : MonoBehaviour, IAdsProvider
         CreateBanner(bannerPosition, suggestedSize / 2);
         BurstlyAds.showAd("Banner");
         BurstlyAds.addBannerToView("Banner");
+        isBannerShow = true;
         return true;
     }
 	public bool ShowBanner(BannerPosition bannerPosition)
@@ -341,6 +342,7 @@ public class BurstlyProvider : MonoBehaviour, IAdsProvider
         CreateBanner(bannerPosition);
         BurstlyAds.showAd("Banner");
         BurstlyAds.addBannerToView("Banner");
+        isBannerShow = true;
         return true;
 	}
 
@@ -350,6 +352,7 @@ public class BurstlyProvider : MonoBehaviour, IAdsProvider
         // again.
         BurstlyAds.removeBannerFromView("Banner");
         BurstlyAds.destroyAdPlacement("Banner");
+        isBannerShow = false;
         OnBannerHide();
         return true;
     }

@@ -232,9 +232,9 @@ public class IOSAppLovinProvider : MonoBehaviour, IAdsProvider, IVideoAds, IKill
            this.OnFalseBackFromBackground();
 		   this.videoForCoinShowed = false;		   
 		   		
-		   // The reward amount is read from the remote parameter once and kept; later videos reuse
-		   // it.
-		   if (this.pointsForVideo<=0)
+		   // A remote reward above 1 is read once and kept for later videos; the fallback of 1 is
+		   // read again next time, so a remote value that arrives later is applied.
+		   if (this.pointsForVideo<=1)
 		   {
 			   this.pointsForVideo = this.CalculatePointsForVideo();
 		   }

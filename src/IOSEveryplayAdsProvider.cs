@@ -112,7 +112,8 @@ public class IOSEveryplayAdsProvider : MonoBehaviour, IAdsProvider, IVideoAds
 
     /// <summary>
     /// Clears isVideoDisplayed before the close callback arrives, so a completed video raises only
-    /// the success event and not a cancel as well.
+    /// the success event and not a cancel as well. A skipped video stays flagged, so the close
+    /// reports it as cancelled and grants nothing.
     /// </summary>
     private void OnVideoCompleted(string rewardItemKey, bool skipped)
     {
@@ -121,7 +122,7 @@ public class IOSEveryplayAdsProvider : MonoBehaviour, IAdsProvider, IVideoAds
             Logger.Log("OnVideoCompleted params=" + rewardItemKey + "," + skipped);
         }
         
-        if (isVideoDisplayed)
+        if (isVideoDisplayed && !skipped)
         {
             isVideoDisplayed = false;
             // The reward comes from the local parameter EVERYPLAY_REWARD. If it is missing or not

@@ -145,7 +145,7 @@ public class IOSFastRevmobProvider : MonoBehaviour, IAdsProvider, IKillShowedAd 
 			isAdShow=true;
 			return true;
 		}
-		else if (type == AdType.small)
+		else if (type == AdType.small && revmob != null)
 		{
             revmob.ShowPopup();
             isAdShow = true;
@@ -299,7 +299,7 @@ public class IOSFastRevmobProvider : MonoBehaviour, IAdsProvider, IKillShowedAd 
 				{			
 					isAdShow=true;
 					showAd = false;
-					FalseBackFromBackgroundEvent();
+					OnFalseBackFromBackground();
 					ClearTex();
 					OnEndOfAd();
 					OnEnableAllTouches();
@@ -321,10 +321,12 @@ public class IOSFastRevmobProvider : MonoBehaviour, IAdsProvider, IKillShowedAd 
 	
 	/// <summary>
 	/// The end of "more games" is reported right after the link opens, not when the player comes
-	/// back.
+	/// back. Without a RevMob instance nothing opens and false is returned.
 	/// </summary>
 	public bool ShowMoreGames ()
 	{
+        if (revmob == null)
+            return false;
         revmob.OpenAdLink();
         OnFalseBackFromBackground();
         OnEndOfMoreGames();

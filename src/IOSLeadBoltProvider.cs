@@ -55,7 +55,7 @@ public class IOSLeadBoltProvider : MonoBehaviour, IAdsProvider {
 	/// <summary>
 	/// Receives SDK event names as strings. When both a fullscreen and a banner are flagged, the
 	/// fullscreen gets the event. A click on a banner is reported as a banner hide, and onAdClosed
-	/// only ends a fullscreen.
+	/// only ends a fullscreen. A click or close of "more games" raises EndOfMoreGamesEvent.
 	/// </summary>
 	public void handleLBEvent (string eventName)
 	{
@@ -68,7 +68,7 @@ public class IOSLeadBoltProvider : MonoBehaviour, IAdsProvider {
             if (isAdShow)
 			{
 				isAdShow = false;
-				OnEndOfAd();
+				if (isMoreGames) OnEndOfMoreGames(); else OnEndOfAd();
 			}
 			else if (isBannerShow)
 			{
@@ -94,7 +94,7 @@ public class IOSLeadBoltProvider : MonoBehaviour, IAdsProvider {
             if (isAdShow)
 			{
 				isAdShow = false;
-	            OnEndOfAd();
+	            if (isMoreGames) OnEndOfMoreGames(); else OnEndOfAd();
 			}
         }
 		if (eventName.Equals("onAdCompleted"))
@@ -159,8 +159,8 @@ public class IOSLeadBoltProvider : MonoBehaviour, IAdsProvider {
 	public bool ShowMoreGames ()
 	{
 		InitLeadBolt(moreGamesId);
-		// "More games" shares the fullscreen flag, so its close or failure reaches the game as
-		// EndOfAdEvent or AdFailEvent, not EndOfMoreGamesEvent.
+		// "More games" shares the fullscreen flag; isMoreGames turns its click or close into
+		// EndOfMoreGamesEvent, while a failure still reaches the game as AdFailEvent.
 		isAdShow = true;
 		isMoreGames=true;
 		LeadboltController.loadAd();
@@ -190,6 +190,7 @@ public class IOSLeadBoltProvider : MonoBehaviour, IAdsProvider {
             isBannerShow = false;
             LeadboltController.destroyAd();
             OnBannerHide();
+            return true;
         }
         return false;
 	}

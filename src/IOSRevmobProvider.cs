@@ -351,6 +351,7 @@ public class IOSRevmobProvider : MonoBehaviour, IAdsProvider, ICustomAdsProvider
 			else
 			{
 				fullscreen = this.revmob.CreateFullscreen();
+				isAdShow = false;
 			    // The failure is raised after end of frame, so it reaches the game after ShowAd
 			    // has returned true.
 			    StartCoroutine("WaitBeforeFail");
@@ -387,6 +388,7 @@ public class IOSRevmobProvider : MonoBehaviour, IAdsProvider, ICustomAdsProvider
 			banner = CreateBanner(bannerPosition,suggestedSize/2);
 		}
 		banner.Show();
+		isBannerShow = true;
 		return true;
 	}
 	
@@ -478,7 +480,7 @@ public class IOSRevmobProvider : MonoBehaviour, IAdsProvider, ICustomAdsProvider
 		if (CompleteShowCustomAdEvent!=null)
 			CompleteShowCustomAdEvent();
 		revmob.OpenAdLink();
-		FalseBackFromBackgroundEvent();
+		OnFalseBackFromBackground();
         return true;
 	}
 

@@ -129,7 +129,8 @@ public class IOSTapForTapProvider : MonoBehaviour, IAdsProvider, ITapForTapInter
 
 	/// <summary>
 	/// The interstitial and the app wall share this callback. The flags tell which one closed, and
-	/// at most one is cleared per call, the interstitial first. Both cases raise EndOfAdEvent.
+	/// at most one is cleared per call, the interstitial first. The app wall raises
+	/// EndOfMoreGamesEvent; otherwise EndOfAdEvent is raised.
 	/// </summary>
 	public void OnDismiss ()
 	{
@@ -144,14 +145,15 @@ public class IOSTapForTapProvider : MonoBehaviour, IAdsProvider, ITapForTapInter
 		else if (isMoreGamesShow)
 		{
 			isMoreGamesShow = false;
-			        
+			OnEndOfMoreGames();
+			return;
 		}		
 		OnEndOfAd();
 	}
 
 	
 	/// <summary>
-	/// Uses the same flag handling as OnDismiss. A failure of either the interstitial or the app
+	/// Clears the flags as OnDismiss does. A failure of either the interstitial or the app
 	/// wall raises AdFailEvent.
 	/// </summary>
 	public void OnFail (string reason)

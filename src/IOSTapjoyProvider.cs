@@ -267,6 +267,7 @@ public class IOSTapjoyProvider : MonoBehaviour, IOfferWallProvider, IVideoAds, I
             this.spendOfferWall = true;
             TapjoyPlugin.GetTapPoints();
         } else if (isVideoDisplayed) {
+            this.isVideoDisplayed = false;
             this.spendVideoAd = true;
             TapjoyPlugin.GetTapPoints();
             this.OnVideoWatchedWithSuccess(1);
@@ -285,6 +286,7 @@ public class IOSTapjoyProvider : MonoBehaviour, IOfferWallProvider, IVideoAds, I
     
     public void HandleShowOffersFailed()
     {
+        this.isOfferWallDisplayed = false;
         this.OnFailWhileOfferWall();
     }
     

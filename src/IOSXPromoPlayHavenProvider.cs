@@ -66,7 +66,7 @@ public partial class IOSXPromoPlayHavenProvider : MonoBehaviour, IAdsProvider, I
         if (parent != null)
             transform.parent = parent;
         // This needs an IOSPlayHavenProvider in the scene; if none is found, the show methods
-        // return false, except the location variant, which does not check for null.
+        // return false.
         playHaven = (IOSPlayHavenProvider)FindObjectOfType(typeof(IOSPlayHavenProvider));
         
         if (Logger.DEBUG) Logger.Log("End Playhaven Cross-Promotion Initialization");
@@ -129,9 +129,12 @@ public partial class IOSXPromoPlayHavenProvider : MonoBehaviour, IAdsProvider, I
     public bool ShowAdWithLocation(string location)
     {
         if(Logger.DEBUG)Logger.Log("TRY SHOW CROSS PROMOTION WITH LOCATION ="+location);
-        // Unlike ShowAd, this does not check for null, so calling it before Initialize has found a
-        // PlayHaven provider throws.
-        return playHaven.ShowCrossPromotion(location);
+        if (playHaven != null)
+        {
+            return playHaven.ShowCrossPromotion(location);
+        }
+        else
+            return false;
     }
     
     public bool ShowMoreGamesWithLocation(string location)

@@ -81,7 +81,7 @@ public class IOSiAdProvider : MonoBehaviour , IAdsProvider , IVideoAds
 	private void BannerClicked()
 	{
 		if(Logger.DEBUG) {Logger.Log("BannerClicked iAd");}
-		FalseBackFromBackgroundEvent();
+		if(FalseBackFromBackgroundEvent != null) {FalseBackFromBackgroundEvent();}
 		
 		isBannerShow = false;
 	}

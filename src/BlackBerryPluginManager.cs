@@ -458,7 +458,7 @@ public class BlackBerryPluginManager : PlatformPluginManager
         if (blockAllAds)
         {
             Logger.Log("Now all ads are blocked, we must wait for unlock of ads");
-            return true;
+            return false;
         }
 
         if (gameCenterDisplayed)

@@ -44,7 +44,7 @@ public class PMAdSemafor {
 		if(PluginManager.GetRemoteParameter("PM_"+adType+"_BAN_TRY") != string.Empty && !int.TryParse(PluginManager.GetRemoteParameter("PM_"+adType+"_BAN_TRY"), out adBanMaxTry))
 			adBanMaxTry=2;
 		
-		if(PluginManager.GetRemoteParameter("PM_"+adType+"_BAN_TIME") != string.Empty && !float.TryParse(PluginManager.GetRemoteParameter("PM_"+adType+"_BAN_TIME"), out adBanMaxTime))
+		if(PluginManager.GetRemoteParameter("PM_"+adType+"_BAN_TIME") != string.Empty && !float.TryParse(PluginManager.GetRemoteParameter("PM_"+adType+"_BAN_TIME"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out adBanMaxTime))
 			adBanMaxTime=15f;
 	}
 		

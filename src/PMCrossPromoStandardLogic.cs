@@ -90,10 +90,8 @@ public class PMCrossPromoStandardLogic : IPMCrossPromoLogic{
 			if(PMCrossPromoMechanism.VideoKeywordsSequence != null) keyword=PMCrossPromoMechanism.VideoKeywordsSequence.GetNextAd();
 		}
 		
-		// The queue is sorted by ascending priority. When a higher priority appears, the group
-		// collected so far is drawn from first; a non-empty group wins and the scan stops. So the
-		// lowest eligible priority group is chosen, and maxPriority only rises while no group
-		// exists yet.
+		// The queue is sorted by descending priority, so the first eligible app starts the group at
+		// the highest eligible priority and only apps of that priority join it.
 		for(int i=0; i!=queue.Count; i++){
 			
 			if(IsAppPossibleToDisplay(queue[i], type, lastApp, keyword)){
@@ -107,9 +105,7 @@ public class PMCrossPromoStandardLogic : IPMCrossPromoLogic{
 					else
 						break;
 				}
-				else{
-					// Apps at or below the current maxPriority join the group; with an ascending
-					// queue these have the same priority.
+				else if(maxPriority == applications[queue[i]].Priority){
 					chosenApps.Add(queue[i]);
 				}
 			}
@@ -201,10 +197,10 @@ public class PMCrossPromoStandardLogic : IPMCrossPromoLogic{
 	/// <param name="id">Identifier.</param>
 	/// <param name="priority">Priority.</param>
 	private void PutToQueue(int id, int priority){
-		// Inserts before the first higher priority, so equal priorities keep the order they were
+		// Inserts before the first lower priority, so equal priorities keep the order they were
 		// added in.
 		for(int i=0; i!=queue.Count; i++){
-			if(applications[queue[i]].Priority>priority){
+			if(applications[queue[i]].Priority<priority){
 				queue.Insert(i,id);
 				return;
 			}

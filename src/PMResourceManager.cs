@@ -176,6 +176,7 @@ public class PMNewResourceManager : MonoBehaviour
         set
         {
             Instance.resourcesInfo.cacheOnlyOnDemand = value;
+            Instance.SerializeInfo();
             if (value)
                 Instance.StopAutomaticCaching();
             else
@@ -541,11 +542,12 @@ public class PMNewResourceManager : MonoBehaviour
             texture.wrapMode = TextureWrapMode.Clamp;
 
             // The tag may have been loaded while the file was read; in that case the count is
-            // raised and the stored object replaced.
+            // raised, this copy destroyed and the stored object handed out.
             if (loadedResources.ContainsKey(tag))
             {
                 loadedResourcesSemafor[tag]++;
-                loadedResources[tag] = texture;
+                Destroy(texture);
+                texture = loadedResources[tag] as Texture2D;
             }
             else
             {
@@ -573,7 +575,8 @@ public class PMNewResourceManager : MonoBehaviour
             PMLogger.Log("PMNewResourcesManager START DOWNLOAD RESOURCE " + res.tag);
         yield return www;
 
-        if (www.isDone && string.IsNullOrEmpty(www.error)) {
+        // A tag deleted while it downloaded counts as a failed download.
+        if (www.isDone && string.IsNullOrEmpty(www.error) && isReourceExist(res.tag)) {
             switch (res.type) {
                 case PMNResourceType.texture: {
                     Texture2D texture = LoadWwwTextureIgnoreHalfRes(www);
@@ -585,10 +588,10 @@ public class PMNewResourceManager : MonoBehaviour
                         // Add resource to loaded
                         if (loadingByDemand.Contains(res.tag))
                         {
-                            // This is the first use. ResourceDownloadComplete adds a second one
-                            // when it notifies, so a demanded download starts with a count of 2.
+                            // Stored with no use yet; ResourceDownloadComplete adds the first one
+                            // when it notifies, so a demanded download starts with a count of 1.
                             loadedResources.Add(res.tag, texture);
-                            loadedResourcesSemafor.Add(res.tag, 1);
+                            loadedResourcesSemafor.Add(res.tag, 0);
                         }
                         // Destroy texture object if it doesn't need loaded
                         else
@@ -606,6 +609,13 @@ public class PMNewResourceManager : MonoBehaviour
 
                         ResourceDownloadFail(res);
                     }
+                } break;
+
+                default: {
+                    downloadingInProgress = false;
+                    downloadingResource = null;
+
+                    ResourceDownloadFail(res);
                 } break;
             }
         } else {
@@ -656,8 +666,9 @@ public class PMNewResourceManager : MonoBehaviour
         }
 			
         // A failed resource goes back in the queue with its try count raised by one, so it moves
-        // behind resources with fewer tries. It is never dropped.
-        AddToCachingQueue(res.tag, res.tryCount + 1);
+        // behind resources with fewer tries. It is dropped only when its tag was deleted.
+        if (isReourceExist(res.tag))
+            AddToCachingQueue(res.tag, res.tryCount + 1);
 
         if (!resourcesInfo.cacheOnlyOnDemand)
 			DownloadNextResource();

@@ -77,6 +77,9 @@ public class PropellerSDKProvider : MonoBehaviour
 		tournamentId = PlayerPrefs.GetString("Propeller_tournamentId", null);
 		// The flag is stored as 0 or 1 because PlayerPrefs has no bool type.
 		matchIsActive = (PlayerPrefs.GetInt("Propeller_matchIsActive" , 0) == 0)? false : true;
+
+		propellerListener = new PropellerListener();
+		SetEvents();
 	}
 	
 	private PropellerSDK propeller; 
@@ -129,8 +132,8 @@ public class PropellerSDKProvider : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// With FB initialized and logged in, the cached loginInfo is passed on; it stays null until
-	/// UserCallBack has succeeded once in this session.
+	/// With FB initialized and logged in, the cached loginInfo is passed on; until UserCallBack has
+	/// succeeded once in this session, the user's info is asked for first.
 	/// </summary>
 	public void SdkSocialLogin (bool allowCache)
 	{
@@ -146,9 +149,13 @@ public class PropellerSDKProvider : MonoBehaviour
 			{
 				FB.Login("email, user_friends, publish_actions, publish_stream, user_photos",FacebookLoginCallback);
 			}
-			else
+			else if(loginInfo != null)
 			{			
 				PropellerSDK.SdkSocialLoginCompleted(loginInfo);
+			}
+			else
+			{
+				GetFBLoginInfo();
 			}
 		}
 	}
@@ -288,11 +295,11 @@ public class PropellerSDKProvider : MonoBehaviour
 			Dictionary<string, object> dict= Json.Deserialize(result.Text) as Dictionary<string, object>;
 			object test = 0;
 			
-			if(dict.TryGetValue("cancelled",out test)) 
+			if(dict != null && dict.TryGetValue("cancelled",out test)) 
 			{
 				if(Logger.DEBUG) {Logger.Log("Share cancelled");} 
 			}
-			else if(dict.TryGetValue("request" ,out test))
+			else if(dict != null && dict.TryGetValue("request" ,out test))
 			{
 				if(Logger.DEBUG) {Logger.Log("Share sent");}
 			}
@@ -381,19 +388,18 @@ public class PropellerSDKProvider : MonoBehaviour
             Dictionary<string, object> dict= Json.Deserialize(result.Text) as Dictionary<string, object>;
 			
 			object test = 0;
-			if(dict.TryGetValue("cancelled",out test)) 
+			if(dict != null && dict.TryGetValue("cancelled",out test)) 
 			{
 				if(Logger.DEBUG) {Logger.Log("Request cancelled");}
 			}
-			else if(dict.TryGetValue("request" ,out test))
+			else if(dict != null && dict.TryGetValue("request" ,out test))
 			{
-				// The invite completes only when the result has a "request" key; after a cancel
-				// the SDK is not called here.
-				PropellerSDK.SdkSocialInviteCompleted();
 				if(Logger.DEBUG) {Logger.Log("Request sent");}
 			}
 			
         }
+		// Called on every path, as for a share, so the SDK is always told the invite is over.
+		PropellerSDK.SdkSocialInviteCompleted();
 	}
 
 	private void GetFBLoginInfo()
@@ -435,6 +441,13 @@ public class PropellerSDKProvider : MonoBehaviour
 			{
 				if(Logger.DEBUG) {Logger.Log("PropellerSDKProvider FacebookLoginCallback isLoggedIn");}
 				GetFBLoginInfo();
+			}
+			else
+			{
+				// A cancelled login gets the same provider-only dictionary as an error.
+				Dictionary<string,string> loginInfo = new Dictionary<string, string>();
+				loginInfo.Add("provider" , "facebook");
+				PropellerSDK.SdkSocialLoginCompleted(loginInfo);
 			}
 		}
 		else

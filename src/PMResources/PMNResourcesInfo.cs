@@ -21,9 +21,9 @@ namespace PMResources
                     // resource: tag, type number, place number, path.
                     file.WriteLine(((cacheOnlyOnDemand) ? 1 : 0) + "");
                     file.WriteLine("version 2");
+                    file.WriteLine((resources != null ? resources.Count : 0) + "");
                     if (resources != null)
                     {
-                        file.WriteLine(resources.Count + "");
                         foreach (string key in resources.Keys)
                         {
                             file.WriteLine(key);

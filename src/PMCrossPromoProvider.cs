@@ -106,9 +106,9 @@ public class PMCrossPromoProvider : MonoBehaviour, IProvider, IAdsProvider, ITou
 		if(parent != null)
 			transform.parent=parent;
 		
-		GameObject obj=new GameObject("CrossPromoAdsManager");
-		CrossPromoAdsManager adsManager=obj.AddComponent<CrossPromoAdsManager>();
-		obj.transform.parent=parent;
+		GameObject adsManagerObject=new GameObject("CrossPromoAdsManager");
+		CrossPromoAdsManager adsManager=adsManagerObject.AddComponent<CrossPromoAdsManager>();
+		adsManagerObject.transform.parent=parent;
 				
 		// Reuses an existing mechanism instance, so several providers share one mechanism and its
 		// events.

@@ -629,8 +629,7 @@ public class PMNewResourceManager : MonoBehaviour
     }
 
     private Texture2D LoadWwwTextureIgnoreHalfRes(WWW www) {
-        var texture = www.texture;
-        return texture;
+        return www.texture;
     }
 
     void ResourceDownloadComplete(PMDownloadedResource res)

@@ -160,15 +160,15 @@ public class UnityGameCenterProvider : MonoBehaviour
 	/// <summary>
 	/// Throws NullReferenceException if Initialize has not run, because the set is still null.
 	/// </summary>
-	public void ReportAchievement(string achevemenetId, float percent)
+	public void ReportAchievement(string achievementId, float percent)
 	{	
 		// Once an achievement is complete, later reports return early and never reach Game Center.
-		if(completeAchievements.Contains(achevemenetId))
+		if(completeAchievements.Contains(achievementId))
 		{
 			return;
 		}
 		string achievement;
-		if(TryGetAchievement(achevemenetId , out achievement))
+		if(TryGetAchievement(achievementId , out achievement))
 		{
 		   if(Logger.DEBUG) {Logger.Log("Try report achievement " + achievement + " with percent=" + percent);}
 		    
@@ -187,7 +187,7 @@ public class UnityGameCenterProvider : MonoBehaviour
 			// fails.
 			if(percent >= 100.0f)
 			{
-			  completeAchievements.Add(achevemenetId);
+			  completeAchievements.Add(achievementId);
 			}
 		}
 	}

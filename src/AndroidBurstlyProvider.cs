@@ -261,8 +261,7 @@ public class AndroidBurstlyProvider : MonoBehaviour, IAdsProvider
 	/// </summary>
 	public AdType[] GetAdTypes ()
 	{
-		AdType[] type = {AdType.fullscreen};
-		return type;
+		return new AdType[] {AdType.fullscreen};
 	}
 	
 	/// <summary>

@@ -211,8 +211,7 @@ public class AndroidFastRevmobProvider : MonoBehaviour, IAdsProvider
 	
 	public AdType[] GetAdTypes ()
 	{
-        AdType[] type = {AdType.fullscreen,AdType.small};
-        return type;
+        return new AdType[] {AdType.fullscreen,AdType.small};
 	}
 	
 	public bool ShowAd ()

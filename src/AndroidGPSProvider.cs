@@ -102,7 +102,7 @@ public class AndroidGPSProvider : MonoBehaviour
 	        transform.parent = parent;
 	    }
         // GPGManager must exist before authenticate so its callbacks have a receiver.
-        GameObject obj = new GameObject("GPGManager", typeof(GPGManager));		
+        new GameObject("GPGManager", typeof(GPGManager));		
 		PlayGameServices.enableDebugLog(true);
 		
 		Debug.Log("ABBA Before PlayGameServices initialization");

@@ -319,13 +319,13 @@ public class AndroidRevmobProvider : MonoBehaviour, IAdsProvider, ICustomAdsProv
         {
             transform.parent = parent;
         }
-        Dictionary<string, string> ids1;
+        Dictionary<string, string> appIds;
 
         // Only ids[0] is used, so ids must hold at least one element or an
         // IndexOutOfRangeException is thrown.
-        ids1 = new Dictionary<string, string>() { { "Android", ids[0] }
+        appIds = new Dictionary<string, string>() { { "Android", ids[0] }
         };
-        revmob = RevMob.Start(ids1, transform.name);
+        revmob = RevMob.Start(appIds, transform.name);
 
         // Setting mode
         if (Logger.DEBUG)

@@ -41,12 +41,12 @@ public class AndroidTapjoyProvider : MonoBehaviour, IOfferWallProvider, IProvide
 		}
 	}
 
-	public void SendEventSucceeded(string status)
+	public void SendEventSucceeded(string eventName)
 	{
 		if (Logger.DEBUG) {
-			Logger.Log("C#: SendEventSucceeded for event: " + status);
+			Logger.Log("C#: SendEventSucceeded for event: " + eventName);
 		}
-		if (status == "video_unit") {
+		if (eventName == "video_unit") {
 		}
 	}
 

@@ -35,44 +35,44 @@ public class BurstlyProvider : MonoBehaviour, IAdsProvider
     public void BurstlyCallback(string message)
     {
         if(Logger.DEBUG) Logger.Log("Burstly Callback :: "+message);
-        string[] strings = message.Split('|');
+        string[] parts = message.Split('|');
 
-        if (strings.Length >= 2)
-            if (strings[0] == "Banner")
+        if (parts.Length >= 2)
+            if (parts[0] == "Banner")
             {
-                if ((strings[1] == "2" || strings[1] == "64") && isBannerShow)
+                if ((parts[1] == "2" || parts[1] == "64") && isBannerShow)
                 {
                     isBannerShow = false;
                     OnBannerNotShown();
                 }
-                else if (strings[1] == "32")
+                else if (parts[1] == "32")
                 {
                     if (Logger.DEBUG) Logger.Log("BURSTLY SHOW BANNER");
                 }
             }
-            else if (strings[0] == "Interestitial")
+            else if (parts[0] == "Interestitial")
             {
-                if ((strings[1] == "2" || strings[1] == "64") && isAdShow)
+                if ((parts[1] == "2" || parts[1] == "64") && isAdShow)
                 {
                     isAdShow = false;
                     OnAdFail();
                 }
-                else if (strings[1] == "16")
+                else if (parts[1] == "16")
                 { 
                     isAdShow = false;
                     OnEndOfAd();
                 }
-                else if (strings[1] == "32")
+                else if (parts[1] == "32")
                 {
                     if (Logger.DEBUG) Logger.Log("BURSTLY SHOW INTERESTITIAL");
                 }
-                else if (isAdShow && strings[1] == "8")
+                else if (isAdShow && parts[1] == "8")
                 {
                     isAdShow = false;
                     OnEndOfAd();
                 }
 
-                if (strings[1] == "2" || strings[1] == "64")
+                if (parts[1] == "2" || parts[1] == "64")
                 {
                     if (isAdShow)
                     {
@@ -81,12 +81,12 @@ public class BurstlyProvider : MonoBehaviour, IAdsProvider
                     }
                 }
                 else
-                    if (strings[1] == "4" || strings[1] == "128")
+                    if (parts[1] == "4" || parts[1] == "128")
                     {
                         isAdShow = false;
                         OnEndOfAd();
                     }
-                    else if (strings[1] == "1")
+                    else if (parts[1] == "1")
                     {
                         if (Logger.DEBUG) Logger.Log("BURSTLY SHOW INTERESTITIAL");
                     }
@@ -152,29 +152,29 @@ public class BurstlyProvider : MonoBehaviour, IAdsProvider
 
 
         Vector2 resolution = GetXCODEResolution();
-        float resolutionY;
-        float resolutionX;
+        float bannerY;
+        float bannerX;
         if ((position == BannerPosition.bottom_center) || (position == BannerPosition.bottom_left) ||
             position == BannerPosition.bottom_right)
-            resolutionY = resolution.y - size.y;
-        else resolutionY = 0;
+            bannerY = resolution.y - size.y;
+        else bannerY = 0;
 
         if ((position == BannerPosition.bottom_left) || (position == BannerPosition.up_left))
-            resolutionX = 0;
+            bannerX = 0;
         else
             if ((position == BannerPosition.bottom_center) || (position == BannerPosition.up_center))
             {
-                resolutionX = (resolution.x - size.x) / 2;
-                if (resolutionX == 0f) resolutionX = 0;
+                bannerX = (resolution.x - size.x) / 2;
+                if (bannerX == 0f) bannerX = 0;
             }
             else
             {
-                resolutionX = resolution.x - size.x;
-                if (resolutionX == 0f )  resolutionX =  0;
+                bannerX = resolution.x - size.x;
+                if (bannerX == 0f )  bannerX =  0;
             }
 
-        if (Logger.DEBUG) Logger.Log("CREATE BANNER IN bannerX=" + resolutionX + " bannerY=" + resolutionY + " size=" + size);
-        BurstlyAds.createBannerPlacement("Banner", ids[0], idBanner, resolutionX, resolutionY, size.x, size.y);
+        if (Logger.DEBUG) Logger.Log("CREATE BANNER IN bannerX=" + bannerX + " bannerY=" + bannerY + " size=" + size);
+        BurstlyAds.createBannerPlacement("Banner", ids[0], idBanner, bannerX, bannerY, size.x, size.y);
 
     }
 

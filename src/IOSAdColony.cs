@@ -104,8 +104,7 @@ public class IOSAdColony : MonoBehaviour, IAdsProvider, IProvider, IVideoAds
     /// </summary>
     public AdType[] GetAdTypes()
     {
-        AdType[] types = new AdType[0];		
-        return types;
+        return new AdType[0];
     }
     public bool ShowAd()
     {

@@ -346,9 +346,9 @@ public class IOSAdMobProvider : MonoBehaviour, IAdsProvider, IKillShowedAd, ILoc
 	
         // The location replaces everything after the first slash of bannerId; for an id "a/b" and
         // location "x" this gives "a/x".
-        string[] newId = bannerId.Split('/');
+        string[] idParts = bannerId.Split('/');
 
-        string bannerIdWithLocation = newId[0] + "/" + location;
+        string bannerIdWithLocation = idParts[0] + "/" + location;
 		return true;
 	}
 

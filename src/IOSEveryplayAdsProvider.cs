@@ -150,9 +150,9 @@ public class IOSEveryplayAdsProvider : MonoBehaviour, IAdsProvider, IVideoAds
         {
             transform.parent = parent;
         }
-        GameObject ea = new GameObject("ApplifierImpactMobile", typeof(ApplifierImpactMobile));
-        ea.transform.parent = this.transform;
-        impact = (ApplifierImpactMobile)ea.GetComponent(typeof(ApplifierImpactMobile));
+        GameObject impactObj = new GameObject("ApplifierImpactMobile", typeof(ApplifierImpactMobile));
+        impactObj.transform.parent = this.transform;
+        impact = (ApplifierImpactMobile)impactObj.GetComponent(typeof(ApplifierImpactMobile));
         impact.debugModeEnabled = false;
         impact.testModeEnabled = false;
         impact.noOfferscreen = true;

@@ -291,19 +291,19 @@ public class IOSFastChartBoostProvider : MonoBehaviour, IAdsProvider
 		}
 		
 		// Values below 0.33 give image 1, below 0.66 give image 2, the rest give image 0.
-		int step = 0;
-		float returnless = UnityEngine.Random.value;
-		if (returnless < 0.33f)
+		int index = 0;
+		float randomValue = UnityEngine.Random.value;
+		if (randomValue < 0.33f)
 		{
-			step = 1;
+			index = 1;
 		}
-		else if (returnless < 0.66f)
+		else if (randomValue < 0.66f)
 		{
-			step = 2;
+			index = 2;
 		}
 		
-		ChartBoostTex = Tex[step];
-		ChartBoostCross = TexCross[step];
+		ChartBoostTex = Tex[index];
+		ChartBoostCross = TexCross[index];
 	}
 	
 	private void ClearTex()

@@ -249,9 +249,9 @@ public class IOSFastRevmobProvider : MonoBehaviour, IAdsProvider, IKillShowedAd 
 		// Each index has roughly a one-third chance: below 0.33 picks 1, below 0.66 picks 2,
 		// otherwise 0. Ad and cross share the index so they match.
 		int index = 0;
-        float val = UnityEngine.Random.value;
-        if (val < 0.33f) index = 1;
-        else if (val < (0.66f)) index = 2;
+        float randomValue = UnityEngine.Random.value;
+        if (randomValue < 0.33f) index = 1;
+        else if (randomValue < 0.66f) index = 2;
         
         RevMobTex = Tex[index];
 		RevMobCross = TexCross[index];									

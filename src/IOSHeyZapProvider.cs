@@ -56,9 +56,7 @@ public class IOSHeyZapProvider : MonoBehaviour, IAdsProvider {
 		if (parent!=null)
 			transform.parent = parent;
 		
-		int flag = HeyzapAds.FLAG_NO_OPTIONS;
-		
-		HeyzapAds.start(flag);
+		HeyzapAds.start(HeyzapAds.FLAG_NO_OPTIONS);
 		
 		// Events are forwarded only while isAdShow is set, so ads not started through ShowAd reach
 		// no game handler. Clearing the flag afterwards makes each ad end or fail only once. A

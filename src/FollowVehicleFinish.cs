@@ -216,10 +216,10 @@ public class FollowVehicleFinish : GameFinishMonitor
     {
         // Warning limits as fractions of the band. Example: 5, 10, 20, 30 give (10-5)/25 = 0.2 and
         // (20-5)/25 = 0.6.
-        float zoneWarihg = (minDistanceWarning - minDistance) / (maxDistance - minDistance);
+        float zoneWarning = (minDistanceWarning - minDistance) / (maxDistance - minDistance);
         float zoneMax = (maxDistanceWarning - minDistance) / (maxDistance - minDistance);
 
-        FollowIndicator.Instance.barProgress.colorZones[0].changeValue = zoneWarihg;
+        FollowIndicator.Instance.barProgress.colorZones[0].changeValue = zoneWarning;
         FollowIndicator.Instance.barProgress.colorZones[1].changeValue = zoneMax;
         FollowIndicator.Instance.barProgress.InitColorZones();
 

@@ -191,9 +191,9 @@ public class GameManager : MonoBehaviour {
 			GameSettings.Instance.loadedLevelSettings.LevelName = levelName;
 			GameSettings.Instance.loadedLevelSettings.VehicleType = vehicleType;
 
-			string[] getLevelList = LevelDataManager.Instance.GetLevelList(gameMode);
+			string[] levelList = LevelDataManager.Instance.GetLevelList(gameMode);
 			// Set to -1 when the level name is not in this mode's list.
-			LevelIndex = Array.IndexOf(getLevelList, levelName);
+			LevelIndex = Array.IndexOf(levelList, levelName);
 			IsLoadingLevel = true;
 			StartCoroutine(LoadingSequence(levelName, sceneryName, gameMode, gameDifficulty, vehicleType));
 		} else {
@@ -241,8 +241,8 @@ public class GameManager : MonoBehaviour {
 
 
 	public void LoadLevelWWW(string levelName, Action<string> downloadCallback) {
-		string[] getLevelList = LevelDataManager.Instance.GetLevelList(GameSettings.Instance.levelSettings.GameMode);
-		LevelIndex = Array.IndexOf(getLevelList, levelName);
+		string[] levelList = LevelDataManager.Instance.GetLevelList(GameSettings.Instance.levelSettings.GameMode);
+		LevelIndex = Array.IndexOf(levelList, levelName);
 
 		GameSettings.Instance.levelSettings.LevelName = levelName;
 

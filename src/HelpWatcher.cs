@@ -38,11 +38,11 @@ public class HelpWatcher : MonoBehaviour
         GameManager.Instance.PauseLevel(true);
     }
 
-    void HandleMenuManagerInstanceMenuOpened(MenuWindow obj)
+    void HandleMenuManagerInstanceMenuOpened(MenuWindow menu)
     {
         // Once Help is shown, the flag is stored and the level-load hook is removed, so later
         // loads never reopen it.
-        if (obj.name == mMenuName)
+        if (menu.name == mMenuName)
         {
             PlayerPrefs.SetInt(PrefNamesInt.WasHelpOpened.ToString(), 1);
             if (GameManager.Instance != null)
@@ -52,11 +52,11 @@ public class HelpWatcher : MonoBehaviour
         }
     }
 
-    void HandleMenuClosed(MenuWindow obj)
+    void HandleMenuClosed(MenuWindow menu)
     {
         // Unpauses only for the Help window, matching the pause in HandleLevelLoaded, and
         // unsubscribes so it happens once.
-        if (obj.name == mMenuName)
+        if (menu.name == mMenuName)
         {
             MenuManager.Instance.MenuClosed -= HandleMenuClosed;
             if (GameManager.Instance != null)

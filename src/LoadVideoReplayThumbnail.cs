@@ -16,9 +16,9 @@ public class LoadVideoReplayThumbnail : MonoBehaviour {
         VideoReplayManager.Instance.ThumbnailError -= HandleThumbnailError;
     }
 
-    private void HandleThumbnailLoaded(Texture2D obj) {
+    private void HandleThumbnailLoaded(Texture2D thumbnail) {
         Debug.Log("SETTING THUMBNAIL");
-        mat.mainTexture = obj;
+        mat.mainTexture = thumbnail;
     }
 
     private void HandleThumbnailError() {

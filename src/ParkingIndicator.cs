@@ -110,16 +110,16 @@ public class ParkingIndicator : MonoBehaviour
 		}
 	}
 	
-	private void HandleParkingStarted(Checkpoint obj)
+	private void HandleParkingStarted(Checkpoint checkpoint)
 	{
-		currentParkingPoint 		= obj;
+		currentParkingPoint 		= checkpoint;
 		SetRequiredPrecisionIndicator();
 	}
 	
-	private void HandleWaypointVisited (Waypoint obj)
+	private void HandleWaypointVisited (Waypoint waypoint)
 	{
 		// Only the checkpoint being parked at hands over to the finish; other visits are ignored.
-		if(obj == currentParkingPoint)//we visit the current waypoint
+		if(waypoint == currentParkingPoint)//we visit the current waypoint
 		{
 			currentParkingPoint 	= preciseParkingFinish;
 			SetRequiredPrecisionIndicator();

@@ -102,7 +102,7 @@ public class PreciseParkingFinish : GameFinishMonitor, IParkingPoint {
 
 	private void CalculateParkingPrecision() {
 		if (IsInFinishZone) {
-			ParkingPrecision = CalculatePrecisionMultiplayer();
+			ParkingPrecision = CalculatePrecisionMultiplier();
 		} else {
 			ParkingPrecision = 0f;
 		}
@@ -115,7 +115,7 @@ public class PreciseParkingFinish : GameFinishMonitor, IParkingPoint {
 	/// 0.85 * 0.8) / 2 = 0.74. A perfect angle can at most double a result that would otherwise be
 	/// half the distance precision.
 	/// </summary>
-	public float CalculatePrecisionMultiplayer() {
+	public float CalculatePrecisionMultiplier() {
 		var distances = CalculateDistances(GetTruckPlacement(), GetTrailerPlacement());
 		var distTruck = distances.Sum();
 		var distPrecisionTruck =

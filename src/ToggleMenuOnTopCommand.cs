@@ -50,29 +50,29 @@ public class ToggleMenuOnTopCommand : SwitchButtonCommand
     /// Uses SetStateWithoutEvent so syncing the button does not call HandleButtonStateChange and
     /// reopen or reclose the menu.
     /// </summary>
-    protected void HandleMenuManagerInstanceMenuOpen(MenuWindow obj)
+    protected void HandleMenuManagerInstanceMenuOpen(MenuWindow menu)
     {
-        if (obj.name == this.menuName && !this.button.State)
+        if (menu.name == this.menuName && !this.button.State)
             this.button.SetStateWithoutEvent(true);
     }
     
-    protected void HandleMenuManagerInstanceMenuClose(MenuWindow obj)
+    protected void HandleMenuManagerInstanceMenuClose(MenuWindow menu)
     {
-        if (obj.name == this.menuName && this.button.State)
+        if (menu.name == this.menuName && this.button.State)
             this.button.SetStateWithoutEvent(false);
     }
     
     /// <summary>
     /// Called when the button's state changes.
     /// </summary>
-    /// <param name='obj'>
+    /// <param name='state'>
     /// The parameter is the state of the button.
     /// </param>
-    protected override void HandleButtonStateChange (bool obj, SwitchButton button)
+    protected override void HandleButtonStateChange (bool state, SwitchButton button)
     {
-        base.HandleButtonStateChange (obj, button);
+        base.HandleButtonStateChange (state, button);
         
-        if (obj)
+        if (state)
         {
             // Only a fully Closed menu is opened, so presses during other states do not restart
             // it.

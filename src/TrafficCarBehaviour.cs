@@ -851,8 +851,8 @@ public class TrafficCarBehaviour : TrafficVehicle
 					{
 						slowerCarMaxSpeed = carInFrontOfMe.maxSpeed;
 
-						float direction = Vector3.Angle(carInFrontOfMe.trans_forward, trans_forward);
-						if(direction < 45)
+						float angle = Vector3.Angle(carInFrontOfMe.trans_forward, trans_forward);
+						if(angle < 45)
 						{
 							slowCarAhead = true;
 							// Brake factor is linear in hit distance: 0 at the ray's end and
@@ -876,7 +876,7 @@ public class TrafficCarBehaviour : TrafficVehicle
 						// Two stopped cars facing more than 90 degrees apart can block each other.
 						// This car tells the other to wait if the left ray finds it, then pushes
 						// on for one second.
-						if(direction > 90 && currentTranslateSpeed < 0.01f && carInFrontOfMe.currentTranslateSpeed < 0.01f)
+						if(angle > 90 && currentTranslateSpeed < 0.01f && carInFrontOfMe.currentTranslateSpeed < 0.01f)
 						{
 							CheckLeftRay();
 							ForceGo();
@@ -922,9 +922,9 @@ public class TrafficCarBehaviour : TrafficVehicle
 						}
 
 						onCrossroad = true;
-						bool enabled = cross.CanEnterOnCrossroads(this, direction);
+						bool canEnter = cross.CanEnterOnCrossroads(this, direction);
 						
-						if(!enabled)
+						if(!canEnter)
 						{
 							crossroadStop = true;
 							crossroadBrakeForce = (-(1 / rayLength) * raycastHit.distance + 1 + 0.01f) * maxBrakeForce;
@@ -950,9 +950,9 @@ public class TrafficCarBehaviour : TrafficVehicle
 			if(layer == playerCarLayerId)
 			{
 				braking = true;
-				float brakingDistance = -(1 / rayLength) * raycastHit.distance + 1;
-				disableBrakingTime = Time.time + brakingDistance;
-				currentCarBrakeFactor = brakingDistance * maxBrakeForce;
+				float brakingFactor = -(1 / rayLength) * raycastHit.distance + 1;
+				disableBrakingTime = Time.time + brakingFactor;
+				currentCarBrakeFactor = brakingFactor * maxBrakeForce;
 			}
 		}
 		

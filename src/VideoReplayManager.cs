@@ -44,18 +44,18 @@ public class VideoReplayManager {
 		}
 	}
 
-	private void HandleMenuManagerInstanceMenuClosed (MenuWindow obj)
+	private void HandleMenuManagerInstanceMenuClosed (MenuWindow menu)
 	{
 		// These names must match the open handler's list so that every pause has a matching
 		// resume.
-		if (obj.name == "PauseMenu" || obj.name == "FaceCamWarning" || obj.name == "CrashMenu" || obj.name == "VideoAdMenu") {
+		if (menu.name == "PauseMenu" || menu.name == "FaceCamWarning" || menu.name == "CrashMenu" || menu.name == "VideoAdMenu") {
 			ResumeRecording ();
 		}
 	}
 
-	private void HandleMenuManagerInstanceMenuOpen (MenuWindow obj)
+	private void HandleMenuManagerInstanceMenuOpen (MenuWindow menu)
 	{
-		if (obj.name == "PauseMenu" || obj.name == "FaceCamWarning" || obj.name == "CrashMenu" || obj.name == "VideoAdMenu") {
+		if (menu.name == "PauseMenu" || menu.name == "FaceCamWarning" || menu.name == "CrashMenu" || menu.name == "VideoAdMenu") {
 			PauseRecording ();
 		}
 	}
@@ -154,10 +154,10 @@ public class VideoReplayManager {
 		}
 	}
 
-	private void HandleThumbnailLoadSuccessEvent(Texture2D t)
+	private void HandleThumbnailLoadSuccessEvent(Texture2D texture)
 	{
-		Debug.Log("THUMB SUCCESS "+t.name);
-		OnThumbnailLoaded(t);
+		Debug.Log("THUMB SUCCESS "+texture.name);
+		OnThumbnailLoaded(texture);
 	}
 
 	private void HandleThumbnailLoadErrorEvent()
@@ -170,10 +170,10 @@ public class VideoReplayManager {
 	/// Thumbnail chain: the file path is ready, the thumbnail is loaded from that file, and the
 	/// result is re-raised through this class's events.
 	/// </summary>
-	private void HandleThumbnailReadyAtFilePathEvent(string t)
+	private void HandleThumbnailReadyAtFilePathEvent(string filePath)
 	{
-		Debug.Log("LOAD THUMB FROM FILE "+t);
-		PluginManager.LoadThumbnailFromFile(t);
+		Debug.Log("LOAD THUMB FROM FILE "+filePath);
+		PluginManager.LoadThumbnailFromFile(filePath);
 	}
 
 	/// <summary>
